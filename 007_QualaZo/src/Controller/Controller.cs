@@ -1,0 +1,25 @@
+namespace QualaZo.Controller
+{
+  internal class Controller
+  {
+    QualaZo.Controller.ViewController.DisplayController displayControler;
+    public Controller()
+    {
+      // The same GUI instance is passed to both initialisers, so every controller works against
+      // one view.
+      View.ViewApi.IGUI iGui = QualaZo.View.ViewApi.GUIFactory.GetGui();
+      InitPhoneCallControler(iGui);
+      InitDisplayController(iGui);
+    }
+
+    private void InitPhoneCallControler(View.ViewApi.IGUI iGui)
+    {}
+
+    private void InitDisplayController(View.ViewApi.IGUI iGui)
+    {
+      // The display controller is bound to the phone-call display of the GUI built in the
+      // constructor.
+      displayControler = new ViewController.DisplayController(iGui.GetPhoneCallDisplay());
+    }
+  }
+}

@@ -1,0 +1,56 @@
+using QualaZo.Controller.Commands;
+using QualaZo.Model.Communication.Protocols.Ctip2.Results;
+using QualaZo.Model.ModelApi;
+using QualaZo.Model.ModelApi.Communication.Ctip2;
+using QualaZo.QualaZo_II.Tools;
+using System;
+using System.Windows;
+
+namespace QualaZo.Controller.Model.Ctip2ControllerCommands
+{
+	class AddDBResultsObserverCmd : ICtip2Cmd
+	{
+		public AddDBResultsObserverCmd(ICtip2ControllerElement cFacade)
+		{
+			if (cFacade != null)
+			{
+				this.cFacade = cFacade;
+				DBRecordsObserver = null;
+			}
+			else
+			{
+				throw new ArgumentNullException();
+			}
+		}
+
+		private ICtip2ControllerElement cFacade = null;
+		private bool bDone = false;
+
+		private IDBRecordsObserver _DBRecordsObserver;
+		public IDBRecordsObserver DBRecordsObserver
+		{
+			get { return _DBRecordsObserver; }
+			set { _DBRecordsObserver = value; }
+		}
+
+		public void VisitCtip2Controller(ICtip2Controller controler)
+		{
+			// DBRecordsObserver is dereferenced without a check. This relies on Execute serving
+			// only when it is set. Each successful run subscribes the handler once more.
+			controler.OnDBRecord += DBRecordsObserver.DoOnIDBRecord;
+			bDone = true;
+		}
+
+		/// <summary>
+		/// With no observer, nothing is subscribed and the result stays false.
+		/// </summary>
+		public bool Execute()
+		{
+			if (DBRecordsObserver != null)
+			{
+				cFacade.ServeCtip2Controller(this);
+			}
+			return bDone;
+		}
+	}
+}

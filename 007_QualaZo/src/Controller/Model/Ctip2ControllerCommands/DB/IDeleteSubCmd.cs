@@ -1,0 +1,12 @@
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+
+namespace QualaZo.Controller.Model.Ctip2ControllerCommands.DB
+{
+    /// <summary>
+    /// Database command that deletes the subscriber entry described by the param.
+    /// </summary>
+    internal interface IDeleteSubCmd
+    {
+        DBDeleteParam Param { get; }
+    }
+}

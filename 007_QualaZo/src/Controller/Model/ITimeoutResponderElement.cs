@@ -1,0 +1,19 @@
+using QualaZo.Controller.Commands;
+using QualaZo.Controller.Model.Ctip2ControllerCommands;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+using QualaZo.QualaZo_II.Tools;
+using QualaZo.Model.ModelApi.Communication;
+using QualaZo.Model.ModelApi.Communication.Ctip2;
+
+using SeldaRix.Data;
+
+namespace QualaZo.Controller.Model
+{
+    /// <summary>
+    /// Visitor entry point through which timeout commands reach the responder.
+    /// </summary>
+    interface ITimeoutResponderElement
+    {
+        void ServeTimeoutResponder(ITimeoutCmd command);
+    }
+}

@@ -1,0 +1,55 @@
+using SeldaRix.Data;
+using System;
+
+namespace QualaZo.Controller.Model.PhoneStateController.Commands
+{
+    /// <summary>
+    /// Passes the chosen contact call order to the phone state controller.
+    /// </summary>
+    class ServiceSelectedCmd : IPhoneStateCtrlCmd
+    {
+        private IPhoneStateControllerElement cFacade = null;
+        private bool isDone = false;
+
+        public ServiceSelectedCmd(IPhoneStateControllerElement cFacade)
+        {
+            if (cFacade != null)
+            {
+                this.cFacade = cFacade;
+            }
+            else
+            {
+                throw new System.ArgumentNullException();
+            }
+        }
+        private ContactCallOrder selected;
+        public ContactCallOrder Selected
+        {
+            get
+            {
+                return selected;
+            }
+
+            set
+            {
+                selected = value;
+            }
+        }
+
+        public void VisitPhoneStateController(IPhoneStateController controller)
+        {
+            // A null selection is ignored silently.
+            if (Selected!=null)
+                controller.ContactServiceSelected(Selected);
+        }
+
+        public bool Execute()
+        {
+            cFacade.ServePhoneStateController(this);
+
+            // isDone is never set, so this always returns false even when the selection was
+            // delivered.
+            return isDone;
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using QualaZo.Model.ModelApi;
+using QualaZo.Model.Invitation;
+using QualaZo.Model.Communication.Protocols.Ctip2.Book;
+using QualaZo.Model.Communication.Protocols.Ctip2;
+using QualaZo.Model.ModelApi.Communication.Ctip2;
+using Localization.Tab_Buttons.messages;
+using Localization.PhoneCTI.nameservice;
+using Localization.PhoneCTI.ActionTab.ContactsList;
+using QualaZo.QualaZo_II.Tools;
+using Miscellaneous_Managed;
+using SeldaRix.Data;
+using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
+using QualaZo.View.GUI.GUIPhoneCTI.Invitations;
+using System.Windows.Controls;
+using PrivaTia.WPF.NumberInput;
+using QualaZo.Controller.ViewController.PhoneCTI.Messages;
+using QualaZo.Controller.Model.Ctip2ControllerCommands;
+using QualaZo.Controller.ViewController.Commands;
+using System.Windows.Threading;
+using QualaZo.Model.ModelApi.Communication;
+using QualaZo.View.GUI.GUIPhoneCTI;
+using System.Threading;
+using QualaZo.Controller.ViewController.PhoneCTI.ActivityTab;
+using System.Windows;
+using QualaZo.Model.ProtocolSynProPack;
+using QualaZo.Model.ModelApi.Messages;
+using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab.ContactsList;
+using System.Reflection;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+using ctip2params = QualaZo.Model.Communication.Protocols.Ctip2.Params.UpdateNameService;
+using log4net;
+using System.Data.OleDb;
+using QualaZo.Helpers;
+using QualaZo.Controller.ViewController.Messages;
+using PrivaTia.WPF.Validation;
+using Xceed.Wpf.Toolkit;
+
+namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
+{
+    /// <summary>
+    /// Kontroler umożliwiający wyświetlanie i zarządzanie książkami wizytowymi
+    /// </summary>
+    partial class PhoneCTIContactsController : WpfGuiController, IBookBoardControllerPhone, IContactsControllerPhone, Commands.IKeyPressObserver
+    {
+        #region Event Handlers
+        /// <summary>
+        /// Handles one batch of the contact book sync. Each batch runs on its own new thread, and
+        /// its last row decides whether the next batch is requested or the sync is finished.
+        /// </summary>
+        private void MarkerSyncReq_OnResult(object sender, DataEventArgs<ISyncReqResult> e)
+        {
+            // Rows are processed off the calling thread. The next request is also started from
+            // here, so a chain of batches makes a chain of threads, one per batch.
+            new Thread(() =>
+            {
+                ISyncReqResult result = e.Data;
+
+                if (result != null)
+                {
+                    foreach (Row row in result.Row)
+                    {
+                        // Only book rows are applied. Rows of other sync types are skipped but
+                        // still count when the last row is checked below.
+                        if (row != null && row.SyncType == ETypeOfSync.Book)
+                        {
+                            // The control is flagged as busy for every book row. Only RowEnd
+                            // clears the flag.
+                            if (control != null) 
+                                ((ContactsControl)control).FullSyncInProgress = true;
+
+                            switch (row.RowType)
+                            {
+                                case ETypeOfRow.DelAll:
+                                    {
+                                        // DelAll starts a full resync. Local user data is wiped,
+                                        // and the running assembly's version is stored with the
+                                        // freshly cleared data.
+                                        AppUser.Clear();
+                                        AppUser.AppVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+
+                                        if (control != null)
+                                            ((ContactsControl)control).FullSyncInProgress = true;
+                                    } break;
+                                case ETypeOfRow.AddField:
+                                    {
+                                        AddField(row);
+                                    } break;
+                                case ETypeOfRow.AddRow:
+                                    {
+                                        AddItem(row);
+                                    } break;
+                                case ETypeOfRow.DelField:
+                                    {
+                                        DelField(row);
+                                    } break;
+                                case ETypeOfRow.DelRow:
+                                    {
+                                        DeleteItem(row);
+                                    } break;
+                                case ETypeOfRow.Update:
+                                    {
+                                        UpdateItem(row);
+                                    } break;
+                                case ETypeOfRow.RowEnd:
+                                    {
+                                        // RowEnd closes the sync. Queued requests are checked
+                                        // before the control leaves the busy state.
+                                        this.CheckReqQueue();
+
+                                        if (control != null)
+                                            ((ContactsControl)control).FullSyncInProgress = false;
+                                    }
+                                    break;
+                                case ETypeOfRow.DataLost:
+                                    {
+                                    }
+                                    break;
+                                case ETypeOfRow.UpdateAll:
+                                    {
+                                    }
+                                    break;
+                            }
+                        }
+                    }
+
+                    // Last() throws if the batch has no rows. The follow-up step depends only on
+                    // the last row, whatever the earlier rows were.
+                    if (result.Row.Last().SyncType == ETypeOfSync.Book)
+                    {
+                        if (result.Row.Last().RowType != ETypeOfRow.RowEnd)
+                        {
+                            // This marker is captured here so the background request below asks
+                            // for the batch that follows this one.
+                            string lastmarker = result.Row.Last().Marker;
+
+                            ContactsCounter++;
+
+                            // The marker is persisted only every NUM_REC_PACKETS_TO_REFRESH_LIST
+                            // batches. For example, with a value of 10, batches 10, 20 and so on
+                            // save it. Other batches only keep it in memory on AppUser.
+                            if (ContactsCounter % NUM_REC_PACKETS_TO_REFRESH_LIST == 0)
+                            {
+                                //zapisujemy markery gdzie przeskakujemy
+                                SaveMarker(result.Row.Last().Marker);
+                                ContactsCounter = 0;
+                            }
+                            else
+                            {
+                                AppUser.Marker = result.Row.Last().Marker;
+                            }
+
+                            // The next request waits until AppUser is no longer being serialized,
+                            // polling every 2 ms. The wait has no timeout.
+                            new Thread(() =>
+                                {
+                                    do
+                                        Thread.Sleep(2);
+                                    while (Serialization<AppUser>.Serializing);
+
+                                    SyncReqCmd cmd = cFactory.Ctip2ControllerCommandsFactory.GetSyncReqCmd(lastmarker, SyncReq.NUMBER_OF_SYNC_RECORDS);
+                                    cmd.Param.SyncType = ETypeOfSync.Book;
+                                    // This handler is re-registered on every new command, so each
+                                    // batch triggers the request for the next one until a RowEnd
+                                    // row arrives.
+                                    cmd.OnResult += MarkerSyncReq_OnResult;
+
+                                    cmd.Execute();
+                                }).Start();
+                        }
+                        else
+                        {
+                            // Final step after RowEnd. The list is sorted before it is refreshed,
+                            // and the final marker is always saved, with the batch counter reset
+                            // for the next sync.
+                            AppUser.RefreshMessagesCalendar();
+                            this.SortContacts();
+                            this.RefreshContactsList();
+                            this.control.UpdatePeldavexGroupButtons();
+                            this.SaveMarker(result.Row.Last().Marker);
+                            ContactsCounter = 0;
+                        }
+                    }
+                }
+            }).Start();
+        }
+        #endregion
+    }
+}

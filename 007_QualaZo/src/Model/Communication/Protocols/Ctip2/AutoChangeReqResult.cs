@@ -1,0 +1,20 @@
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+using QualaZo.Model.ModelApi.Communication;
+using QualaZo.Model.ModelApi.Configuration.FwdConfiguration;
+using QualaZo.View.ViewImpl.Settings.GeneralSettings.CTI;
+
+namespace QualaZo.Model.Communication.Protocols.Ctip2
+{
+    /// <summary>
+    /// Holds which kind of sync an auto-change request reported; the sync type is fixed at
+    /// construction but the setter stays public.
+    /// </summary>
+    class AutoChangeReqResult
+    {
+        internal AutoChangeReqResult(ETypeOfSync synctype)
+        {
+            SyncType = synctype;
+        }
+        public ETypeOfSync SyncType { get; set; }
+    }
+}

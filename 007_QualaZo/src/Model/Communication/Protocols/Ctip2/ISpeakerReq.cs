@@ -1,0 +1,14 @@
+using System;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+using QualaZo.Model.ModelApi.Communication;
+using QualaZo.QualaZo_II.Tools;
+
+namespace QualaZo.Model.Communication.Protocols.Ctip2 {
+    /// <summary>
+    /// Sends a speaker request and reports the command result.
+    /// </summary>
+    interface ISpeakerReq :IBase{
+        void PerformCmd(IParam param);
+        event EventHandler<DataEventArgs<ICmdResult>> OnSpeakerReq;
+    }
+}

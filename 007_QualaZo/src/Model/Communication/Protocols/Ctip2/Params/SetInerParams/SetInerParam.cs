@@ -1,0 +1,15 @@
+namespace QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams
+{
+    public class SetInerParam
+    {
+        public SetInerParam()
+        {
+        }
+
+        /// <summary>
+        /// Stays null until assigned; null means no on/off value chosen.
+        /// </summary>
+        EOnOff? sv = null;
+        public EOnOff? OnOff { get => sv; set => sv = value; }
+    }
+}

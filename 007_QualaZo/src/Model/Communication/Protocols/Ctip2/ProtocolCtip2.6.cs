@@ -1,0 +1,170 @@
+using System;
+using QualaZo.Model.ProtocolApi;
+using QualaZo.Model.Communication.Protocols.Ctip2.Data;
+using QualaZo.Model.Detail;
+using SeldaRix.Data;
+using SeldaRix.Data.History;
+using QualaZo.QualaZo_II.Tools;
+using QualaZo.Model.Detail.DetailsMenu;
+using QualaZo.Model.ModelApi;
+using QualaZo.Model.ModelApi.Communication;
+using QualaZo.Model.ModelApi.Communication.Ctip2;
+using QualaZo.Model.Detail.OperatorStatuses;
+using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
+using QualaZo.Model.Detail.Settings;
+using QualaZo.Controls.View.CallSearch.Details;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+using QualaZo.Model.Communication.Protocols.Ctip2.Receivers;
+using log4net;
+using QualaZo.Model.Detail.Details.ChatLogDetail;
+using QualaZo.Controls.View.ChatView.Details;
+namespace QualaZo.Model.Communication.Protocols.Ctip2
+{
+    /// <summary>
+    /// Protocol implementation of Ctip2.
+    /// </summary>
+    internal partial class ProtocolCtip2 : IProtocolCtip2, IProtocolAuthorization, IProtocolDb, IProtocolSyncReq, IProtocolStatus, IProtocolCall, IProtocolHistoryClr, IProtocolAutoChangeReq, IProtocolGetPermissionReq, IProtocolGetWebToken, IProtocolAuthorizationEvents, IProtocolDBEvents, IProtocolStatusEvents, IProtocolGetSaltREQ, IProtocolAutoChangeReqEvents, IProtocolSendChangeReq, IProtocolSMSSendReq, IProtocolGetWebTokenEvents, IProtocolChangeLang, IProtocolGetSaltEvents, IProtocolGetPermissionReqEvents, IProtocolSMSSendReqEvents, IProtocolChangePass, IProtocolSMSReceiveAckReq, IProtocolSMSRegisterReq, IProtocolSMSAcknowledgeAckReq, IProtocolSpeakerReq, IProtocolGroupHandleReq, IProtocolCallEvents, IProtocolSMSObserver, IProtocolService, IProtocolConferences, IProtocolTerm, IDisposable
+    {
+        /// <summary>
+        /// On chat acknowledge event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<object>> OnSMSAcknowledge
+        {
+            // Each event forwards to a private delegate field; subscribers accumulate on that
+            // field and are called in the order they were added.
+            add { anp += value; }
+            // Removing a handler that was never added leaves the field unchanged; removing the
+            // last one sets the field to null, so raising code must check for null first.
+            remove { anp -= value; }
+        }
+
+        /// <summary>
+        /// On chat receive event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<object>> OnSMSReceive
+        {
+            add { anq += value; }
+            remove { anq -= value; }
+        }
+
+        /// <summary>
+        /// On route data event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<IRoute>> OnRouteData
+        {
+            add { anr += value; }
+            remove { anr -= value; }
+        }
+
+        /// <summary>
+        /// On hook off event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<EHookOff?>> OnHookOff
+        {
+            // The payload is a nullable EHookOff, so handlers must allow for an event with no
+            // value.
+            add { ans += value; }
+            remove { ans -= value; }
+        }
+
+        /// <summary>
+        /// On register info answer event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<IRegisterInfo>> OnRegisterInfoAnswer
+        {
+            add { ant += value; }
+            remove { ant -= value; }
+        }
+
+        /// <summary>
+        /// On record event data.
+        /// </summary>
+        public event EventHandler<DataEventArgs<RecordEVResult>> OnRecordEvent
+        {
+            add { anu += value; }
+            remove { anu -= value; }
+        }
+
+        /// <summary>
+        /// On get line list request and answer.
+        /// </summary>
+        public event EventHandler<DataEventArgs<ILineList>> OnGetLineListReqAns
+        {
+            add { anv += value; }
+            remove { anv -= value; }
+        }
+
+        /// <summary>
+        /// On call state event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<ICall>> OnCallState
+        {
+            // OnCallState keeps no subscribers: both accessors are empty, so adding a handler has
+            // no effect and nothing subscribed here is ever invoked through this class.
+            add { }
+            remove { }
+        }
+
+        /// <summary>
+        /// On call result event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<ICmdResult>> OnCallResult
+        {
+            // OnCallResult and OnTermResult carry the same ICmdResult type but are stored in
+            // separate fields, so a handler on one never sees results of the other.
+            add { anw += value; }
+            remove { anw -= value; }
+        }
+
+        /// <summary>
+        /// Perform a call command.
+        /// </summary>
+        /// <param name="param">Param of command.</param>
+        public void PerformCallCmd(IParam param)
+        {
+            // The command is passed on to the call object unchanged; any check of the param and
+            // any result come from that object, reported through OnCallResult.
+            call.PerformCmd(param);
+        }
+
+        /// <summary>
+        /// On term result event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<ICmdResult>> OnTermResult
+        {
+            add { anx += value; }
+            remove { anx -= value; }
+        }
+
+        /// <summary>
+        /// Perform a term command.
+        /// </summary>
+        /// <param name="param">Param of command.</param>
+        public void PerformTermCmd(IParam param)
+        {
+            // Terminal commands go to the term object, not the call object; their outcome arrives
+            // through OnTermResult rather than OnCallResult.
+            term.PerformCmd(param);
+        }
+
+        /// <summary>
+        /// On conf add result event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<ICmdResult>> OnConfAddResult
+        {
+            // Conference add and begin results likewise have separate fields; subscribe to both to
+            // follow a whole conference setup.
+            add { any += value; }
+            remove { any -= value; }
+        }
+
+        /// <summary>
+        /// On conf begin conf result event.
+        /// </summary>
+        public event EventHandler<DataEventArgs<ICmdResult>> OnConfBeginResult
+        {
+            add { anz += value; }
+            remove { anz -= value; }
+        }
+    }
+}

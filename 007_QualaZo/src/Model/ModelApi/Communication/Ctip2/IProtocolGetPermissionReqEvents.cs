@@ -1,0 +1,14 @@
+using System;
+using QualaZo.QualaZo_II.Tools;
+
+
+namespace QualaZo.Model.ModelApi.Communication.Ctip2
+{
+    internal interface IProtocolGetPermissionReqEvents
+    {
+        /// <summary>
+        /// Carries an untyped object, so handlers must cast it.
+        /// </summary>
+        event EventHandler<DataEventArgs<Object>> OnGetPermissionRecord;
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using QualaZo.QualaZo_II.Tools;
+
+namespace QualaZo.Model.ModelApi.Communication.Ctip2
+{
+    internal interface IProtocolGetSaltEvents
+    {
+        /// <summary>
+        /// Carries an untyped object, so handlers must cast it.
+        /// </summary>
+        event EventHandler<DataEventArgs<Object>> OnSaltFeedback;
+    }
+}

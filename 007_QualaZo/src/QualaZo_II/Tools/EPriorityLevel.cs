@@ -1,0 +1,10 @@
+namespace QualaZo.QualaZo_II.Tools
+{
+    public enum EPriorityLevel
+    {
+        VERYLOW,
+        LOW,
+        MEDIUM,
+        HIGH
+    }
+}

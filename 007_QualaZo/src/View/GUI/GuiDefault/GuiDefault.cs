@@ -1,0 +1,118 @@
+using QualaZo.View.GUI.GuiDefault.Logs;
+using System.Windows;
+using QualaZo.View.ViewApi;
+using QualaZo.View.ViewApi.PhoneCTI;
+using QualaZo.QualaZo_II.Mail;
+using QualaZo.View.ViewApi.ActionTab;
+using System.Windows.Forms;
+using QualaZo.View.GUI.GuiDefault.AppSettings;
+
+namespace QualaZo.View.GUI.GuiDefault
+{
+    /// <summary>
+    /// Default UI factory. Some getters cache one instance, and others build a new control on every
+    /// call.
+    /// </summary>
+    internal class GuiDefault : IGUI, IGUIDialog, IGUIEditContact
+    {
+        private FormLogMonitor logMonitor = null;
+        private FormLogMonitor logMonitorCtip2 = null;
+        private IActionTabControl defActionTab = null;
+        private IStateControl defStateControl = null;
+        private FormAppSettings frmSettings = null;
+
+        #region API IGUI
+        /// <summary>
+        /// Both dialog getters always return null, so callers must handle a missing dialog control.
+        /// </summary>
+        public Controller.ViewController.Dialogs.IDialogControl GetDialogControl() { return null; }
+        public Controller.ViewController.Dialogs.IDialogControl GetProgressDialogControl() { return null; }
+
+        public ILogMonitor GetLogWindow()
+        {
+            // A closed form is disposed and cannot be shown again. Checking IsDisposed makes the
+            // next call build a fresh log window.
+            if(logMonitor == null || logMonitor.IsDisposed)
+            {
+                logMonitor = new FormLogMonitor();
+            }
+            return logMonitor;
+        }
+
+        public ILogMonitor GetLogCtip2Window()
+        {
+            // Kept in its own field so this log window and the main log window are independent
+            // instances.
+            if(logMonitorCtip2 == null || logMonitorCtip2.IsDisposed)
+            {
+                logMonitorCtip2 = new FormLogMonitor();
+            }
+            return logMonitorCtip2;
+        }
+
+        public IAppSettings GetFormAppSettings()
+        {
+            // Created once and reused. Unlike the log windows, this is not rechecked for disposal.
+            if(frmSettings == null)
+            {
+                frmSettings = new FormAppSettings();
+            }
+            return frmSettings;
+        }
+
+        public IActionTabControl GetActionTab()
+        {
+            // GetActionTab and GetPeldavexActionTab share defActionTab. Whichever is called first
+            // fixes the control type, and the other getter then returns that same instance.
+            if(defActionTab == null)
+            {
+                defActionTab = new GUIPhoneCTI.PhoneCTI.ActionTabControl();
+            }
+            return defActionTab;
+        }
+
+        public IActionTabControl GetPeldavexActionTab()
+        {
+            // If GetActionTab ran earlier, this returns the ActionTabControl already cached, not
+            // an PeldavexActionTabControl.
+            if (defActionTab == null)
+            {
+                defActionTab = new GUIPhoneCTI.PhoneCTI.PeldavexActionTabControl();
+            }
+            return defActionTab;
+        }
+
+        public IStateControl GetStateControl()
+        {
+            if(defStateControl == null)
+            {
+                defStateControl = new GUIPhoneCTI.PhoneCTI.StateControl();
+            }
+            return defStateControl;
+        }
+
+        public IEditContactControl GetEditContactControl()
+        {
+            // A new instance on every call, so no state carries over between edits. The same
+            // applies to the getters below.
+            return new GUIPhoneCTI.PhoneCTI.ActionTab.EditContactDialog();
+        }
+
+        public IXMPPEditAccountControl GetXMPPEditAccountControl()
+        {
+            return new GUIPhoneCTI.PhoneCTI.ActionTab.XMPPEditAccountControl();
+        }
+
+        public IXMPPSubscribeAccountControl GetXMPPSubscribeAccountControl()
+        {
+            return new GUIPhoneCTI.PhoneCTI.ActionTab.XMPPSubscribeAccountControl();
+        }
+
+        public IEditGroupControl GetEditGroupControl()
+        {
+            return new GUIPhoneCTI.PhoneCTI.ActionTab.EditGroupControl();
+        }
+
+        #endregion API IGUI
+    }
+}
