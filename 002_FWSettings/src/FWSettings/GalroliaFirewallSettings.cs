@@ -1,5 +1,8 @@
 using NetFwTypeLib;
 using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace FWSettings
 {
@@ -75,7 +78,7 @@ namespace FWSettings
             INetFwAuthorizedApplication authApp = null;
 			
 			try {
-				tNetFwMgr = Type.GetTypeFromProgID("HNetCfg.FwMgr");
+				tNetFwMgr = GetTypeFromProgID("HNetCfg.FwMgr");
 				netFwMgr = Activator.CreateInstance(tNetFwMgr) as INetFwMgr;
 
 				// With the firewall off this reports false even when the entry exists, so install
@@ -132,6 +135,18 @@ namespace FWSettings
 		}
 
 		/// <summary>
+		/// Windows' COM serves the firewall classes. Mono has no COM: there the stand-in NetFwHost.dll
+		/// beside this program (stubs/NetFwHost) serves the same ProgID and CLSIDs.
+		/// </summary>
+		private static bool HasCom => Type.GetType("Mono.Runtime") == null;
+
+		private static Type GetTypeFromProgID(string progId) => HasCom ? Type.GetTypeFromProgID(progId)
+			: Assembly.Load("NetFwHost").GetTypes().First(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false).Any(a => ((ProgIdAttribute)a).Value == progId));
+
+		private static Type GetTypeFromCLSID(Guid clsid) => HasCom ? Type.GetTypeFromCLSID(clsid)
+			: Assembly.Load("NetFwHost").GetTypes().First(t => t.GUID == clsid);
+
+		/// <summary>
 		/// Returns null for any name not listed, which the callers' as-casts pass on as a null
 		/// reference.
 		/// </summary>
@@ -140,13 +155,13 @@ namespace FWSettings
 
 			switch (typeName) {
 				case "INetFwMgr":
-					type = Type.GetTypeFromCLSID(new Guid("{304CE942-6E39-40D8-943A-B913C40C9CD4}"));
+					type = GetTypeFromCLSID(new Guid("{304CE942-6E39-40D8-943A-B913C40C9CD4}"));
 					return Activator.CreateInstance(type);
 				case "INetAuthApp":
-					type = Type.GetTypeFromCLSID(new Guid("{EC9846B3-2762-4A6B-A214-6ACB603462D2}"));
+					type = GetTypeFromCLSID(new Guid("{EC9846B3-2762-4A6B-A214-6ACB603462D2}"));
 					return Activator.CreateInstance(type);
 				case "INetOpenPort":
-					type = Type.GetTypeFromCLSID(new Guid("{0CA545C6-37AD-4A6C-BF92-9F7610067EF5}"));
+					type = GetTypeFromCLSID(new Guid("{0CA545C6-37AD-4A6C-BF92-9F7610067EF5}"));
 					return Activator.CreateInstance(type);
 			}
 

@@ -34,14 +34,12 @@ namespace NetFwTypeLib {
     public interface INetFwAuthorizedApplication {
         
         [DispId(1)]
-        [MarshalAs(UnmanagedType.BStr)]
         string Name { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In()] [param: MarshalAs(UnmanagedType.BStr)] set; }
         
         /// <summary>
         /// Also the key used by Remove on the collection.
         /// </summary>
         [DispId(2)]
-        [MarshalAs(UnmanagedType.BStr)]
         string ProcessImageFileName { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In()] [param: MarshalAs(UnmanagedType.BStr)] set; }
         
         [DispId(3)]
@@ -91,7 +89,6 @@ namespace NetFwTypeLib {
     public interface INetFwMgr {
         
         [DispId(1)]
-        [MarshalAs(UnmanagedType.Interface)]
         INetFwPolicy LocalPolicy { [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
     
@@ -101,7 +98,6 @@ namespace NetFwTypeLib {
     public interface INetFwPolicy {
         
         [DispId(1)]
-        [MarshalAs(UnmanagedType.Interface)]
         INetFwProfile CurrentProfile { [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
     
@@ -117,7 +113,6 @@ namespace NetFwTypeLib {
         bool FirewallEnabled { get; [param: In()] set; }
         
         [DispId(10)]
-        [MarshalAs(UnmanagedType.Interface)]
         INetFwAuthorizedApplications AuthorizedApplications { [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 }
