@@ -1,8 +1,6 @@
 using QualaZo.Controller.Model.VoIP;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.MainControllerCommands;
-using ILSerialization.Threads;
-using QualaZo.Model.Threads;
 using QualaZo.Controller.AppSettings;
 using QualaZo.View.ViewApi;
 using QualaZo.Controller.Model.PropertiesControllerCommands;

@@ -1,5 +1,4 @@
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.Commands.ViewControllerCommands;
 using QualaZo.Controller.Model;
 using QualaZo.Controller.ViewController.Dialogs;
 using QualaZo.View.ViewApi;

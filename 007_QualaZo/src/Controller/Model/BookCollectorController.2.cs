@@ -9,10 +9,8 @@ using QualaZo.Controller.ViewController;
 using QualaZo.Controller.ViewController.Common;
 
 using QualaZo.Model.ModelApi;
-using QualaZo.Model.Utilities;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Storage.Book;
-using QualaZo.Model.Threads;
 using Newtonsoft.Json;
 
 

@@ -9,13 +9,11 @@ using QualaZo.Controller.ViewController;
 using QualaZo.Controller.ViewController.Common;
 
 using QualaZo.Model.ModelApi;
-using QualaZo.Model.Utilities;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 
 using SeldaRix;
 using SeldaRix.Data;
 
-using QualaZo.Model.Threads;
 
 
 namespace QualaZo.Controller.Model

@@ -8,7 +8,6 @@ using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Error;
-using QualaZo.Model.Utilities;
 using QualaZo.Model.Logs;
 
 namespace QualaZo.Controller.Model

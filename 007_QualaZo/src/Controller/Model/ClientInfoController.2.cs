@@ -9,7 +9,6 @@ using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Error;
-using QualaZo.Model.Utilities;
 
 namespace QualaZo.Controller.Model
 {

@@ -8,7 +8,6 @@ namespace QualaZo.Controller.Model
     using QualaZo.Model.ModelApi.Communication;
     using QualaZo.Model.ModelApi.Communication.Ctip2;
     using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-    using QualaZo.Model.ModelApi.Communication.Ctip2.Connection;
     using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
     using QualaZo.Model.ModelApi.Communication.Error;
     using QualaZo.QualaZo_II.Tools;

@@ -4,25 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Xml.Linq;
-using QualaZo.Controller.Model.click2dial;
-using QualaZo.Model.Ctip2;
-using QualaZo.Model.Ctip2.Tools;
-using QualaZo.Model.DevicesModel;
-using QualaZo.Model.DevicesModelApi;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Communication.CallManager;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Configuration;
-using QualaZo.Model.ModelApi.Communication.Ctip2.DataBase;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Responses;
-using QualaZo.Model.Services.Configuration;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.Ctip2.ResParams.Ctip2;
-using QualaZo.Services.Services.Notification.SmsNotification.Ctip2;
-using Device = QualaZo.Model.DevicesModel.Device;
 
 #endregion
 

@@ -1,19 +1,10 @@
 #region Using directives
 using System;
-using QualaZo.Controller.Controllers;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication;
-using PrivaTia.WPF.Controls.CTI.Communication.Configuration.ModelApi.System.Communication;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.Model;
-using QualaZo.Model.ModelApi.Storage.Data.Entity;
-using QualaZo.Controller.Tools.AppMessages;
-using Localization;
-using QualaZo.Property;
-using QualaZo.Controller.Model.Tools.XMPP;
-using Log = QualaZo.QualaZo_II.Tools.Log;
 #endregion
 
 namespace QualaZo.Controller.Model

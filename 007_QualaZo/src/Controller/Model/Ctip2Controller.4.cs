@@ -3,70 +3,17 @@ using System.Collections.Concurrent;
 
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Logs;
-using QualaZo.Model.ModelApi.CD;
-using QualaZo.Model.ModelApi.Sip;
-using QualaZo.Model.ModelApi.Call;
-using QualaZo.Model.ModelApi.Call.EventArgs;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Error;
-using QualaZo.Model.ModelApi.Service.SoftPhone;
 
-using QualaZo.Model.ModelApi.Call.Params;
-using QualaZo.Model.ModelApi.Communication.Params;
-using QualaZo.Model.ModelApi.Service.SoftPhone.Params;
 
-using QualaZo.Model.ModelApi.Call.Service;
-using QualaZo.Model.ModelApi.Service.SoftPhone.Scenario;
-using QualaZo.Model.ModelApi.Service.SoftPhone.Scenario.Params;
-using QualaZo.Model.ModelApi.Service.SoftPhone.Steps.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Command;
-using QualaZo.Model.Communication.Protocols.Ctip2.Command.Params;
-using QualaZo.QualaZo_II.Controllers.Model;
-using QualaZo.Model.ModelApi.Service;
-using QualaZo.Model.ModelApi.Service.EventArgs;
-using QualaZo.Model.ModelApi.Call.Service.EventArgs;
 
-using QualaZo.Controller.Model.Profile;
-using QualaZo.Controller.Model.Profile.Slf;
-using QualaZo.Controller.Model.Profile.Slf.Params;
-using QualaZo.Controller.Model.Profile.EventArgs;
-using QualaZo.Controller.Model.Profile.Slf.Params.Add;
-using QualaZo.Controller.Model.Profile.Slf.Params.Open;
-using QualaZo.Controller.Model.Profile.Slf.Params.Close;
-using QualaZo.Controller.Model.Profile.EventArgs.Slf;
-using QualaZo.Controller.Model.Profile.Slf.Element.Command.Params;
-using QualaZo.Controller.Model.Profile.Slf.Element.Command;
-using QualaZo.QualaZo_II.Controllers.Model.Params;
-using QualaZo.QualaZo_II.Controllers.Model.Params.Slf;
-using QualaZo.QualaZo_II.Controllers.Model.Params.Call;
-using QualaZo.QualaZo_II.Controllers.Model.Params.Sys;
-using QualaZo.QualaZo_II.Controllers.Model.Params.Sip;
-using QualaZo.QualaZo_II.Controllers.Model.Results.Sip;
-using QualaZo.QualaZo_II.Controllers.Model.Results.Sys;
-using QualaZo.QualaZo_II.Controllers.Model.Results.Slf;
-using QualaZo.QualaZo_II.Controllers.Model.Results.Call;
-using QualaZo.QualaZo_II.Controllers.Model.Params.Slf.Settings;
-using QualaZo.Model.ModelApi.Call.EventArgs.BehaviorMonitoring;
 using System.Management;
-using QualaZo.Model.ModelApi.Communication.PhoneError;
-using QualaZo.QualaZo_II.Controllers.Model.Scenario;
-using QualaZo.QualaZo_II.Controllers.Model.Results.Profile.Slf.Params.Open;
-using QualaZo.QualaZo_II.Controllers.Model.CTIP2ParameterHelpers;
-using QualaZo.QualaZo_II.Controllers.Model.ControllerParams;
-using QualaZo.QualaZo_II.Controllers.Model.TSP;
-using TsServiceApp.Controllers.Tsp;
 
 
-using QualaZo.Controller.Model.Ctip2ControllerParams.Calls;
-using QualaZo.Controller.Model.Ctip2ControllerParams.Calls.Parameters;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
-using QualaZo.Controller.Model.Ctip2ControllerParams.Status;
-using QualaZo.Model.ModelApi.FastMessages;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 
-using QualaZo.QualaZo_II.Controllers.Model.Params.Tsp;
-using QualaZo.QualaZo_II.Controllers.Model.Params.Sms;
-using QualaZo.Model.ModelApi.SMS.EventArgs;
 
 
 

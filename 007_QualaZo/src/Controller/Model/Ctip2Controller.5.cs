@@ -1,20 +1,9 @@
 using System;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Contacts;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Directory;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
-using QualaZo.Model.ModelApi.Communication.Ctip2.User.Personality;
-using QualaZo_DbApi;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Communication.Ctip2.User.Queues;
-using QualaZo.Model.ModelApi.Communication.Ctip2.User;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Agents;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Contacts.Directories;
-using QualaZo.Model.ModelApiEnums;
-using QualaZo.Model.ModelApi.Communication.Ctip2.System;
-using QualaZo.VoiceChat;
 using QualaZo.Model;
 
 namespace QualaZo.Controller.Model

@@ -3,88 +3,31 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Resources;
 using System.Windows;
-using NSound.CodecServices;
-using QualaZo.Controller.ControllerApi.ITimeout;
-using QualaZo.Controller.TimeoutResponder;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Employee;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Text;
-using QualaZo.Model.ModelApi.Communication.QueueItems;
-using QualaZo.Model.ModelApi.Employees;
-using QualaZo.Model.ModelApi.Login;
-using QualaZo.Model.Tapi.GalroliaPlugins;
-using QualaZo.QualaZo_II.Tools.Collections;
-using QualaZo.QualaZo_II.Tools.Delegate;
-using QualaZo.QualaZo_II.Tools.Extensions;
-using QualaZo.QualaZo_II.Tools.Json;
-using QualaZo_Localization;
 using Process = System.Diagnostics.Process;
 using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
 using ManagedWinapi.Windows;
-using QualaZo.Helping;
 
 namespace QualaZo.Controller.Model
 {
   using System;
 
-  using ModelApi.Assistant;
-  using ModelApi.Communication;
-  using ModelApi.Communication.Ctip2;
-  using ModelApi.Communication.Ctip2.Calls;
-  using ModelApi.Communication.Ctip2.Log;
-  using ModelApi.Communication.Ctip2.PhoneLog;
-  using ModelApi.Communication.Ctip2.Sms;
-  using ModelApi.Communication.Error;
-  using ModelApi.Communication.Sockets;
-  using ModelApi.History;
-  using ModelApi.Log;
-  using ModelApi.MainApp;
-  using ModelApi.Navigation;
-  using ModelApi.Schedule;
 
-  using SeldaRix.Repository.Queue;
 
-  using QualaZo.Controller.ControllerApi;
   using QualaZo.Model.Communication;
   using QualaZo.Model.Communication.Protocols.Ctip2;
   using QualaZo.Model.Communication.Protocols.Ctip2.Log;
-  using QualaZo.Model.Communication.Protocols.Ctip2.Sms;
-  using QualaZo.Model.Communication.Sockets.Tcp;
-  using QualaZo.Model.History;
-  using QualaZo.Model.Log;
   using QualaZo.QualaZo_II.Tools;
-  using QualaZo.QualaZo_II.Tools.Collections.CallList;
 
-  using SeldaRix.Backup;
-  using SeldaRix.Data.Employee;
   using SeldaRix.Data.History;
-  using SeldaRix.Repository.Data;
-  using SeldaRix.Repository.Employee;
-  using SeldaRix.Repository.History;
 
-  using QualaZoController.Controller.ControllerApi;
-  using PrivaTia.WPF.Windows;
-  using PrivaTia.WPF.Windows.Messages;
 
-  using QualaZo.Controller.Model.MainApp;
   using QualaZo.Main;
-  using QualaZo.Model.ModelApi.Communication.Ctip2.Messages;
-  using QualaZo.Model.ModelApi.Communication.Ctip2.Sms;
-  using QualaZo.Model.ModelApi.Communication.Ctip2.Teams;
-  using QualaZo.Model.ModelApi.Tabs;
-  using QualaZo.QualaZo_II.Tools.Collections;
-  using QualaZo.QualaZo_II.Tools.Controls.Keyboard;
-  using QualaZo.QualaZo_II.Tools.Delegate;
-  using QualaZo.View.ViewModelApi;
-  using QualaZo.View.ViewModelApi.Dir;
 
-  using QualaZo_Localization.Localization;
 
-  using MessageEvent = QualaZo.Model.Communication.Sockets.Tcp.MessageEvent;
-  using ResultEventArgs = QualaZo.Model.Communication.Sockets.Tcp.ResultEventArgs;
   using DialogResult = System.Windows.Forms.DialogResult;
 
   internal partial class Ctip2Controller : ICtip2ControllerTimeout, ICtip2ControllerTimeoutElement, ICtip2Controller, ICtip2ControllerElement, IDisposable, ITimeoutResponder, ITimeoutResponderElement

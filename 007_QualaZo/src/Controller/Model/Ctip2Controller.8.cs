@@ -4,22 +4,16 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Xml.Linq;
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.Language;
 using QualaZo.Model;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Controller.Commands.Ctip2;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
-using QualaZo.Controller.Model.Ctip2ControllerCommands.Services;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.Communication.Protocols.Ctip2.Events;
 using System.Net.NetworkInformation;
-using QualaZo.Model.ModelApi.Misc.Phones;
 using ExtendedWindowsControls.StatusGrid.Content;
-using QualaZo.ViewController.ApplicationViews.Misc;
 
 
 namespace QualaZo.Controller.Model

@@ -11,7 +11,6 @@ using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
 using QualaZo.Model.Logs;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Controller.Commands;
-using XMPPServer;
 using QualaZo.Model.ModelApi.Communication.Error;
 using System.Windows;
 

@@ -7,7 +7,6 @@ using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using XMPPServer;
 using QualaZo.Model.ModelApi.Communication.Error;
 
 using QualaZo.Model.ModelApi;

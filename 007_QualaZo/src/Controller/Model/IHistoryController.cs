@@ -7,7 +7,6 @@ using QualaZo.Model.ModelApi.Communication;
 using log4net;
 
 using SeldaRix.Data.History;
-using SeldaRix.Filters;
 
 namespace QualaZo.Controller.Model
 {

@@ -1,6 +1,5 @@
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
-using QualaZo.Controller.Model.Ctip2ControllerCommands.Factory;
 using QualaZo.Controller.Model.ServicesControllerCommends;
 using QualaZo.Model;
 using QualaZo.Model.Communication.Protocols.Ctip2;

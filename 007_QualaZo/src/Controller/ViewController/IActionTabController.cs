@@ -5,7 +5,6 @@ using QualaZo.Controller.Commands;
 using QualaZo.Controller.ViewController.Commands;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Controller.Model.ServicesControllerCommends;
-using QualaZo.Controller.ViewController.Commands.ActionTabsControllerCommands;
 
 namespace QualaZo.Controller.ViewController
 {

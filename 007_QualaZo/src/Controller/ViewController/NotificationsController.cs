@@ -2,27 +2,18 @@ using System;
 using System.Windows;
 
 using QualaZo.Controller.Commands;
-using QualaZo.View.Customer.ComponentEvent;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.Modules;
 using QualaZo.QualaZo_II;
-using QualaZo.Controller.Modules.PhoneCTIService;
 using Galrolia.Localization;
 using System.Windows.Threading;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.Model.ModelApi;
-using QualaZo.QualaZo_II.Src.Tools.WebAutoInstaller;
 using QualaZo.Model;
 using Newtonsoft.Json;
 using System.Windows.Controls;
-using QualaZo.Model.ModelApi.Persistentstorage;
 using QualaZo.Properties;
-using QualaZo.QualaZo_II.config;
 using SeldaRix.Data;
-using XMPP_ChatClient;
-using QualaZo.Controller.XMPP;
-using QualaZo.Model.Modules.XMPP.XMPPService;
 using QualaZo.View.ViewApi;
 
 namespace QualaZo.Controller.ViewController

@@ -1,6 +1,4 @@
-using QualaZo.Controller.Modules;
 using QualaZo.Model;
-using QualaZo.Model.ModelApi.Entity;
 using QualaZo.View.ViewApi;
 
 namespace QualaZo.Controller.ViewController

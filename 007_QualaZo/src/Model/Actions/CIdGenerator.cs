@@ -1,5 +1,4 @@
 using System;
-using QualaZo.Model.ModelApi.Actions;
 using System.Collections.Generic;
 
 namespace QualaZo.Model.Actions

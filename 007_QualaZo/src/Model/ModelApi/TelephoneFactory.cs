@@ -1,7 +1,4 @@
 using System;
-using QualaZo.Model.Communication.QUALAVIK.Manager;
-using QualaZo.Model.Communication.QUALAVIK.Tcp.Manager.Tools;
-using QualaZo.Model.Communication.QUALAVIK;
 namespace QualaZo.Model.ModelApi
 {
     class TelephoneFactory

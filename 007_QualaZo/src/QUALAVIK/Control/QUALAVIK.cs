@@ -1,6 +1,5 @@
 using System.Net.Sockets;
 using System.Net;
-using VPSP;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Text;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using QualaZo.QUALAVIK.ViewModel;
 using QualaZo.Model.CallsState;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
 using QualaZo.QualaZo_II.Tools;

@@ -10,13 +10,8 @@ using System.Windows.Media.Imaging;
 using System.Collections.ObjectModel;
 using Galrolia.Localization;
 using System.Windows.Controls;
-using QualaZo.View.GUI.ExtendedWindowsControls;
 using System.Windows;
-using SeldaRix.Data.Extender;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ContactsTab;
-using QualaZo.View.MainTabsUCs.XMPP;
-using SeldaRix.Data.Ip;
 using QualaZo.Model.ModelApi.Storage.Book;
 
 namespace QualaZo.QualaZo_II.Tools

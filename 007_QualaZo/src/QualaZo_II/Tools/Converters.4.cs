@@ -9,7 +9,6 @@ using Galrolia.Localization;
 using SeldaRix.Data;
 using SeldaRix.Data.History;
 
-using InstitutionOperator.Utility;
 
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;

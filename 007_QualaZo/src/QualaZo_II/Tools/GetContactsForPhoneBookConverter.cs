@@ -1,9 +1,5 @@
-using Lang.Localize;
-using NHunspell;
-using QualaZo.App.Services.Voip;
 using QualaZo.Controller.ViewController.Commands.PhoneCTI.FavoriteContactsControllerCommands;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.AppGui;
 using SeldaRix.Data;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Windows.Data;
 using Galrolia.Localization;
 using SeldaRix.Data;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using GalroliaLib_DeveloperPack.Tools;
 
 namespace QualaZo.QualaZo_II.Tools
 {

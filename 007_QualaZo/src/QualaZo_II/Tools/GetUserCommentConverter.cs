@@ -2,7 +2,6 @@ using System;
 using System.Windows.Data;
 using System.Globalization;
 using SeldaRix.Data.History;
-using PrivaTia.WPF.Common;
 using SeldaRix.Data;
 using Galrolia.Localization;
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Ink;
 using System.Globalization;
-using QualaZo.QualaZo_II.Windows;
 using Galrolia.Localization;
 
 namespace QualaZo.QualaZo_II.Tools

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
-using PrivaTia.WPF.GreyableImage;
 
 namespace QualaZo.QualaZo_II.Tools
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using System.Globalization;
-using PrivaTia.WPF.Common;
 using SeldaRix.Data.History;
 using SeldaRix.Data;
 using Galrolia.Localization;

@@ -15,7 +15,6 @@ using System.Windows.Media.Imaging;
 using Galrolia.Localization;
 using QualaZo.QualaZo_II.log4net;
 using SeldaRix.Data;
-using SeldaRix.Data.Infrastructure;
 using SeldaRix.Data.History;
 
 #endregion

@@ -3,7 +3,6 @@ using System.Resources;
 using System.Management;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using System.Windows.Controls;
-using WebCam_Capture;
 using System.Windows;
 using System.Drawing;
 

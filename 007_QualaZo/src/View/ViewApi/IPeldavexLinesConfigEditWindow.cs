@@ -1,7 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using QualaZo.Communication.Data.Ctip2.Log;
-using QualaZo.Communication.CTIPhoneDevice.Ctip2;
 using QualaZo.Model.CallsState;
 using SeldaRix.Data;
 using QualaZo.QualaZo_II.Tools;

@@ -1,8 +1,4 @@
-using TalviZa.Tools;
-using QualaZo.Model.AppDatabase.Database.Tables;
 using QualaZo.QualaZo_II.Tools;
-using TalviZa.GeneralComponents.Controllers.GraphicsControllers;
-using QualaZo.Controller.Threaders;
 
 namespace QualaZo.Controller.Model.BookCollectorControllerCommands
 {

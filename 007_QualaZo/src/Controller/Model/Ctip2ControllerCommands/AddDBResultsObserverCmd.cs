@@ -1,5 +1,4 @@
 using QualaZo.Controller.Commands;
-using QualaZo.Model.Communication.Protocols.Ctip2.Results;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.QualaZo_II.Tools;

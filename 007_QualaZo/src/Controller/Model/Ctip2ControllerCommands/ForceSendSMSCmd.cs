@@ -1,5 +1,4 @@
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.ModelApi.Communication.Ctip2Cmds;
 using System;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands

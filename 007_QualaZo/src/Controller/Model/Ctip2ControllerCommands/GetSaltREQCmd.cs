@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
-using QualaZo.Commands;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Params.PublicParams;
 using QualaZo.Model.ModelApi.Communication;
 
 
 using QualaZo.Controller;
-using QualaZo.Model.ModelApi.Phone;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.Communication.Protocols.Ctip2.Params.CId;
 
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands

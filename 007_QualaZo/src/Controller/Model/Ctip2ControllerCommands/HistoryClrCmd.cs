@@ -1,5 +1,3 @@
-using QualaZo.Model.Communication.Protocols.Ctip2.CTIP2CommandsEnum;
-using QualaZo.Model.Communication.Protocols.Ctip2.Constants;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using System;
 using QualaZo.QualaZo_II.Tools;
@@ -7,8 +5,6 @@ using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.Controller.Ctip2;
-using QualaZo.Model.Controller;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 {

@@ -1,6 +1,4 @@
 using System;
-using QualaZo.Model.ModelApi.Communication.CTI_Protocol;
-using QualaZo.Model.Communication.Protocols.Telephone.Ctip2;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;

@@ -1,5 +1,4 @@
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Communication.Telephone.Return;
 using QualaZo.QualaZo_II.Tools;
 using System;
 using SeldaRix.Data.History;

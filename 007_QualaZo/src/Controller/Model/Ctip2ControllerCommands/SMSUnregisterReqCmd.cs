@@ -2,13 +2,9 @@ using System;
 using System.Xml.Serialization;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.Communication.Protocols.Ctip2.Constants;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.Communication.Protocols.Ctip2.Results;
-using QualaZo.Model.Controller.Ctip2;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.Controller;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 {

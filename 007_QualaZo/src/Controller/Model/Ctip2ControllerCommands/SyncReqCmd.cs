@@ -1,14 +1,10 @@
 using System;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.Communication.Protocols.Ctip2.CTIP2CommandsEnum;
-using QualaZo.Model.Communication.Protocols.Ctip2.Constants;
 
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Results;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.Controller.Ctip2;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 {

@@ -2,7 +2,6 @@ using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.PhoneCTI;
 using System;
 
-using DtoContact = SeldaRix.Data.Contact;
 
 namespace QualaZo.Controller.Model.DatabaseControllerCommands
 {

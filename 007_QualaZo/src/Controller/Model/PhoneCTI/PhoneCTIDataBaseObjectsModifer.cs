@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QualaZo.Model.ModelGateways;
 using System.Data.SqlClient;
 using SeldaRix.Data;
 using QualaZo.Model.ModelApi;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication;
 

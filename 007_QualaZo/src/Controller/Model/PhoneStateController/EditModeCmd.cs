@@ -1,14 +1,11 @@
 using System;
 using QualaZo.Controller.ViewController;
 using QualaZo.Model.ModelApi;
-using QualaZo.Model.ModelApi.Communication.CTI_Protocol;
 using QualaZo.Properties;
 using QualaZo.Controller.Commands;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.Communication.Protocols.Telephone.Ctip2;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP;
 using QualaZo.Model.Communication.Protocols.Telephone;
-using QualaZo.QualaZo_II.Tools.ExceptionHandling;
 
 namespace QualaZo.Controller.Model.PhoneStateController
 {

@@ -1,6 +1,5 @@
 using System;
 using QualaZo.Controller.Model.ServicesControllerCommends;
-using QualaZo.Controller.Model.ServicesControllerCommends.Commands;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Controller.ViewController;
 using SeldaRix.Data;

@@ -9,7 +9,6 @@ namespace QualaZo.Controller.Model.PhoneStateController
     using System.ComponentModel;
 
     using QualaZo.Controller.Commands;
-    using QualaZo.Controller.Model.PhoneStateController.Presentation;
     using QualaZo.Controller.Model.PhoneStateController.States;
     using QualaZo.Controller.ViewController;
     using QualaZo.Controller.ViewController.Dialogs;

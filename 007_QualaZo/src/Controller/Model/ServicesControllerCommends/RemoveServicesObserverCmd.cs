@@ -2,7 +2,6 @@ using System;
 using System.Net.NetworkInformation;
 using QualaZo.Controller.Commands;
 using QualaZo.Model.ModelApi;
-using QualaZo.Model.Communication.Misc;
 
 namespace QualaZo.Controller.Model.ServicesControllerCommends
 {

@@ -1,4 +1,3 @@
-using QualaZo.Model.ModelApi.Windows;
 using System;
 
 namespace QualaZo.Controller.Model.SfxController

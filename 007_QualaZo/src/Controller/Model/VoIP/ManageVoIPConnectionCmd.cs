@@ -3,13 +3,10 @@ using QualaZo.Model.ModelApi;
 using QualaZo.Model.Communication;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Controller.ViewController.Dialogs;
-using QualaZo.Model.ModelApi.Communication.CTI_Protocol;
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.Model.VoIP.CodecDirs;
 using QualaZo.Properties;
 using QualaZo.Model.ModelApi.Communication.Telephone;
 using QualaZo.Controller.Model.VoIP;
-using QualaZo.Controller.Model.VoIP.Authentication;
 
 namespace QualaZo.Controller.Model.VoIP
 {

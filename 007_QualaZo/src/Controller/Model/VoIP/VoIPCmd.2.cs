@@ -1,6 +1,4 @@
-using QualaZo.AppDatabase.EntityModels;
 using QualaZo.Controller.Commands;
-using QualaZo.Model.ModelApi.Communication.VoIP;
 using QualaZo.QualaZo_II.Tools;
 
 namespace QualaZo.Controller.Model.VoIP

@@ -1,5 +1,4 @@
 using QualaZo.Controller.Commands;
-using QualaZo.Model.Controller;
 
 namespace QualaZo.Controller.Model.XMPPControllerCommands
 {

@@ -1,8 +1,6 @@
 namespace QualaZo.Controller.Model.XMPPControllerCommands
 {
     using System;
-    using SIPhone.Controller.Model;
-    using SIPhone.Controller;
 
     using QualaZo.Controller.Model;
     internal class XMPPSendMessageCmd : IXMPPControllerCommand

@@ -1,5 +1,4 @@
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.ViewController.Commands.AccCtrlCmds;
 using SeldaRix.Data;
 using System;
 

@@ -3,10 +3,7 @@ using System;
 namespace QualaZo.Controller.ViewController.Commands
 {
     using QualaZo.Controller.ViewController.PhoneCTI;
-    using QualaZo.Controller.ViewController.CallControllerCommands;
     using QualaZo.Controller.ViewController.AppSettingsControllerCommands;
-    using QualaZo.Controller.ViewController.FunctionTabControllerCommands;
-    using QualaZo.Controller.ViewController.CanvasControllerCommands;
     /// <summary>
     /// Adds or removes a key-press subscription from one observer to another; only the app
     /// controller visit does work.

@@ -1,11 +1,9 @@
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.DatabaseControllerCommands;
-using QualaZo.Controller.CallBacks;
 using QualaZo.Model.ModelApi;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Controller.Model.PhoneCTI;
 
-using DtoContact = SeldaRix.Data.Contact;
 
 namespace QualaZo.Controller.ViewController.Commands
 {

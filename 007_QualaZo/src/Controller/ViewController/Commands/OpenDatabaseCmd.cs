@@ -1,6 +1,5 @@
 using System;
 using QualaZo.Controller.Commands;
-using QualaZo.Utilities;
 using QualaZo.Controller.ViewController.Dialogs;
 using QualaZo.View.ViewApi;
 using QualaZo.Controller.Model.PhoneCTI;

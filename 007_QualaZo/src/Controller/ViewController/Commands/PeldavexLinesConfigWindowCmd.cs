@@ -1,7 +1,5 @@
 using System;
-using QualaZo.Controller.ViewController.PSTN;
 using SeldaRix.Data;
-using QualaZo.Controller.ViewController.Right_phone;
 using QualaZo.Model;
 using QualaZo.Controller.ViewController.PhoneCTI;
 

@@ -1,6 +1,4 @@
 using System;
-using System.WorkItem.Commands;
-using QualaZo.Model.ModelApi.Dial;
 using QualaZo.Controller.ViewController.PhoneCTI;
 
 namespace QualaZo.Controller.ViewController.Commands

@@ -3,12 +3,9 @@ using System;
 using QualaZo.Model.ModelApi.DisplayableData;
 
 using SeldaRix.Data;
-using QualaZo.Controller.ViewController.Callbacks;
 using QualaZo.Model.ModelApi.DisplayableData;
-using QualaZo.Model.ModelApi.Utility.Connection;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.Controller.ViewController.PhoneCTI;
-using SIPhone.Core.PhoneComponents;
 using QualaZo.Controller.ViewController.Voip;
 
 namespace QualaZo.Controller.ViewController.Commands

@@ -1,10 +1,6 @@
 namespace QualaZo.Controller.ViewController.Commands
 {
-    using QualaZo.Controller.Model.SoftPhoneController;
     using QualaZo.Controller.ViewController.AppSettingsControllerCommands;
-    using QualaZo.Controller.ViewController.CallControllerCommands;
-    using QualaZo.Controller.ViewController.CanvasControllerCommands;
-    using QualaZo.Controller.ViewController.FunctionTabControllerCommands;
     using QualaZo.Controller.ViewController.PhoneCTI;
     using SeldaRix.Data;
 

@@ -1,7 +1,6 @@
 using System;
 using QualaZo.Controller.ViewController.Commands;
 using QualaZo.View.ViewApi;
-using GalroliaVoip;
 using SeldaRix.Data;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI

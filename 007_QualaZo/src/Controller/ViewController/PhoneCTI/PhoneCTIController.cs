@@ -15,11 +15,9 @@ using System.Timers;
 using System.Reflection;
 using System.Xml.Serialization;
 using QualaZo.QualaZo_II.Tools;
-using Vlc.DotNet.Core;
 using ManagedWinapi;
 
 using SeldaRix.Data;
-using SeldaRix.Data.DataSets;
 using SeldaRix.Data.History;
 
 using QualaZo.Properties;
@@ -41,25 +39,16 @@ using QualaZo.Controller.ViewController.Dialogs;
 
 using QualaZo.Controller.ViewController.Commands.PhoneCTI;
 
-using QualaZo.Model.Events;
-using QualaZo.Model.Events.Telephone;
-using QualaZo.Model.Events.PhoneCTI;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.Model.ModelApi.Communication.Sip;
-using QualaZo.Model.Communication.Protocols.Sip;
-using QualaZo.Model.Communication.Protocols.Sip.Params;
 
 
 using QualaZo.Model.ModelApi.Services;
 
 using QualaZo.Controller.Model.PhoneStateController.Commands;
-using QualaZo.Controller.ViewController.Commands.PhoneCTI.ActionTab;
 using QualaZo.Controller.ViewController.PhoneCTI.ActionTab;
-using QualaZo.Controller.Model.PhoneCTIController;
-using QualaZo.Controller.ViewController.Commands.BookCollectorControllerCommands;
 using QualaZo.Controller.ViewController.Commands.EditContactControllerCommands;
 using QualaZo.Controller.ViewController.Commands.EditPasswordControllerCommands;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP;
@@ -69,13 +58,9 @@ using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
 using QualaZo.Controller.Model.PhoneStateController;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
-using QualaZo.Controller.ViewController.Commands.Carousel.Management;
-using QualaZo.Controller.Model.Ctip2ControllerCommands.Files;
 
-using QualaZo.Model.Communication.Protocols.Rtp2;
 using System.Security.Cryptography;
 using QualaZo.Controller.Model.VoIP;
-using QualaZo.Model.Events.HidJabra;
 using QualaZo.Main;
 using System.ComponentModel;
 using QualaZo.Controller.Model.XMPPControllerCommands;

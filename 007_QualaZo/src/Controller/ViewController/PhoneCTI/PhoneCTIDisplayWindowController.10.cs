@@ -14,7 +14,6 @@ using QualaZo.View.ViewApi.PhoneCTI;
 using SeldaRix.Data;
 using System.Windows.Input;
 using QualaZo.View.GUI;
-using SeldaRix.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using SeldaRix.Data.History;
 using QualaZo.Controller.ViewController.Commands;

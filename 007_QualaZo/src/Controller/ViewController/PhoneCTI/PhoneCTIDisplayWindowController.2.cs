@@ -6,62 +6,34 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using InputSimulatorLib;
 using log4net;
 using SIPhone;
 using SIPhone.Wrapper;
 using SIPhone.Wrapper.Elements;
-using Galrolia.GuiControls.ViewApi.Converters;
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.Model.CloudPhone;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Conf;
-using QualaZo.Controller.Model.FileManager;
-using QualaZo.Controller.Model.HistoryManager.Observers;
 using QualaZo.Controller.Model.JabraHID;
-using QualaZo.Controller.Model.Ldap;
-using QualaZo.Controller.Model.PrintManager;
-using QualaZo.Controller.Model.ScreenShotManager;
-using QualaZo.Controller.Model.SerialLine;
-using QualaZo.Controller.Model.TapiLine;
-using QualaZo.Controller.Model.Utils;
 using QualaZo.Controller.ViewController.Commands;
-using QualaZo.Controller.ViewController.Inputs;
-using QualaZo.Controller.ViewController.PhoneCTI.Collectors;
-using QualaZo.Controller.ViewController.PhoneCTI.HW.Peripherial;
-using QualaZo.Controller.ViewController.PhoneCTI.Settings.LdapSettings;
 using QualaZo.Model.CallsState;
 using QualaZo.Model.Communication.Protocols.Ctip2.Calls;
-using QualaZo.Model.Communication.Protocols.Ctip2.COP;
-using QualaZo.Model.Communication.Protocols.Ctip2.EventArgs;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
-using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results.Conf;
-using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results.Rouser;
-using QualaZo.Model.Communication.ProviderServices.DirectoryEntries;
-using QualaZo.Model.Communication.ResultsBox;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.QualaZo_II.Controller.Model.GUIApi.COP;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.Settings;
-using QualaZo.View.GUI.Utils;
 using QualaZo.View.ViewApi.PhoneCTI;
 using SeldaRix.Data;
-using SeldaRix.Data.Commands.Channels;
-using SeldaRix.Data.Commands.Contacts;
-using CallsState = QualaZo.Controller.ViewController.Inputs.Commands.CallsState;
 
 #endregion
 
 namespace QualaZo.Controller.ViewController.PhoneCTI
 {
-  using EventManager = QualaZo.Model.Utils.EventManager;
 
   internal partial class PhoneCTIDisplayWindowController : WpfGuiController, IDisplayWindowController,
                                                    IKeyPressObserver, QualaZo.Model.ModelApi.IReadyMadeObserver, QualaZo.Model.ModelApi.IHookOffObserver

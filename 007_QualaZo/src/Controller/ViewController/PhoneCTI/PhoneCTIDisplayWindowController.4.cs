@@ -4,33 +4,11 @@ using System.Linq;
 using System.Net.Mail;
 using System.Runtime.CompilerServices;
 using QualaZo.Controller.ViewController.Commands;
-using QualaZo.Controller.ViewController.Communication;
-using QualaZo.Controller.ViewController.Container;
-using QualaZo.Controller.ViewController.Organizer;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.ModelApi.Callback;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Data;
-using QualaZo.Model.ModelApi.Data.Commands;
-using QualaZo.Model.ModelApi.Extensions;
-using QualaZo.Model.ModelApi.Extensions.Commands;
-using QualaZo.Model.ModelApi.Licences;
-using QualaZo.Model.ModelApi.PhoneBook;
-using QualaZo.Model.ModelApi.ScriptApp;
-using QualaZo.Model.ModelApi.ScriptApp.Commands;
-using QualaZo.Model.ModelApi.ScriptApp.Devices;
-using QualaZo.Model.ModelApi.Webcam;
-using QualaZo.Model.ModelApi.WebMail;
-using QualaZo.View.GUI.GUI2007;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.Control;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.Settings;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.Tools;
-using QualaZo.View.GUI.GUIScriptApp;
-using QualaZo.View.GUI.GUIScriptApp.Commands;
 using QualaZo.View.ViewApi.PhoneCTI;
-using PrivaTia.WPF.Core.Controller;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI
 {

@@ -8,10 +8,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 	using QualaZo.Controller.Events;
 	using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
 	using QualaZo.Controller.Model.PhoneStateController.Commands;
-	using QualaZo.Controller.Model.PhoneStateController.Events;
 	using QualaZo.Controller.ViewController.Commands;
 	using QualaZo.Controller.ViewController.RoutesCollectionFilters;
-	using QualaZo.Controller.WorkFlow.Commands.Conversations;
 	using QualaZo.Properties;
 	using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 	using QualaZo.Model;
@@ -20,15 +18,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 	using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 	using QualaZo.Model.CallsState;
 	using QualaZo.Model.ModelApi.CallsState;
-	using QualaZo.Model.ModelApi.EventSource;
 	using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 	using QualaZo.Model.Communication.Protocols.Ctip2;
 	using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 	using QualaZo.View.ViewApi.PhoneCTI;
-	using QualaZo.View.ViewApi.PhoneCTIDisplay;
 	using SeldaRix;
 	using SeldaRix.Data;
-	using pjsip_status_code = org.ssl.pjsip.pjsip_status_code;
 
     /// <summary>
     /// This class represents view controler for PhoneState

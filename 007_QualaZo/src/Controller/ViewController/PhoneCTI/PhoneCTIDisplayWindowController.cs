@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QualaZo.Controller.Model.StateAssemblerControllerCommands;
-using QualaZo.Model.Communication.Protocols.Siplib.Params;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.View.ViewApi.PhoneCTI;
@@ -11,16 +10,12 @@ using QualaZo.Model.ModelApi;
 using QualaZo.Controller.Commands;
 using QualaZo.Model;
 using QualaZo.Model.Communication;
-using QualaZo.Controller.Model.AssistanceCommands.Async.Assisstance.Param;
 using System.Windows;
 using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Controller.ViewController.RoutesCollectionFilters;
 using SeldaRix.Data;
-using SeldaRix.Database;
-using SeldaRix.Database.WriteObjects;
-using SeldaRix.Database.ReadObjects;
 using System.Collections.Specialized;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using LumiSoft.Net.Media;
@@ -32,7 +27,6 @@ using QualaZo.Model.Tracing;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using System.Media;
 using QualaZo.Controller.Model.JabraHID;
-using QualaZo.Controller.Model.WebCamControllerCommand;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI
 {

@@ -1,5 +1,4 @@
 using System;
-using QualaZo.Controller.ViewController.Model;
 using QualaZo.View.ViewApi;
 using QualaZo.Controller.Commands;
 using QualaZo.QualaZo_II.Tools;

@@ -3,7 +3,6 @@ using System;
 namespace QualaZo.Controller.ViewController.Voip
 {
     using QualaZo.Controller.Commands;
-    using QualaZo.Controller.Model.SoftPhoneController;
     using QualaZo.Controller.ViewController.Commands;
     using QualaZo.View.ViewApi;
     using QualaZo.QualaZo_II.Tools;

@@ -1,5 +1,4 @@
 using System;
-using QualaZo.Controller.WPF.Trace;
 
 namespace QualaZo.Model.Logs.Communications
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Storage.Book;
-using QualaZo.Model.ModelApi.Storage.Book.Model;
 
 namespace QualaZo.Model.Storage.Common
 {

@@ -2,7 +2,6 @@ using System;
 using log4net;
 using Galrolia.Localization;
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.LayoutManager;
 using QualaZo.Controller.ViewController.Dialogs;
 using QualaZo.QualaZo_II.Mail;
 using QualaZo.View.GUI.GUIPhoneCTI.AppSettings;
@@ -12,7 +11,6 @@ using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.View.ViewApi;
 using QualaZo.View.ViewApi.ActionTab;
 using QualaZo.View.ViewApi.PhoneCTI;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.MultimediaControls;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using SeldaRix.Data;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using SeldaRix.Filters;
 using QualaZo.Model.ModelApi;
 using SeldaRix.Data.History;
 using QualaZo.Controller.ViewController.Common;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
-using QualaZo.Controller.ViewController.Termitology;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.ModelApi.Communication.Ctip2;

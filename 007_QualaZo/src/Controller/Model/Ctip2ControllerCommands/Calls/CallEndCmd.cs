@@ -1,10 +1,7 @@
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.Facades;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Communication.ClientCommites;
-using QualaZo.Model.StaticModel.States;
 using QualaZo.Properties;
 using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;

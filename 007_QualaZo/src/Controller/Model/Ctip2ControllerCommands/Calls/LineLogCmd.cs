@@ -1,10 +1,6 @@
-using QualaZo.Model.Communication.CommunicationModel.Ctip2Commands;
-using QualaZo.Model.Communication.Commands;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.Communication.Protocols.Ctip2.Log;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Exceptions;
-using QualaZo.Query.Model.CommunicationModel;
 using QualaZo.QualaZo_II.Tools;
 using System;
 

@@ -1,5 +1,4 @@
 using System;
-using QualaZo.Controller.Model.Commands;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.ModelApi.Communication;

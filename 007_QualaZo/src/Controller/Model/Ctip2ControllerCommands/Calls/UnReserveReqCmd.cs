@@ -3,7 +3,6 @@ using log4net;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Person;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Calls
 {

@@ -1,6 +1,5 @@
 using log4net;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.RawMsgs;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;
 using System;

@@ -1,7 +1,5 @@
 using System;
-using QualaZo.Model.ModelApi.Communication.CTI_Protocol;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.Communication.Protocols.Telephone.Ctip2;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 

@@ -1,10 +1,6 @@
 using log4net;
 using System;
-using QualaZo.Controller.Model.Ctip2ControllerCommands.BaseAcessLayer;
-using QualaZo.Controller.Model.Ctip2ControllerCommands.Helpers;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.GroupDefaults;
-using QualaZo.Model.ModelApi.Phone;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.QualaZo_II.Tools;

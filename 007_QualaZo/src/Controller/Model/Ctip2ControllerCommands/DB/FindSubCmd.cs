@@ -1,7 +1,6 @@
 using QualaZo.Model.Communication;
 using QualaZo.Model.Communication.Protocols;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Results;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;

@@ -1,14 +1,9 @@
-using QualaZo.Controller.Facades;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params.LogInnerParam;
-using QualaZo.Model.StaticModel.States;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Controller.Commands;
 using QualaZo.Model.ModelApi.Communication;
 using System;
-using QualaZo.Model.ModelApi.Sms;
-using QualaZo.Model.ModelApi.Communication.Sms;
 using SeldaRix.Data;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Logs;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Log
 {

@@ -1,4 +1,3 @@
-using QualaZo.Controller.Model.RouteStateController;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params.LogInnerParam;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;

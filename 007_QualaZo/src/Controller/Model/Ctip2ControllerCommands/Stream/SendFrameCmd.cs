@@ -1,6 +1,5 @@
 using System;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Commands;
 using QualaZo.Controller.Commands;
 
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Stream

@@ -1,5 +1,3 @@
-using QualaZo.Controller.Model.DatabaseController;
-using QualaZo.Controller.Model.RouteStateController;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.ModelApi.Communication;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using QualaZo.Controller.ViewController.Workspaces.Commands;
-using QualaZo.Controller.ViewController.Workspaces.Model.PhoneStateController.Facade;
 using QualaZo.Controller.Commands;
-using QualaZo.Model.ModelApi.ControllerApi;
 using QualaZo.Controller.ViewController;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi;

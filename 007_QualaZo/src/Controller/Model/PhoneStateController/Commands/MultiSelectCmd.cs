@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PrivaTia.WPF.Button;
-using PrivaTia.WPF.ExtendedControls;
 using QualaZo.Controller.Model.PhoneStateController.States;
 using QualaZo.Controller.ViewController;
 

@@ -1,5 +1,4 @@
 using QualaZo.Model.ModelApi.CallsState;
-using QualaZo.Model.ModelApi.Contacts;
 using System;
 using QualaZo.Controller.Model.PhoneStateController;
 

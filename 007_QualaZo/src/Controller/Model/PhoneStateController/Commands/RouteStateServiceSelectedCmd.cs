@@ -2,10 +2,8 @@ using System;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Params.SubParams;
 using QualaZo.Controller.Commands;
 using SeldaRix.Data;
-using QualaZo.Model.Controller;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
 
 namespace QualaZo.Controller.Model.PhoneStateController.Commands

@@ -4,8 +4,6 @@ using QualaZo.Controller.Commands;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.Model.ModelApi.Data;
-using QualaZo.Model.ModelApi.Store;
 using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;
 using System;

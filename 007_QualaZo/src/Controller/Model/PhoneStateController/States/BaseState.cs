@@ -10,12 +10,10 @@ using Galrolia.Localization;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 using QualaZo.Controller.Model.PhoneStateController.Extension;
-using QualaZo.Model.Data;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP;
 using QualaZo.Properties;
 using QualaZo.Controller.Model.PhoneStateController.Formatter;
 using QualaZo.Controller.ViewController;
-using QualaZo.Controller.Model.PhoneStateController.Awizo;
 
 namespace QualaZo.Controller.Model.PhoneStateController.States
 {

@@ -1,7 +1,5 @@
 using QualaZo.Model.ModelApi.CallsState;
-using QualaZo.Model.ModelApi.BookCollector.Talks;
 using QualaZo.Model.ModelApi.DisplayableData;
-using QualaZo.Model.ModelApi.MultiMedia;
 using Galrolia.Localization;
 using System;
 using System.Collections.Generic;

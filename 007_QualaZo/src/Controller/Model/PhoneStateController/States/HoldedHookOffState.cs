@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.DisplayableData;
-using QualaZo.Model.ModelApi.Contacts;
 using SeldaRix.Data;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication;
-using SeldaRix.Data.Contracts;
-using QualaZo.Model.Communication.Protocols.Ctip2.Results;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
-using QualaZo.Model.ModelApi.Calls;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using Galrolia.Localization;
 

@@ -8,38 +8,14 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
     using QualaZo.Model.Communication.Protocols.Ctip2.Params;
     using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 
-    using IPhoneStateChange = QualaZo.Controller.Model.Ctip2ControllerCommands.SubStates.IPhoneStateChange;
     using Galrolia.Localization;
-    using QualaZo.Controller.Interfaces;
     using QualaZo.Controller.Commands;
-    using QualaZo.Model.Services;
-    using QualaZo.Model.Sounds.Signals;
-    using QualaZo.Controller.ViewController.Commands.PhoneCTIControlWindowCtrlCommands;
-    using QualaZo.Model.Sounds.TTS;
-    using QualaZo.Model.Log;
-    using QualaZo.Controller.ViewController.Commands.MultiLineControllerCmds;
-    using QualaZo.Controller.Commands.DAL;
     using QualaZo.QualaZo_II.Tools;
     using System.Windows.Interop;
-    using QualaZo.Controller.GUIControllers.PhoneCTIControlWindow;
-    using QualaZo.Model.Sounds.TAPI;
-    using QualaZo.Common.LogControl;
     using QualaZo.Properties;
-    using QualaZo.Controller.Model.MultiLine;
-    using QualaZo.Controller.Model.Ctip2GUIAction;
     using System.Windows.Threading;
-    using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.BottomTab;
-    using QualaZo.Controller.Model.Communication.DeferredStatus;
-    using QualaZo.Controller.Model.CrossTableController.Updaters;
-    using QualaZo.Controller.Model.CrossTableController.Observer;
-    using QualaZo.Controller.Model.CrossTableController;
-    using QualaZo.Controller.Model.DurationTimer.Updaters;
-    using QualaZo.Controller.Model.Communication.IncomingCall;
 
-    using QualaZo.Controller.Model.Ctip2ControllerCommands.DeviceMonitoring;
 
-    using QualaZo.Controller.ViewController.Commands.PhoneCTIControlWindowCommands;
-    using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.Auxiliary;
 
 
 

@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 using QualaZo.Model.ModelApi.DisplayableData;
-using QualaZo.Model.ModelApi.Calls;
 using SeldaRix.Data;
-using SeldaRix.Data.Contracts;
-using QualaZo.Model.ModelApi.Contacts;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Controller.Model.CtipControllerCommands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Results;
 using Galrolia.Localization;
 
 namespace QualaZo.Controller.Model.PhoneStateController.States {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using QualaZo.Model.ModelApi.DisplayableData;
 using Galrolia.Localization;
-using QualaZo.Model.ModelApi.SoundNotification;
 
 namespace QualaZo.Controller.Model.PhoneStateController.States
 {

@@ -1,4 +1,3 @@
-using QualaZo.Controller.Model.DialPanelControllerCommands;
 using System;
 
 namespace QualaZo.Controller.ViewController.Commands.BrowserControllerCommands

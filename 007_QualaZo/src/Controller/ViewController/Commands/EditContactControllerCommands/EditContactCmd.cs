@@ -1,7 +1,6 @@
 using Galrolia.Localization;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model;
-using QualaZo.Controller.Util;
 using QualaZo.Controller.ViewController.Dialogs;
 using SeldaRix.Data;
 using System;

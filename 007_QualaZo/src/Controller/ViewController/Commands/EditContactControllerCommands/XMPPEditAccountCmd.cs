@@ -1,5 +1,4 @@
 using System;
-using Qualazosoftphone.ContactsController;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.ViewController.Commands;
 using QualaZo.Controller.ViewController.Commands.EditContactControllerCommands;

@@ -1,5 +1,4 @@
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.Messages;
 using SeldaRix.Data;
 using System;
 

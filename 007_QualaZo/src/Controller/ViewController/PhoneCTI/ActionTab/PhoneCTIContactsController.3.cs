@@ -4,35 +4,22 @@ using System.Linq;
 
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
-using QualaZo.Controller.Model.Ctip2ControllerCommands.Params;
 using QualaZo.Controller.Model.PhoneStateController.Commands;
-using QualaZo.Controller.ViewController.CallsListController;
 using Galrolia.Localization;
-using QualaZo.Model.Contracts;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Users;
 using QualaZo.Properties;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.ViewApi.PhoneCTI.ActionTab;
 using SeldaRix.Data;
 
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.Communication.Protocols.Ctip2.Packets;
-using QualaZo.Controller.Updater;
-using QualaZo.Log;
 using QualaZo.Controller.ViewController.Commands;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.Controller.ViewController.Dialogs;
-using QualaZo.Controller.Model.Dialogs;
-using QualaZo.Controller.ViewController.MainWindow;
-using QualaZo.Controller.Utils;
 using System.Collections.ObjectModel;
 using System.Windows;
-using QualaZo.Controller.ViewController.PhoneCTI.BookBoard;
-using QualaZo.Controller.ViewController.PhonePages;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab 
 {

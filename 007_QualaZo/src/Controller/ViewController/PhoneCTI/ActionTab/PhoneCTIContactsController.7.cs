@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Windows;
 
-using Localization;
-using Localization.Resources.GUIPhoneCTI;
 
 using QualaZo.View.ViewApi.PhoneCTI.ActionTab;
 using QualaZo.Controller.Model;
@@ -22,10 +20,8 @@ using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.Model.ModelApi.Communication.Protocols.Model.XMPP;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.Communication.Protocols.Ctip2.Calls;
-using QualaZo.Model.Communication.Ctip2.Calls.CallsState;
 using QualaZo.Model.ModelApi.CallsState;
 
 using SeldaRix;
@@ -34,14 +30,11 @@ using SeldaRix.Data;
 using QualaZo.QualaZo_II.Tools;
 
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.Utils;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
-using QualaZo_II.View;
 
 using QualaZo.Properties;
 using ContactType = QualaZo.Model.ModelApi.Communication.Ctip2.ContactType;
 using QualaZo.Controller.Model.PhoneStateController.States;
-using QualaZo.Controller.Commands.FileAPICommands;
 using QualaZo.Model.ModelApi;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab

@@ -1,7 +1,5 @@
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Configuration.FwdConfiguration;
-using QualaZo.View.ViewImpl.Settings.GeneralSettings.CTI;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2
 {

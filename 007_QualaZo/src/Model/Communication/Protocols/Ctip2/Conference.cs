@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using System.ComponentModel;
-using _QualaZo.QualaZo_II.Controller.Model.Ctip2ControllerCommands.Conf;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Conf;
 using QualaZo.QualaZo_II.Tools;
 

@@ -3,7 +3,6 @@ using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers;
-using QualaZo.Model.Communication.Protocols.Ctip2.Answers;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSAck;

@@ -1,10 +1,6 @@
 using System;
 using System.Windows;
-using QualaZo.Model.Communication.Protocols.Ctip2.Config;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.TransAction;
-using QualaZo.Model.Communication.Protocols.Ctip2.TransAction.SyncReq;
-using QualaZo.QualaZo_II.Config;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.QualaZo_II.Tools;

@@ -1,7 +1,4 @@
-using QualaZo.Model.Communication.Protocols.Ctip2.Events;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Requests;
-using QualaZo.Model.Communication.Protocols.Ctip2.Result;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.QualaZo_II.Tools;

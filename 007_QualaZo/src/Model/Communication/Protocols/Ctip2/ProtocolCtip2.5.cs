@@ -1,18 +1,11 @@
 using System;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Converters;
 using Newtonsoft.Json;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Commands;
-using QualaZo.Model.Communication.Protocols.Ctip2.Commands.Responds;
 using QualaZo.Model.Communication.Protocols.Ctip2.Log;
-using QualaZo.Model.Communication.Protocols.Ctip2.Utils;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Registration;
-using QualaZo.Model.Communication.Protocols.Ctip2.Commands.TelephonyEvents;
-using QualaZo.Model.Communication.Protocols.Ctip2.Commands.RegisterEvents;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2
 {

@@ -1,23 +1,13 @@
 using System;
-using QualaZo.Model.ProtocolApi;
-using QualaZo.Model.Communication.Protocols.Ctip2.Data;
-using QualaZo.Model.Detail;
 using SeldaRix.Data;
 using SeldaRix.Data.History;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.Detail.DetailsMenu;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.Detail.OperatorStatuses;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.Model.Detail.Settings;
-using QualaZo.Controls.View.CallSearch.Details;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Protocols.Ctip2.Receivers;
 using log4net;
-using QualaZo.Model.Detail.Details.ChatLogDetail;
-using QualaZo.Controls.View.ChatView.Details;
 namespace QualaZo.Model.Communication.Protocols.Ctip2
 {
     /// <summary>

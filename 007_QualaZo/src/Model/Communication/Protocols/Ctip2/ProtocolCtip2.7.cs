@@ -1,21 +1,13 @@
 using System;
 using System.Linq;
-using Galrolia.NPreprocessor;
 using QualaZo.QualaZo_II.Tools;
-using Binary = QualaZo.Model.Communication.Protocols.Ctip2.Parsing.Binary;
-using QualaZo.Model.ModelApi.Language;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
-using QualaZo.Model.Communication.Protocols.Ctip2.Constants;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.ModelApi.Communication.Error;
 using SeldaRix.Data.History;
-using SeldaRix.DAL;
-using QualaZo.Model.Storage.App;
-using QualaZo.Model.ModelApi.Application;
-using QualaZo.Model.ModelApi.StateManagement.Frames;
 using log4net;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2

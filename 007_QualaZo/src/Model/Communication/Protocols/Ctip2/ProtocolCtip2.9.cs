@@ -1,14 +1,12 @@
 using System;
 using log4net;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
-using QualaZo.Model.Communication.Protocols.Ctip2.Serializers;
 using QualaZo.Model.Logs.Communications;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Commands;
 using QualaZo.Model.Logs;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2

@@ -7,36 +7,14 @@ using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
-using QualaZo.Model.ModelApi.Communication.Ctip2.EV;
-using QualaZo.Model.ModelApi.Communication.Ctip2.EV.Info;
 
 using QualaZo.Model.Logs;
-using QualaZo.QualaZo_II.Tools.Enums;
-using QualaZo.Model.Communication.Error;
-using QualaZo.Model.Communication.Ctip2.EV.Info;
 
-using QualaZo.Model.Communication.Ctip2.Log;
 
-using QualaZo.QualaZo_II.Tools.Extensions;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using QualaZo.Model.Communication.Ctip2.Calls.Commands;
-using QualaZo.QualaZo_II.Tools.Extensions.File;
 using SeldaRix.Data.History;
-using SeldaRix.Data.CustomersData;
-using SeldaRix.Data.SMS;
-using SeldaRix.Data.Users;
-using QualaZo.Model.Communication.Ctip2.Commands;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Commands;
-using SeldaRix.Data.DBRawData;
-using QualaZo.Model.Communication.Protocols.Ctip2.Params.Conf;
-using SeldaRix.Enums;
 using System.Security.Cryptography;
-using QualaZo.Model.Communication.VoIP;
-using QualaZo.Model.Support;
 
-using QualaZo.Model.Helpers;
-using QualaZo.Model.Security;
-using QualaZo.QualaZo_II.Tools.Math;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2
 {

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
-using QualaZo.Model.DB.SQLite;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Parsing;
-using QualaZo.QualaZo_II.Helpers;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 
-using QualaZo.Model.ModelApi.Communication.Protocols.SMS;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSReceive;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSAck;
 

@@ -1,8 +1,5 @@
 using System;
-using QualaZo.Model.DB.SQLite;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.Model.ModelApi.Parsing;
-using QualaZo.QualaZo_II.Helpers;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;

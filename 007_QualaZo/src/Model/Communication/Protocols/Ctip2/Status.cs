@@ -1,4 +1,3 @@
-using QualaZo.Model.Communication.Protocols.Ctip2.Command;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;

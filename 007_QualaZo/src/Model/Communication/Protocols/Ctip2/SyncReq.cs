@@ -3,7 +3,6 @@ using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
-using QualaZo.Model.Communication.Protocols.Ctip2.Request;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using QualaZo.Model.ModelApi.Communication.Protocols.Telephone.CTIP;
 using QualaZo.Model.ModelApi;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication.Error;
-using QualaZo.Model.ModelApi.Communication.Protocols;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms;

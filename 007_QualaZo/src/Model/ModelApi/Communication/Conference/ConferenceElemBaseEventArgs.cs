@@ -1,5 +1,4 @@
 using QualaZo.Model.ModelApi.Communication.Conference;
-using QualaZo.Model.ModelApi.Telephone.Conference;
 using System;
 
 namespace QualaZo.Model.ModelApi.Communication.Conference

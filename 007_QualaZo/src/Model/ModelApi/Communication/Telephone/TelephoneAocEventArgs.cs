@@ -1,6 +1,4 @@
-using QualaZo.Model.ModelApi.Device;
 using QualaZo.Model.ModelApi.Communication.Conference;
-using QualaZo.Model.ModelApi.Communication.Telephone.Conference;
 
 namespace QualaZo.Model.ModelApi.Communication.Telephone
 {

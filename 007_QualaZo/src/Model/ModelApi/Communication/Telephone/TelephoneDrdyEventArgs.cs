@@ -1,5 +1,4 @@
 using System;
-using QualaZo.Model.ModelApi.Communication.Telephone.Parameters;
 
 namespace QualaZo.Model.ModelApi.Communication.Telephone
 {

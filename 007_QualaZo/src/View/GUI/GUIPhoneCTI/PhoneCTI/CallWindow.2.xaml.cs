@@ -24,7 +24,6 @@ using System.Diagnostics;
 using Brush = System.Windows.Media.Brush;
 using Color = System.Windows.Media.Color;
 using System.Reflection;
-using PrivaTia.WPF.Vocalizer;
 using QualaZo.Properties;
 using ComboBox = System.Windows.Controls.ComboBox;
 using ContextMenu = System.Windows.Controls.ContextMenu;

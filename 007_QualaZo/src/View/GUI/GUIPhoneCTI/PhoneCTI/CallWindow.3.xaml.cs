@@ -8,27 +8,18 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using QualaZo.Properties;
-using QualaZo.SIPhone.SIP.Message;
-using QualaZo.SIPhone.Stack;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
-using QualaZo.SIPhone.Messaging;
 using QualaZo.Controller.ViewController.Commands;
 using WinForms = System.Windows.Forms;
 using System.Windows.Interop;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.Controller.Utilites;
 using QualaZo.View.ViewApi;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using SeldaRix.Data;
 using SeldaRix.Data.History;
 using QualaZo.QualaZo_II.log4net;
-using QualaZo.QualaZo_II.Properties;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab.Voicemail;
-using SeldaRix.Types;
-using QualaZo.QualaZo_II.Security.AESencryption;
-using QualaZo.QualaZo_II.Security;
 using AppDatabase = SeldaRix;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI

@@ -8,24 +8,11 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using Microsoft.Win32;
-using QualaZo.Controller.Workers;
-using QualaZo.View.GLang;
-using QualaZo_II.Tools;
-using Vlc.DotNet.Forms;
-using Vlc.DotNet.Core.Medias;
-using Vlc.DotNet.Core;
-using Vlc.DotNet.Core.Interops;
-using Vlc.DotNet.Core.Interops.Signatures;
-using Vlc.DotNet.Core.Medias.Events;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Animation;
-using QualaZo_II.Tools.Callbacks;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model;
-using QualaZo.Model.Xmpp;
 using QualaZo.Controller.ViewController;
-using QualaZo.Controller.Repositories;
-using QualaZo.Model.InterPCMessages;
 using QualaZo.Model.CallsState;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
@@ -34,31 +21,20 @@ using QualaZo.View.ViewApi;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
-using QualaZo.View.GUI.GUIPhoneCTI.Focus;
 using QualaZo.QualaZo_II.log4net;
-using QualaZo.Controller.ViewController.Tasks;
-using QualaZo.Controller.ViewController.Connectors;
 using QualaZo.Controller.ViewController.Commands;
-using QualaZo.Controller.ViewController.Infrastructure.Tasks;
 
-using QualaZo.Controller.Dao;
 using SeldaRix.Data.History;
-using SeldaRix.Data.Communication;
 using SeldaRix.Data;
 
-using Communicator = SeldaRix.Data.Communicator;
 using Control = System.Windows.Controls.Control;
 using DataFormats = System.Windows.Forms.DataFormats;
 using FlowDirection = System.Windows.FlowDirection;
 using Point = System.Windows.Point;
 using RichTextBox = System.Windows.Controls.RichTextBox;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
-using QualaZo.Context.AuthenticationContext.Commands;
 using System.Windows.Media.Media3D;
-using QualaZo.Controller.Password;
-using QualaZo.View.GUI.GUIPhoneCTI.UserControls;
 using QualaZo.Controller.Commands;
-using QualaZo.Controller.ViewController.Infrastructure;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 {

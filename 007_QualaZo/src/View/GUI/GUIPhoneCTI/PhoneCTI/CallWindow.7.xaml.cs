@@ -1,38 +1,14 @@
-using Localization;
 using log4net;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Galrolia.Localization;
 using QualaZo.Controller.ViewController.Dialogs;
-using QualaZo.Controller.ViewController.Navigator;
 using QualaZo.Model;
-using QualaZo.Model.Model_Items;
-using QualaZo.PhonesManagement;
-using QualaZo.PhonesManagement.Comm_Device.AT_Description;
-using QualaZo.PhonesManagement.OutputDevice;
-using QualaZo.PhonesManagement.utils;
-using QualaZo.Scope;
-using QualaZo.Scope.CallRecordings;
-using QualaZo.Scope.ContactManagement;
-using QualaZo.Scope.CRM_Integration;
-using QualaZo.Scope.Database.Data;
-using QualaZo.Scope.InstantMessage;
-using QualaZo.Scope.ScreenPop;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.QualaZo_II.Tools.BrowserHack;
-using QualaZo.QualaZo_II.Tools.EventArgs;
-using QualaZo.QualaZo_II.Tools.Multimedia;
-using QualaZo.QualaZo_II.Tools.Multimedia.VideoDeviceController;
-using QualaZo.QualaZo_II.Tools.Multimedia.VideoDeviceController.Managed;
-using QualaZo.QualaZo_II.Tools.ReflectionUtil;
 using QualaZo.View.GUI.GUIPhoneCTI.Dialogs;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ControlTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.HistoryTab;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.InfoTab;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
-using QualaZo.View.GUI.GUIPhoneCTI.SystemTray;
-using QualaZo.View.GUI.GUIPhoneCTI.Themes;
 using QualaZo.View.ViewApi;
 using SeldaRix.Data.History;
 using System;
@@ -45,7 +21,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WebCam_Capture;
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 {
 	public partial class CallWindow : SpecialWindow, ICallControl, IWPFControl, IUIControl, INotifyPropertyChanged

@@ -15,23 +15,14 @@ using System.Windows.Interop;
 using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.GUI.GUIPhoneCTI.Galrolia;
 using System.Windows.Controls.Primitives;
 using System.Collections.Specialized;
 using SeldaRix.Data.History;
-using SeldaRix.Communicators;
 using System.Windows.Media.Animation;
-using WebCam_Capture;
-using QualaZo.View.GUI.GUIPhoneCTI.Special.WindowDrawers;
 using System.Diagnostics;
 using System.Windows.Resources;
-using QualaZo.Printing;
 using mshtml;
 using Newtonsoft.Json.Linq;
-using SeldaRix.Data.Xml;
-using PrivaTia.WPF.GalroliaRadioRingingGlyph;
-using SeldaRix.Settings;
-using QualaZo.View.GUI.GUIPhoneCTI.Search;
 using QualaZo.View.ViewApi;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI

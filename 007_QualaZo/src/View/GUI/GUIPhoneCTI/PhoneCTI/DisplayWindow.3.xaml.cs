@@ -1,10 +1,7 @@
 using log4net;
-using NHunspell;
-using QualaZo.QualaZo_II.Basic;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
-using QualaZo.View.Lize;
 using QualaZo.View.ViewApi;
 using QualaZo.View.ViewApi.PhoneCTI;
 using SeldaRix.Data;

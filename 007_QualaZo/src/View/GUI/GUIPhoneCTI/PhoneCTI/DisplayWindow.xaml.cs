@@ -7,7 +7,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 
 using QualaZo.Controller.ViewController.PhoneCTI;
-using QualaZo.Model.Model.Communication;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.ModelApi.Communication.Ctip2;

@@ -1,6 +1,5 @@
 using Galrolia.Localization;
 using QualaZo.Controller.Model.PhoneStateController.States;
-using QualaZo.Log.Logger;
 using QualaZo.Main;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
@@ -10,9 +9,7 @@ using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.View.ViewApi;
 using QualaZo.View.ViewApi.PhoneCTI.ActionTab;
-using QualaZo.ViewModel.win;
 using SeldaRix.Data;
-using SeldaRix.Database;
 using System;
 using System.ComponentModel;
 using System.Windows;

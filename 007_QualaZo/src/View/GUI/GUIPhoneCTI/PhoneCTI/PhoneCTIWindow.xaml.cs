@@ -10,7 +10,6 @@ using ManagedWinapi;
 using QualaZo.Controller.Model;
 using QualaZo.Main;
 using QualaZo.Model.Communication.Protocols.Ctip2;
-using QualaZo.Model.Hardware.WebCamCapture;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
 using SeldaRix.Data;

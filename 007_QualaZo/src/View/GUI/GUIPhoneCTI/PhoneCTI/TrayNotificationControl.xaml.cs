@@ -1,19 +1,12 @@
 #region Using directive
 
 using ExtendedWindowsControls;
-using NHunspell;
 using Galrolia.Localization;
-using QualaZo.AppDatabase.Data.History;
-using QualaZo.AppDatabase.Data.History.Lines;
-using QualaZo.Controller.DBController;
 using QualaZo.Controller.Model;
-using QualaZo.Controller.View;
 using QualaZo.Controller.ViewController.PhoneCTI;
-using QualaZo.Controller.ViewController.PhoneCTI.SMSWindow;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Properties;
-using QualaZo.QualaZo_II.CTIDataBase.Controller.Exceptions;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using SeldaRix.Data.History;
@@ -33,13 +26,9 @@ using System.Windows.Media.Animation;
 using QualaZo.Main;
 using SeldaRix.Data;
 using QualaZo.View.ViewApi.PhoneCTI;
-using QualaZo.Model.ModelApi.PhoneCTI.SMS;
-using QualaZo.View.ViewApi.PhoneCTI.SMS;
 using QualaZo.View.ViewApi;
 using System.Windows.Markup;
 using System.ComponentModel;
-using QualaZo.AppDatabase.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Comment;
 using System.Windows.Threading;
 
 

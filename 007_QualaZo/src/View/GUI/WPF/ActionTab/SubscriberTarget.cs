@@ -1,5 +1,3 @@
-using QualaZo.Model.ModelApi.ModelHandlers;
-using QualaZo.Model.ModelApi.Communication.Slupdia;
 
 namespace QualaZo.View.GUI.WPF.ActionTab
 {

@@ -1,4 +1,3 @@
-using System.WorkItem.Log;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Log
 {

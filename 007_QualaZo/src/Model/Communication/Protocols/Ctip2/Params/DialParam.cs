@@ -1,6 +1,5 @@
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params
 {
-    using QualaZo.Model.Communication.Protocols.Ctip2.Serailization;
     using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
     using System;
     using System.Xml.Serialization;

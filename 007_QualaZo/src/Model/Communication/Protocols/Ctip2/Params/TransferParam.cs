@@ -1,6 +1,4 @@
 using System.Xml.Serialization;
-using Calbevio.CommunicationInterface;
-using Calbevio.CommunicationInterface.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params.CallInnerParams;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params

@@ -1,7 +1,6 @@
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params {
 
     #region Using Directives
-    using ModelApi.Communication.Ctip2.Requests;
     using System;
     using System.Xml.Serialization;
     #endregion //Using Directives

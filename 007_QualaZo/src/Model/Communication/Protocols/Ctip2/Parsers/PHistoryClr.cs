@@ -1,6 +1,5 @@
 using System.Xml;
 using System.Windows;
-using QualaZo.Model.Communication.Protocols.Ctip2.Params.SMSAckInner;
 using QualaZo.QualaZo_II.Tools;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers

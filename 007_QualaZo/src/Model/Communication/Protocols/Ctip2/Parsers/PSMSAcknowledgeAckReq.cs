@@ -1,6 +1,5 @@
 using System.Xml;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using TalviZa.Tools;
 using QualaZo.QualaZo_II.Tools;
 
 

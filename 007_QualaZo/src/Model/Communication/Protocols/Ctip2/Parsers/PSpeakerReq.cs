@@ -2,7 +2,6 @@ using QualaZo.QualaZo_II.Tools;
 using System.Xml;
 
 using QualaZo.Model.ModelApi.Communication.Ctip2;
-using QualaZo.Model.ModelApi.Communication.Ctip2.Com;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers
 {

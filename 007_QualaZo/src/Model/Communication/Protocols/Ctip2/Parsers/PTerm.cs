@@ -1,5 +1,4 @@
 using System.Xml;
-using TalviZa.Tools;
 using QualaZo.QualaZo_II.Tools;
 
 

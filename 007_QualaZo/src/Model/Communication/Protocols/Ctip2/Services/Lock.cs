@@ -1,12 +1,7 @@
 using System.Text;
 using System.Linq;
-using QualaZo.Model.Callings.Diz;
 using QualaZo.QualaZo_II.Tools;
 using System.Threading;
-using QualaZo.Model.Communication.Protocols.Ctip2.Events;
-using QualaZo.Model.Communication.Protocols.Ctip2.Requests;
-using QualaZo.Model.Callings.Enums;
-using QualaZo.Model.Telephony;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Services
 {

@@ -5,7 +5,6 @@ using QualaZo.Model.ModelApi.Communication.Telephone;
 using QualaZo.Model.Logs;
 using QualaZo.Model.Logs.Communications;
 using QualaZo.Model.ModelApi.Communication.Conference;
-using QualaZo.Model.ModelApi.Communication.Telephone.CTIP.Exceptions;
 using QualaZo.Model.Communication.Protocols.Factories;
 
 using QualaZo.QualaZo_II.Tools;

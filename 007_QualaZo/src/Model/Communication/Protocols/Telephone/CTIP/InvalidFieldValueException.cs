@@ -1,6 +1,4 @@
 using System;
-using QualaZo.Model.ModelApi.Communication.Telephone.Parameters;
-using QualaZo.Model.ModelApi.Communication.Telephone.States;
 using QualaZo.Model.ModelApi.Communication.Telephone;
 
 namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP

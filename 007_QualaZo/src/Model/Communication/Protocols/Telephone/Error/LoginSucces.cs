@@ -1,6 +1,5 @@
 using System;
 using QualaZo.Model.ModelApi.Communication.Error;
-using QualaZo.Model.ModelApi.Communication.Succes;
 
 namespace QualaZo.Model.Communication.Protocols.Telephone.Error
 {

@@ -10,19 +10,12 @@ using System.Windows.Input;
 using log4net;
 using QualaZo.Properties;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.QualaZo_II.Tools.Export.PhoneControl;
 using QualaZo.QualaZo_II.Tools.UI.Global;
-using QualaZo.QualaZo_II.Tools.UI.ListViewing;
 using QualaZo.View.ViewApi.PhoneCTI.ActionTab;
 using SeldaRix.Data;
-using PrivaTia.WPF.ConfirmDialog;
-using PrivaTia.WPF.Dialog.Custom;
-using PrivaTia.WPF.ListSelector;
 using PrivaTia.WPF.Tools;
-using TreeViewWPF;
 using QualaZo.Model.ModelApi;
 using QualaZo.Controller.ViewController.Common;
-using Localization;
 
 #endregion
 

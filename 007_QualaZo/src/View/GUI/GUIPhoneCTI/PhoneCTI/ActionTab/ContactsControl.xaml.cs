@@ -1,11 +1,6 @@
-using Galrolia.Interfaces.Forms;
 using Galrolia.Localization;
-using Galrolia.Utility;
-using PrivaTia.WPF.Controls;
-using QualaZo.QualaZo_II.Controls.Dialer;
 using QualaZo.QualaZo_II.Tools.Validators;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.QualaZo_II.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.ViewApi.ActionTab;
-using QualaZo.View.ViewController.Common;
 using SeldaRix.Data;
 using QualaZo.QualaZo_II.Tools.Validators;
 using QualaZo.Controller.ViewController.Common;

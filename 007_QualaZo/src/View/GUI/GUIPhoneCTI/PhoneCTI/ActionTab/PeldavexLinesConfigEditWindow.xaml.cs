@@ -1,9 +1,7 @@
 using QualaZo.Model.CallsState;
-using QualaZo.Model.TabSpecialSettings;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
 using QualaZo.View.ViewApi;
-using QualaZo.ViewModel.DefinitionStructure;
 using SeldaRix.Data;
 using System;
 using System.Collections.ObjectModel;

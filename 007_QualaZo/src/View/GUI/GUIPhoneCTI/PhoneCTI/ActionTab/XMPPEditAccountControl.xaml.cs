@@ -1,11 +1,9 @@
 using bedrock.net;
 using Galrolia.Localization;
-using Galrolia.QualaZo_II.Tools;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;
 using QualaZo.View.ViewApi;
 using SeldaRix.Data;
-using SeldaRix.Phonebook;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

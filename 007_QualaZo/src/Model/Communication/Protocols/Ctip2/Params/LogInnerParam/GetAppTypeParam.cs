@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
-using QualaZo.Model.Files;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params.LogInnerParam
 {

@@ -1,6 +1,4 @@
-using Calbevio.CommunicationInterface.Params;
 using System.Xml.Serialization;
-using Calbevio.CommunicationInterface;
 using QualaZo.Model.Communication.Protocols.Ctip2.Services;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams

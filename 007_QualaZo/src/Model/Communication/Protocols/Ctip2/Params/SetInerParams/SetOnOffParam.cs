@@ -1,8 +1,6 @@
 using System.Xml.Serialization;
-using QualaZo.Model.Communication.Protocols.Ctip2.Request;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;
-using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.GetFavourites;
 using QualaZo.QualaZo_II.Tools;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams

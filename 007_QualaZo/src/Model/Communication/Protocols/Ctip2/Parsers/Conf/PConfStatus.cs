@@ -1,7 +1,6 @@
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Conf {
 
     #region Using Directives
-    using ModelApi.Communication.Ctip2.Parsers;
     using QualaZo_II.Tools;
     using System;
     using System.Xml;

@@ -2,7 +2,6 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Log {
     #region Using Directives
     using ModelApi.Communication.Ctip2;
     using ModelApi.Communication.Ctip2.Log;
-    using ModelApi.Communication.Ctip2.Parsers;
     using QualaZo_II.Tools;
     using System;
     using System.Xml;

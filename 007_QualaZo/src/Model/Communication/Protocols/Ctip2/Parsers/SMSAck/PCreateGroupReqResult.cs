@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using QualaZo.Model.Communication.Protocols.Ctip2.Params.SMSAckInner;
 using QualaZo.QualaZo_II.Tools;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using QualaZo.Model.ModelApi.Communication.Error;
-using QualaZo.Model.ModelApi.Communication.Parser;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 

@@ -2,7 +2,6 @@ using System.Xml;
 using log4net;
 using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;
-using QualaZo.QualaZo_II.Windows;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Status
 {

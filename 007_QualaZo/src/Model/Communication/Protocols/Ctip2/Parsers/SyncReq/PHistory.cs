@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
-using TalviZa.Tools;
 
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SyncReq

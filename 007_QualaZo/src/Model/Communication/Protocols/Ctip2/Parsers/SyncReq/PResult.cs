@@ -1,9 +1,6 @@
 using System;
 using System.Xml;
-using QualaZo.Model.Communication.Protocols.Ctip2.Events;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.Model.Callings.Diz;
-using QualaZo.Model.Callings.Enums;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SyncReq
 {

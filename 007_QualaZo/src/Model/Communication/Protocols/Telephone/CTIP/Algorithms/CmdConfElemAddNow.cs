@@ -3,7 +3,6 @@ using System.Diagnostics;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Conference;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
-using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Handlers;
 using QualaZo.QualaZo_II.Tools;
 
 namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
-using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Handlers;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.QualaZo_II.Logs;
 
 namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms
 {

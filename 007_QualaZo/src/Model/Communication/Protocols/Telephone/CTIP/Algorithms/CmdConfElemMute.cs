@@ -1,8 +1,4 @@
 using System;
-using AsteriskTAPIDriver.Messages;
-using AsteriskTAPIDriver.Results;
-using AsteriskTAPIDriver.TAPIUtils;
-using AsteriskTAPIDriver.Timers;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;

@@ -6,10 +6,6 @@ using System.Reflection;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.Communication.Protocols.Telephone.Error;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
-using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Notifications;
-using QualaZo.Model.ModelApi.Calls;
-using QualaZo.Model.ModelApi.Login;
-using QualaZo.Model.ModelApi.Preferences;
 using QualaZo.QualaZo_II.Tools;
 
 namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms

@@ -1,8 +1,6 @@
 using System;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP;
-using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Handlers;
 using QualaZo.Model.ModelApi.Communication;
-using QualaZo.QualaZo_II.Logs;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 
