@@ -1,4 +1,4 @@
-namespace QualaZo {
+namespace QualaZo.Properties {
     using System;
     using System.Collections;
     using System.Collections.Specialized;
