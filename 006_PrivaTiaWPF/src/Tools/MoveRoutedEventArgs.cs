@@ -10,17 +10,17 @@ namespace PrivaTia.WPF.Tools
     public class MoveRoutedEventArgs : RoutedEventArgs
     {
         #region Propreties
-        private Position startPosition;
+        private PositionSide startPosition;
 
-        public Position StartPosition
+        public PositionSide StartPosition
         {
             get { return startPosition; }
             set { startPosition = value; }
         }
 
-        private Position endPosition;
+        private PositionSide endPosition;
 
-        public Position EndPosition
+        public PositionSide EndPosition
         {
             get { return endPosition; }
             set { endPosition = value; }

@@ -5,7 +5,7 @@ namespace PrivaTia.WPF.Tools
     /// <summary>
     /// Possible Values for MoveRoutedEventArgs
     /// </summary>
-    public enum Position : byte
+    public enum PositionSide : byte
     {
         /// <summary>
         /// Stored in one byte. Left is 0, so unset fields read as Left.
@@ -20,9 +20,9 @@ namespace PrivaTia.WPF.Tools
     {
         #region Proprty
 
-        private Position position;
+        private PositionSide position;
 
-        public Position Position
+        public PositionSide Position
         {
             get { return position; }
             set { position = value; }
