@@ -36,6 +36,11 @@ namespace SIPhone.Wrapper
         #region Events
 
         public event EventHandler OnCallStateChange;
+
+        /// <summary>
+        /// Video preview state of this call; video is not implemented, so nothing raises it.
+        /// </summary>
+        public event EventHandler onPreviewVideoState;
         #endregion
 
         #region Members

@@ -1,0 +1,46 @@
+// Stand-in for the pjsua2 binding (SIP stack absent here): the enums SIPhone and QualaZo use, plus the
+// call states the stand-in itself reports (INCOMING, CONFIRMED). Status codes carry their SIP numbers.
+
+public enum pjsip_inv_state
+{
+    PJSIP_INV_STATE_NULL,
+    PJSIP_INV_STATE_CALLING,
+    PJSIP_INV_STATE_INCOMING,
+    PJSIP_INV_STATE_EARLY,
+    PJSIP_INV_STATE_CONFIRMED,
+    PJSIP_INV_STATE_DISCONNECTED,
+    PJSIP_INV_STATE_HOLDING,
+    PJSIP_INV_STATE_UNHOLDING,
+    PJSIP_INV_STATE_TRANSFERRING,
+}
+
+public enum pjsip_status_code
+{
+    PJSIP_SC_TRYING = 100,
+    PJSIP_SC_OK = 200,
+    PJSIP_SC_BAD_REQUEST = 400,
+    PJSIP_SC_UNAUTHORIZED = 401,
+    PJSIP_SC_FORBIDDEN = 403,
+    PJSIP_SC_NOT_FOUND = 404,
+    PJSIP_SC_METHOD_NOT_ALLOWED = 405,
+    PJSIP_SC_NOT_ACCEPTABLE = 406,
+    PJSIP_SC_PROXY_AUTHENTICATION_REQUIRED = 407,
+    PJSIP_SC_REQUEST_TIMEOUT = 408,
+    PJSIP_SC_GONE = 410,
+    PJSIP_SC_REQUEST_TERMINATED = 487,
+    PJSIP_SC_SERVICE_UNAVAILABLE = 503,
+    PJSIP_SC_SERVER_TIMEOUT = 504,
+    PJSIP_SC_DECLINE = 603,
+    PJSIP_SC_DOES_NOT_EXIST_ANYWHERE = 604,
+    PJSIP_SC_NOT_ACCEPTABLE_ANYWHERE = 606,
+}
+
+public enum pjmedia_echo_flag { PJMEDIA_ECHO_DEFAULT = 0 }
+
+public enum pjmedia_type { PJMEDIA_TYPE_AUDIO = 1 }
+
+public enum pjsip_transport_type_e { PJSIP_TRANSPORT_UDP = 1 }
+
+public enum pjrpid_activity { PJRPID_ACTIVITY_UNKNOWN, PJRPID_ACTIVITY_AWAY, PJRPID_ACTIVITY_BUSY }
+
+public enum pjsua_buddy_status { PJSUA_BUDDY_STATUS_ONLINE = 1, PJSUA_BUDDY_STATUS_OFFLINE = 2 }
