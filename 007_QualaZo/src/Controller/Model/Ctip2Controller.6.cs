@@ -9,7 +9,6 @@ using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
 using Process = System.Diagnostics.Process;
 using ProcessStartInfo = System.Diagnostics.ProcessStartInfo;
-using ManagedWinapi.Windows;
 
 namespace QualaZo.Controller.Model
 {

@@ -13,7 +13,6 @@ using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using System.Net.NetworkInformation;
-using ExtendedWindowsControls.StatusGrid.Content;
 
 
 namespace QualaZo.Controller.Model

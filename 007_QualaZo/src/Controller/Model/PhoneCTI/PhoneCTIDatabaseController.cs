@@ -1,4 +1,3 @@
-using ManagedWinapi.Accessibility;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

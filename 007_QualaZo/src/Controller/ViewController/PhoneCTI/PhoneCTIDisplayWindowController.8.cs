@@ -1,8 +1,4 @@
 using log4net;
-using LumiSoft.Net.AppServer;
-using LumiSoft.Net.FTP;
-using LumiSoft.Net.FTP.Client;
-using LumiSoft.Net.IO;
 using ManagedWinapi;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.ViewController;
