@@ -65,7 +65,7 @@ namespace NSound.Wav
         /// <summary>
         /// Rozmiar pliku wav
         /// </summary>
-        private static long mFileSizeBytes;
+        private long mFileSizeBytes;
 
         /// <summary>
         /// Destruktor
