@@ -1,7 +1,7 @@
 namespace QualaZo.Model.ModelApi.Communication
 {
     /// <summary>
-    /// Values run 0 to 30 with no gaps; zero is the unknown default, so a code that was never set
+    /// Values run 0 to 31 with no gaps; zero is the unknown default, so a code that was never set
     /// reads as unknown, not as success.
     /// </summary>
     public enum NACode
@@ -36,6 +36,7 @@ namespace QualaZo.Model.ModelApi.Communication
         NoResources = 27,
         ExceededLicense = 28,
         ObjectBusy = 29,
-        InvalidParam = 30
+        InvalidParam = 30,
+        IN_PROGRESS = 31
     }
 }

@@ -31,6 +31,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         protected Blocker blocker = null;
 
         /// <summary>
+        /// Tag podany w konstruktorze (nazwa obiektu, rodzic odpowiedzi).
+        /// </summary>
+        protected string objectName;
+
+        /// <summary>
         /// Tag otwierający wiadomość.
         /// </summary>
         private string streamTagOpen;
@@ -57,6 +62,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                 parsingManager = pManager;
                 this.frameWriter = frameWriter;
                 this.blocker = blocker;
+                objectName = tag;
 
                 // With a null or empty tag the payload is sent unwrapped, because both wrapper
                 // strings become empty. A tag of "SMS" gives "<SMS>" and "</SMS>".

@@ -45,7 +45,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             Protocols.Ctip2.Parsers.PGroupAddMemberReq pGroupAddMemberReq = new Protocols.Ctip2.Parsers.PGroupAddMemberReq();
             parsingManager.AddParser(pGroupAddMemberReq);
 
-            Parsers.Common.PAnswer pAnswer = new Protocols.Ctip2.Parsers.Common.PAnswer(parent);
+            Parsers.Common.PAnswer pAnswer = new Protocols.Ctip2.Parsers.Common.PAnswer(objectName);
             pAnswer.ParsingResult += new EventHandler<DataEventArgs<object>>(groupAddMemberReqAnswer_ParsingResult);
             parsingManager.AddParser(pAnswer);
         }
@@ -65,9 +65,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             if (OnError != null)
             {
-                // The listener's Guid is formatted with "N", 32 hex digits without hyphens, to tag
-                // which object produced the error.
-                OnError(this, new DataEventArgs<IError>(new Error.Error("Object " + oListener.Guid.ToString("N") + " OnGroupAddMemberReq: " + e.ToString())));
+                OnError(this, new DataEventArgs<IError>(new Error.Error("Object GroupAddMemberREQ: " + e.ToString())));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;
+using QualaZo.QualaZo_II.log4net;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;
@@ -33,7 +34,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         #endregion error
 
         #region Constructors
-        public GroupDelMemberReq(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker) : base(pManager, frameWriter, blocker, BaseParsers.Calls.ToString()) { }
+        public GroupDelMemberReq(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker) : base(pManager, frameWriter, blocker, "Calls") { }
         #endregion Constructors
 
         #region Events
@@ -65,7 +66,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
             // The answer parser is built with the same Calls key passed to the base constructor,
             // which ties replies of that kind to this request object.
-            var answerParser = new PAnswer(BaseParsers.Calls.ToString());
+            var answerParser = new PAnswer("Calls");
             answerParser.ParsingResult +=
                 new EventHandler<DataEventArgs<object>>(
                     groupDelMemberReqAnswer_ParsingResult);
@@ -91,7 +92,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             // The error text is logged and the logged message is wrapped in a new Error, so
             // subscribers receive the logged text rather than the original IError object.
             if (_E != null)
-                _E(this, new DataEventArgs<IError>(new Error.Error(Logger.Instance.LogMessage("Object OnGroupDelMemberReq: " + e.ToString()))));
+            {
+                string message = "Object OnGroupDelMemberReq: " + e.ToString();
+                CLogger.WriteLog(ELogLevel.ERROR, message);
+                _E(this, new DataEventArgs<IError>(new Error.Error(message)));
+            }
         }
 
 

@@ -65,6 +65,6 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 		/// Raised for replies to the service requests above, not synchronously from them.
 		/// </summary>
 		public event EventHandler<DataEventArgs<ICmdResult>> OnServicesResult;
-		public event EventHandler<DataEventArgs<IService>> OnServicesState;
+		public event EventHandler<DataEventArgs<ModelApi.Communication.Ctip2.IService>> OnServicesState;
 	}
 }

@@ -61,26 +61,26 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void log_OnLogAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (OnLogAnswer != null)
-                OnLogAnswer(this, e);
+            if (OnLogResult != null)
+                OnLogResult(this, e);
         }
 
         void log_OnResTermType(object sender, DataEventArgs<IResTermType> e)
         {
-            if (OnResTermType != null)
-                OnResTermType(this, e);
+            if (OnLogTermType != null)
+                OnLogTermType(this, e);
         }
 
         void log_OnResAppType(object sender, DataEventArgs<IResAppType> e)
         {
-            if (OnResAppType != null)
-                OnResAppType(this, e);
+            if (OnLogAllowedAppType != null)
+                OnLogAllowedAppType(this, e);
         }
 
         void log_OnResVoIPConf(object sender, DataEventArgs<IResVoIPConf> e)
         {
-            if (OnResVoIPConf != null)
-                OnResVoIPConf(this, e);
+            if (OnLogVoIPConf != null)
+                OnLogVoIPConf(this, e);
         }
 
         private void InitCalls()
@@ -99,23 +99,23 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             // Forwarded with the inner component as sender and a new args wrapper, unlike the
             // handlers that pass this.
-            if (OnRecordEvent != null)
-                OnRecordEvent(sender, new DataEventArgs<RecordEVResult>(e.Data));
+            if (anu != null)
+                anu(sender, new DataEventArgs<RecordEVResult>(e.Data));
         }
 
         void call_OnGetLineListReqAns(object sender, DataEventArgs<ILineList> e)
         {
-            if (OnGetLineListReqAns != null)
+            if (anv != null)
             {
-                OnGetLineListReqAns(sender, new DataEventArgs<ILineList>(e.Data));
+                anv(sender, new DataEventArgs<ILineList>(e.Data));
             }
         }
 
         void call_OnRegisterInfoAnswer(object sender, DataEventArgs<IRegisterInfo> e)
         {
-            if (OnRegisterInfoAnswer != null)
+            if (ant != null)
             {
-                OnRegisterInfoAnswer(sender, new DataEventArgs<IRegisterInfo>(e.Data));
+                ant(sender, new DataEventArgs<IRegisterInfo>(e.Data));
             }
         }
 
@@ -125,16 +125,16 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void call_OnHookOff(object sender, DataEventArgs<EHookOff?> e)
         {
-            if (OnHookOff != null)
+            if (ans != null)
             {
-                OnHookOff(sender, new DataEventArgs<EHookOff?>(e.Data));
+                ans(sender, new DataEventArgs<EHookOff?>(e.Data));
             }
         }
 
         void call_OnRouteData(object sender, DataEventArgs<IRoute> e)
         {
-            if (OnRouteData != null)
-                OnRouteData(this, e);
+            if (anr != null)
+                anr(this, e);
 
         }
 
@@ -145,8 +145,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void call_OnCallAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (OnCallAnswer != null)
-                OnCallAnswer(this, e);
+            if (anw != null)
+                anw(this, e);
         }
 
         void InitDB()
@@ -160,8 +160,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void dataBase_OnDBAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (OnDBAnswer != null)
-                OnDBAnswer(sender, e);
+            if (OnDBResult != null)
+                OnDBResult(sender, e);
         }
 
         void dataBase_OnError(object sender, DataEventArgs<IError> e)
@@ -191,11 +191,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             if (e.Data.Row!=null && e.Data.Row.First().RowType == ETypeOfRow.Row && e.Data.Row.First().SyncType == ETypeOfSync.Book)
             {
                 FullSync = true;
-                // Exceptions from OnFullSyncChanged subscribers are swallowed so the batch is
+                // Exceptions from OnFullSynchronizing subscribers are swallowed so the batch is
                 // still processed and forwarded below.
                 try
                 {
-                    if (OnFullSyncChanged != null) OnFullSyncChanged(this, new DataEventArgs<bool>(true));
+                    if (aly != null) aly(this, new DataEventArgs<bool>(true));
                 }
                 catch
                 {
@@ -229,10 +229,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                 // batches follow.
                 if (e.Data.Row != null && e.Data.Row.Last().RowType == ETypeOfRow.RowEnd)
                 {
-                    if (OnSyncReading != null) OnSyncReading(this, new DataEventArgs<bool>(false));
+                    if (alx != null) alx(this, new DataEventArgs<bool>(false));
                     if (FullSync)
                     {
-                        if (OnFullSyncChanged != null) OnFullSyncChanged(this, new DataEventArgs<bool>(false));
+                        if (aly != null) aly(this, new DataEventArgs<bool>(false));
                     }
                     // Cleared before the deferred changes are replayed below, so the replay is
                     // handled as outside a sync.
@@ -247,6 +247,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                     }
                     //if busy state change occurred while syns is on then change req ilex. if it was change book then by rule from specification we need to send HistoryCall book reload
                     if (OnSyncChanged != null) OnSyncChanged(this, EventArgs.Empty);
+                    // The book is loaded: SMS and lamp registration may start now.
+                    if (alt != null) alt(this, EventArgs.Empty);
+                    if (alu != null) alu(this, EventArgs.Empty);
+                    if (alv != null) alv(this, EventArgs.Empty);
 
                     GC.Collect();
                     // Changes flagged while the book sync was being served are replayed once it
@@ -267,7 +271,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                     // Every non-final book batch reasserts the reading state and clears
                     // ChangeOccured. Only changes flagged after the last non-final batch are
                     // replayed at RowEnd.
-                    if (OnSyncReading != null) OnSyncReading(this, new DataEventArgs<bool>(true));
+                    if (alx != null) alx(this, new DataEventArgs<bool>(true));
                     ServingSyncReq = true;
                     ChangeOccured = false;
                 }
@@ -275,11 +279,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             }
             // Records are forwarded only after the sync state above has been updated, so listeners
             // see the current flags.
-            if (OnSyncReqRecords != null)
+            if (als != null)
             {
-                OnSyncReqRecords(this, e);
+                als(this, e);
             }
-            if (OnRecord != null) OnRecord(this, e);
+            if (alw != null) alw(this, e);
         }
 
         void syncReq_OnError(object sender, DataEventArgs<IError> e)
@@ -289,8 +293,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void syncReq_OnSyncReqAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (OnSyncReqAnswer != null)
-                OnSyncReqAnswer(sender, e);
+            if (OnSyncReqResult != null)
+                OnSyncReqResult(sender, e);
         }
 
         /// <summary>
@@ -322,8 +326,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void historyclr_OnHistoryClrAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (OnHistoryClrAnswer != null)
-                OnHistoryClrAnswer(sender, e);
+            if (OnHistoryClrResult != null)
+                OnHistoryClrResult(sender, e);
         }
 
         void InitAutoChangeReq()

@@ -28,14 +28,14 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void autochangeReq_OnRecord(object sender, DataEventArgs<object> e)
         {
-            if (RecordEvent != null && !ServingSyncReq)
-                RecordEvent(this, (DataEventArgs<object>)e);
+            if (OnMarkerRecord != null && !ServingSyncReq)
+                OnMarkerRecord(this, (DataEventArgs<object>)e);
             else
                 ChangeOccured = true;
             // This is a second, separate event for the same record. It follows the same sync rule
-            // as RecordEvent above.
-            if(OnAutoChangeReqRecord!=null && !ServingSyncReq)
-                OnAutoChangeReqRecord(this, (DataEventArgs<object>)e);
+            // as OnMarkerRecord above.
+            if(OnMarkerRecordBook!=null && !ServingSyncReq)
+                OnMarkerRecordBook(this, (DataEventArgs<object>)e);
             else
                 ChangeOccured = true;
             
@@ -56,8 +56,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void autochangeReq_OnAutoChangeReqAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (AutoChangeReqResult != null)
-                AutoChangeReqResult(sender, e);
+            if (alz != null)
+                alz(sender, e);
         }
 
         /// <summary>
@@ -75,12 +75,12 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         /// <summary>
         /// Salt values are raised with this protocol as the sender. The salt answer itself goes out
-        /// on GetSaltResult.
+        /// on OnGetSaltREQResult.
         /// </summary>
         void getSaltReq_OnSalt(object sender, DataEventArgs<object> e)
         {
-            if (OnGetSalt != null)
-                OnGetSalt(this, e);
+            if (OnSaltFeedback != null)
+                OnSaltFeedback(this, e);
         }
 
         void getSaltReq_OnError(object sender, DataEventArgs<IError> e)
@@ -93,8 +93,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void getSaltReq_OnGetSaltREQAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GetSaltResult != null)
-                GetSaltResult(sender, e);
+            if (OnGetSaltREQResult != null)
+                OnGetSaltREQResult(sender, e);
         }
         void InitGetWebToken()
         {
@@ -112,17 +112,17 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         /// <summary>
         /// Token values are raised with this protocol as the sender. The command result goes
-        /// separately to GetWebTokenResult.
+        /// separately to OnGetWebTokenResult.
         /// </summary>
         void getWebToken_OnToken(object sender, DataEventArgs<object> e)
         {
-            if (OnWebToken != null)
-                OnWebToken(this, e);
+            if (OnTokenFeedback != null)
+                OnTokenFeedback(this, e);
         }
         void getWebToken_OnGetWebTokenAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GetWebTokenResult != null)
-                GetWebTokenResult(sender, e);
+            if (OnGetWebTokenResult != null)
+                OnGetWebTokenResult(sender, e);
         }
 
         void InitChangePass()
@@ -139,8 +139,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void changePass_OnChangePassAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (ChangePassReqResult != null)
-                ChangePassReqResult(sender, e);
+            if (OnChangePassResult != null)
+                OnChangePassResult(sender, e);
         }
 
         void InitSetVoIPMode()
@@ -157,8 +157,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void setVoIPMode_OnSetVoIPModeAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SetVOIPModeReqResult != null)
-                SetVOIPModeReqResult(sender, e);
+            if (OnPerformSetVOIPModeReqResult != null)
+                OnPerformSetVOIPModeReqResult(sender, e);
         }
  	
         void InitChangeLang()
@@ -175,8 +175,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void changeLang_OnChangeLangAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (ChangeLangReqResult != null)
-                ChangeLangReqResult(sender, e);
+            if (OnChangeLangResult != null)
+                OnChangeLangResult(sender, e);
         }
 
         void InitReceiveAck()
@@ -193,8 +193,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void receiveAck_OnSMSReceiveAckReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SMSReceiveReqResult != null)
-                SMSReceiveReqResult(sender, e);
+            if (OnSMSReceiveAckReqResult != null)
+                OnSMSReceiveAckReqResult(sender, e);
         }
         
         void InitAcknowledgeAck()
@@ -211,8 +211,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void ackAck_OnSMSAcknowledgeAckReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SMSAcknSendReqResult != null)
-                SMSAcknSendReqResult(sender, e);
+            if (OnSMSAcknowledgeAckReqResult != null)
+                OnSMSAcknowledgeAckReqResult(sender, e);
         }
 
         void InitSpeakerReq()
@@ -229,8 +229,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void speakerReq_OnSpeakerReqResult(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SpeakerReqResult != null)
-                SpeakerReqResult(sender, e);
+            if (OnSpeakerReqResult != null)
+                OnSpeakerReqResult(sender, e);
         }
 
         void InitRegisterReq()
@@ -249,8 +249,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void registerReq_OnSMSRegisterInfoAns(object sender, DataEventArgs<object> e)
         {
-            if (SMSRegisterInfoRes != null)
-                SMSRegisterInfoRes(this, new DataEventArgs<object>(e.Data));
+            if (OnSMSRegisterInfoAns != null)
+                OnSMSRegisterInfoAns(this, new DataEventArgs<object>(e.Data));
         }
         void registerReq_OnError(object sender, DataEventArgs<IError> e)
         {
@@ -259,30 +259,30 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void registerReq_OnSMSRegisterReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SMSRegisterReqResult != null)
-                SMSRegisterReqResult(sender, e);
+            if (OnSMSRegisterReqResult != null)
+                OnSMSRegisterReqResult(sender, e);
         }
         
         void InitGroupCreateREQCmd()
         {
             createGroupReq = new CreateGroupReq(parsingManager, framewriter, blocker);
             createGroupReq.OnCreateGroupReq += new System.EventHandler<DataEventArgs<ICmdResult>>(createGroupReq_OnCreateGroupReq);
-            // Group event feedback from the create request is raised on OnCreateGroupEvent. Its
-            // command result goes to CreateGroupReqResult.
+            // Group event feedback from the create request is raised on OnGroupEventFeedback. Its
+            // command result goes to OnGroupCreateReqResult.
             createGroupReq.OnGroupeventFeedback += new System.EventHandler<DataEventArgs<object>>(createGroupReq_OnGroupeventFeedback);
             createGroupReq.OnError += new System.EventHandler<DataEventArgs<IError>>(createGroupReq_OnError);
         }
 
         void createGroupReq_OnGroupeventFeedback(object sender, DataEventArgs<object> e)
         {
-            if (OnCreateGroupEvent != null)
-                OnCreateGroupEvent(sender, e);
+            if (amb != null)
+                amb(sender, e);
         }
 
         void createGroupReq_OnCreateGroupReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (CreateGroupReqResult != null)
-                CreateGroupReqResult(sender, e);
+            if (ama != null)
+                ama(sender, e);
         }
 
         void createGroupReq_OnError(object sender, DataEventArgs<IError> e)
@@ -299,8 +299,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void groupAddMemberReq_OnGroupAddMemberReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GroupAddMemberReqResult != null)
-                GroupAddMemberReqResult(sender, e);
+            if (amc != null)
+                amc(sender, e);
         }
 
         void groupAddMemberReq_OnError(object sender, DataEventArgs<IError> e)
@@ -312,15 +312,15 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             groupDelMemberReq = new GroupDelMemberReq(parsingManager, framewriter, blocker);
             // The handler name says "Add", but it relays the delete-member answer to
-            // GroupDelMemberReqResult.
+            // OnGroupDelMemberReqResult.
             groupDelMemberReq.OnGroupDelMemberReq += new System.EventHandler<DataEventArgs<ICmdResult>>(groupDelMemberReq_OnGroupAddMemberReq);
             groupDelMemberReq.OnError += new System.EventHandler<DataEventArgs<IError>>(groupDelMemberReq_OnError);
         }
 
         void groupDelMemberReq_OnGroupAddMemberReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GroupDelMemberReqResult != null)
-                GroupDelMemberReqResult(sender, e);
+            if (amd != null)
+                amd(sender, e);
         }
 
         void groupDelMemberReq_OnError(object sender, DataEventArgs<IError> e)
@@ -337,8 +337,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void groupFreeReq_OnGroupFreeReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GroupFreeReqResult != null)
-                GroupFreeReqResult(sender, e);
+            if (ame != null)
+                ame(sender, e);
         }
 
         void groupFreeReq_OnError(object sender, DataEventArgs<IError> e)
@@ -354,8 +354,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         }
         void groupDialReq_OnGroupDialReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GroupDialReqReqResult != null)
-                this.GroupDialReqReqResult(sender, e);
+            if (OnGroupDialReqResult != null)
+                this.OnGroupDialReqResult(sender, e);
         }
 
         void groupDialReq_OnError(object sender, DataEventArgs<IError> e)
@@ -371,8 +371,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         }
         void groupConfAcousticsReq_OnConfAcousticsReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GroupConfAcousticsReqReqResult != null)
-                this.GroupConfAcousticsReqReqResult(sender, e);
+            if (OnGroupConfAcousticsReqResult != null)
+                this.OnGroupConfAcousticsReqResult(sender, e);
         }
 
         void groupConfAcousticsReq_OnError(object sender, DataEventArgs<IError> e)
@@ -394,8 +394,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void getpermissionReq_OnRecord(object sender, DataEventArgs<object> e)
         {
-            if (OnGetpermissionReqRecord != null)
-                OnGetpermissionReqRecord(this, (DataEventArgs<object>)e);
+            if (OnPermissionRecordBook != null)
+                OnPermissionRecordBook(this, (DataEventArgs<object>)e);
             if (OnGetPermissionRecord != null)
                 OnGetPermissionRecord(this, (DataEventArgs<object>)e);
         }
@@ -407,8 +407,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void getpermissionReq_OnGetPermissionReqAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (GetPermissionReqResult != null)
-                GetPermissionReqResult(sender, e);
+            if (OnGetPermissionReqResult != null)
+                OnGetPermissionReqResult(sender, e);
         }
 
         void InitSMSSendReq()
@@ -425,24 +425,21 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void smssendReq_OnSMSSendReqAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SMSSendReqResult != null)
-                SMSSendReqResult(sender, e);
+            if (OnSMSSendReqResult != null)
+                OnSMSSendReqResult(sender, e);
         }
 
         void InitSendChangeReq()
         {
             sendchangeReq = new SendChangeReq(parsingManager, framewriter, blocker);
             sendchangeReq.OnError += new System.EventHandler<DataEventArgs<IError>>(sendchangeReq_OnError);
-            // The answer handler is attached to this class's own OnSendChangeReqResult and not to
-            // sendchangeReq. Answers reach SendChangeReqResult only when something raises that
-            // event.
-            OnSendChangeReqResult += new EventHandler<DataEventArgs<ICmdResult>>(ProtocolCtip2_OnSendChangeReqResult);
+            sendchangeReq.OnSendChangeReqAnswer += new EventHandler<DataEventArgs<ICmdResult>>(ProtocolCtip2_OnSendChangeReqResult);
         }
 
         void ProtocolCtip2_OnSendChangeReqResult(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (SendChangeReqResult != null)
-                SendChangeReqResult(sender, e);
+            if (OnSendChangeReqResult != null)
+                OnSendChangeReqResult(sender, e);
         }
 
 
@@ -499,11 +496,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             if (version == appVersion 
                 && double.Parse(ctiProtocolVersion.ToString(),CultureInfo.InvariantCulture) >= double.Parse(App.CTIP_MIN_PROTOCOL_VERSION,CultureInfo.InvariantCulture) )
             {
-                // The flag is set before the event fires, so handlers of OnCorrectProtocolVersion
+                // The flag is set before the event fires, so handlers of OnHandshakeResult
                 // already see it as true.
                 CorrectProtocolVersion = true;
-                if (OnCorrectProtocolVersion != null)
-                    OnCorrectProtocolVersion(this, new DataEventArgs<List<IServerInfoPart>>(e.Data));
+                if (OnHandshakeResult != null)
+                    OnHandshakeResult(this, new DataEventArgs<List<IServerInfoPart>>(e.Data));
             }
             else
             {
@@ -545,8 +542,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void status_OnRegisterAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (OnRegisterAnswer != null)
-                this.OnRegisterAnswer(this, e);
+            if (OnRegisterResult != null)
+                this.OnRegisterResult(this, e);
         }
 
     }

@@ -67,15 +67,15 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         private void status_OnSubscriberState(object sender, DataEventArgs<ISubscriber> e)
         {
             ISubscriber s = e.Data;
-            if (anl != null)
-                anl(this, new DataEventArgs<ISubscriber>(s));
+            if (OnSubscriberState != null)
+                OnSubscriberState(this, new DataEventArgs<ISubscriber>(s));
         }
 
 
         private void status_OnIdDeleted(object sender, DataEventArgs<IProtocolObjectId> e)
         {
-            if (anm != null)
-                anm(this, e);
+            if (OnIdDeleted != null)
+                OnIdDeleted(this, e);
         }
 
 
@@ -91,16 +91,16 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             service.OnServicesState += DoOnServicesState;
         }
 
-        private void DoOnServicesState(object sender, DataEventArgs<IService> e)
+        private void DoOnServicesState(object sender, DataEventArgs<ModelApi.Communication.Ctip2.IService> e)
         {
-            if (ano != null)
-                ano(this, e);
+            if (OnServicesState != null)
+                OnServicesState(this, e);
         }
 
         private void DoOnServiceAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (ann != null)
-                ann(this, e);
+            if (OnServicesResult != null)
+                OnServicesResult(this, e);
         }
 
         
@@ -184,26 +184,26 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         private void conferences_OnConference(object sender, DataEventArgs<IConference> e)
         {
-            if (aod != null)
-                aod(this, e);
+            if (OnConference != null)
+                OnConference(this, e);
         }
 
         private void conferences_OnRemoveAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (aob != null)
-                aob(this, e);
+            if (OnConfRemoveResult != null)
+                OnConfRemoveResult(this, e);
         }
 
         private void conferences_OnMuteAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (aoc != null)
-                aoc(this, e);
+            if (OnConfMuteResult != null)
+                OnConfMuteResult(this, e);
         }
 
         private void conferences_OnDialAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (aoa != null)
-                aoa(this, e);
+            if (OnConfDialResult != null)
+                OnConfDialResult(this, e);
         }
 
         private void conferences_OnBeginAnswer(object sender, DataEventArgs<ICmdResult> e)
@@ -272,8 +272,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             // frame is ignored.
             try
             {
-                if (alo != null)
-                    alo(this, new DataEventArgs<ILogItem>(new LogItemRecv(QualaZo_II.General.FormatXml.Do(e.Data2))));
+                if (OnLogEvent != null)
+                    OnLogEvent(this, new DataEventArgs<ILogItem>(new LogItemRecv(QualaZo_II.General.FormatXml.Do(e.Data2))));
             }
             catch { }
         }
@@ -284,8 +284,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void lsFrameReader_OnTimeOutFrameReceived(object sender, EventArgs e)
         {
-            if (alo != null)
-                alo(this, new DataEventArgs<ILogItem>(new LogItemRecv(string.Format("<!--WDOk frame ... received-->"))));
+            if (OnLogEvent != null)
+                OnLogEvent(this, new DataEventArgs<ILogItem>(new LogItemRecv(string.Format("<!--WDOk frame ... received-->"))));
 
             // Assumes InitLinkBrokeManager and InitFrameWriter have already run; either field
             // being null here throws.
@@ -317,8 +317,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void lsFrameWriter_OnSendFrame(object sender, DataEventArgs<string> e)
         {
-            if (alo != null)
-                alo(this, new DataEventArgs<ILogItem>(new LogItemSend(e.Data)));
+            if (OnLogEvent != null)
+                OnLogEvent(this, new DataEventArgs<ILogItem>(new LogItemSend(e.Data)));
         }
 
 
@@ -328,8 +328,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             // the send is not affected.
             try
             {
-                if (alo != null)
-                    alo(this, new DataEventArgs<ILogItem>(new LogItemSend(QualaZo_II.General.FormatXml.Do(e.Data))));
+                if (OnLogEvent != null)
+                    OnLogEvent(this, new DataEventArgs<ILogItem>(new LogItemSend(QualaZo_II.General.FormatXml.Do(e.Data))));
             }
             catch { }
         }
@@ -353,8 +353,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         private void FireError(DataEventArgs<IError> e)
         {
-            if (aln != null)
-                aln(this, e);
+            if (OnError != null)
+                OnError(this, e);
         }
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;
+using QualaZo.QualaZo_II.log4net;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;
@@ -45,7 +46,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         #region Constructors
 
-        public SMSObserver(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker) : base(pManager, frameWriter, blocker, BaseParsers.SMS.ToString()) { }
+        public SMSObserver(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker) : base(pManager, frameWriter, blocker, "SMS") { }
 
         #endregion Constructors
 
@@ -91,7 +92,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             // The error is logged only when someone has subscribed, and the message is prefixed
             // with "Object SMS" to name where it came from.
             if (_E != null)
-                _E(this, new DataEventArgs<IError>(new Error.Error(Logger.Instance.LogMessage("Object SMS: " + e.ToString()))));
+            {
+                string message = "Object SMS: " + e.ToString();
+                CLogger.WriteLog(ELogLevel.ERROR, message);
+                _E(this, new DataEventArgs<IError>(new Error.Error(message)));
+            }
         }
 
         #endregion

@@ -1,6 +1,7 @@
 using System;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.QualaZo_II.Tools;
+using QualaZo.QualaZo_II.log4net;
 using QualaZo.Model.ModelApi.Communication.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Error;
 using QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common;
@@ -28,7 +29,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         #endregion error
 
         #region Constructors
-        public SMSSendReq(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker) : base(pManager, frameWriter, blocker, BaseParsers.SMS.ToString()) { }
+        public SMSSendReq(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker) : base(pManager, frameWriter, blocker, "SMS") { }
         #endregion Constructors
 
         #region Events
@@ -73,7 +74,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
             // The answer parser uses the SMS key, the same one given to the base constructor;
             // SMSObserver is built with that key as well.
-            var answerParser = new PAnswer(BaseParsers.SMS.ToString());
+            var answerParser = new PAnswer("SMS");
             answerParser.ParsingResult +=
                 new EventHandler<DataEventArgs<object>>(
                     SMSSendReqAnswer_ParsingResult);
@@ -100,7 +101,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             // With no subscriber the error is neither raised nor logged, because the log call only
             // runs inside the null check.
             if (_E != null)
-                _E(this, new DataEventArgs<IError>(new Error.Error(Logger.Instance.LogMessage("Object SMSSendREQ: " + e.ToString()))));
+            {
+                string message = "Object SMSSendREQ: " + e.ToString();
+                CLogger.WriteLog(ELogLevel.ERROR, message);
+                _E(this, new DataEventArgs<IError>(new Error.Error(message)));
+            }
         }
 
         #endregion

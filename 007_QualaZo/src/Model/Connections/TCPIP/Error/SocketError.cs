@@ -2,7 +2,7 @@ namespace QualaZo.Model.Connections.TCPIP.Error {
 	using System;
 	using Model.ModelApi.Communication.TCIP.Error;
 
-	internal class SocketError: MediumError, ISocketError {
+	internal class SocketError: MediumError, ISocketError, Model.ModelApi.Communication.Error.IConnectionsError {
 		#region Properties
 		public int Code { get; private set; }
 		#endregion

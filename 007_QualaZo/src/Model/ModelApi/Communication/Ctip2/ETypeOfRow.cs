@@ -13,6 +13,7 @@ namespace QualaZo.Model.ModelApi.Communication.Ctip2
         Update,
         RowEnd,
         DataLost,
-        UpdateAll
+        UpdateAll,
+        Row
     }
 }

@@ -2,6 +2,7 @@ using System;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.QualaZo_II.Tools;
 using System.Collections.Concurrent;
+using SetInerParams = QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams;
 
 namespace QualaZo.Model.ModelApi.Communication.Ctip2
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using QualaZo.Model.Communication.Protocols.Ctip2;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 
 namespace QualaZo.Model.ModelApi.Communication.Ctip2
 {
@@ -10,5 +11,21 @@ namespace QualaZo.Model.ModelApi.Communication.Ctip2
     interface ISyncReqResult
     {
         List<Row> Row { get; }
+
+        /// <summary>
+        /// The same list as Row.
+        /// </summary>
+        List<Row> Rows { get; }
+
+        /// <summary>
+        /// Sync type of the first row; Default when there is none.
+        /// </summary>
+        ETypeOfSync SyncType { get; }
+
+        /// <summary>
+        /// Code NO_ERROR when the last row is RowEnd (the sync is complete), else IN_PROGRESS
+        /// (more batches follow).
+        /// </summary>
+        ICmdNegativeResult ExecutionRes { get; }
     }
 }

@@ -5,5 +5,6 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Params {
     public enum ETypeOfSync {
         Book,
         HistoryCall,
+        Default
     }
 }

@@ -6,7 +6,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Services
     /// <summary>
     /// Carries one account setting and hands it to a handler in double-dispatch style.
     /// </summary>
-    class ServiceAcc : IService
+    class ServiceAcc : ModelApi.Communication.Ctip2.IService
     {
         /// <summary>
         /// Lets the handler store Acc without this class knowing the handler's concrete type.

@@ -11,7 +11,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Services
     /// <summary>
     /// Serwis DND.
     /// </summary>
-    class ServiceDnd : IService
+    class ServiceDnd : ModelApi.Communication.Ctip2.IService
     {
 
         #region field

@@ -37,7 +37,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Services
         {
             // Forwards the all-calls forwarding settings to the handler's matching callback; a
             // null FwdAll is passed on unchanged.
-            handler.DoOnFwdAllServise(this.FwdAll);
+            handler.DoFwdAllServise(this.FwdAll);
         }
     }
 }

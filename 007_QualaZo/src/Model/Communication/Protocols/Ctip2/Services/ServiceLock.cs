@@ -6,7 +6,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Services
     /// <summary>
     /// Obsługa ramki LOCK.
     /// </summary>
-    class ServiceLock : IService
+    class ServiceLock : ModelApi.Communication.Ctip2.IService
     {
         #region Fields
         private LockParam lockParam;

@@ -1,0 +1,7 @@
+namespace QualaZo.Model.ModelApi.Communication {
+    /// <summary>
+    /// Successful command result.
+    /// </summary>
+    public interface ICmdPositiveResult : ICmdResult {
+    }
+}
