@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using SeldaRix.Data;
 
 namespace PrivaTia.WPF
 {
@@ -78,22 +79,6 @@ namespace PrivaTia.WPF
 			// A value that is not a boxed true reads as false.
 			get { return Object.Equals(GetValue(IsFutureEnabledProperty), true); }
 			set { SetValue(IsFutureEnabledProperty, value); }
-		}
-
-		[Serializable]
-		public class TaskDayItem
-		{
-			string toolTip;
-			public TaskDayItem(DateTime date, string toolTip, bool isMarked)
-			{
-				Date = date;
-				ToolTip = toolTip;
-				IsMarked = isMarked;
-			}
-
-			public string ToolTip { get { return toolTip; } set { toolTip = value; } }
-			public DateTime Date { get; set; }
-			public bool IsMarked { get; set; }
 		}
 
 		public DateTime? SelectedDate

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using Galrolia.Localization;
 using SeldaRix.Data.History;
-using PrivaTia.WPF.GalroliaDatePicker;
 
 namespace SeldaRix.Data
 {
@@ -984,6 +984,24 @@ namespace SeldaRix.Data
 
         public virtual bool IsFavourite { get; set; }
 
+        public virtual string SliCaNnumber { get; set; }
+
+        /// <summary>
+        /// Comment in upper case, kept by the client for searching.
+        /// </summary>
+        public virtual string CommentUC { get; set; }
+
+        public virtual ESource Source { get; set; }
+
+        /// <summary>
+        /// Changes of the message log (SmsLog), with the log as sender.
+        /// </summary>
+        public event NotifyCollectionChangedEventHandler CollectionChanged
+        {
+            add { SmsLog.CollectionChanged += value; }
+            remove { SmsLog.CollectionChanged -= value; }
+        }
+
         #endregion
 
         #region InternalFunctions
@@ -1297,6 +1315,25 @@ namespace SeldaRix.Data
             return isLandlineNumber;
         }
 
+        /// <summary>
+        /// True when the two contacts share a number: their own Number or one of their phones'.
+        /// </summary>
+        public virtual bool CompareByAllPhoneNumber(Contact other)
+        {
+            var mine = AllNumbers();
+            return other != null && other.AllNumbers().Any(n => mine.Contains(n));
+        }
+
+        private List<string> AllNumbers()
+        {
+            var numbers = new List<string>();
+            if (HasNumber)
+                numbers.Add(Number);
+            if (Phones != null)
+                numbers.AddRange(Phones.Where(p => !string.IsNullOrEmpty(p.Number)).Select(p => p.Number));
+            return numbers;
+        }
+
         public virtual bool IsMobileNumber(string number)
         {
             bool isMobileNumber = false;
@@ -1334,7 +1371,7 @@ namespace SeldaRix.Data
             RaisePropertyChanged("IMState");
         }
 
-        private void RaisePropertyChanged(string propertyName)
+        protected void RaisePropertyChanged(string propertyName)
         {
             if (PropertyChangedHandler != null)
             {

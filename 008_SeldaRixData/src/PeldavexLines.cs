@@ -77,7 +77,7 @@ namespace SeldaRix.Data
         public int PeldavexLineDisplayType
         {
             get { return this.peldavexLineDisplayType; }
-            set { if (this.peldavexLineDisplayType != value) { this.peldavexLineDisplayType = value; this.RaisePropertyChanged("PeldavexLineType"); } }
+            set { if (this.peldavexLineDisplayType != value) { this.peldavexLineDisplayType = value; this.RaisePropertyChanged("PeldavexLineDisplayType"); } }
         }
 
         public List<int> LineList
@@ -180,12 +180,12 @@ namespace SeldaRix.Data
 
         public object Deserialize(string xml)
         {
-            // Parses the string as an element fragment, so no XML declaration is needed.
-            using (XmlTextReader xmlTextReader = new XmlTextReader(xml, XmlNodeType.Element, null))
+            // Reads what Serialize writes: a whole document, XML declaration included.
+            using (XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(xml)))
             {
                 // DTDs and external references in the string are never resolved.
                 xmlTextReader.XmlResolver = null;
-                var serializer = new XmlSerializer(typeof(PeldavexLines));
+                var serializer = new XmlSerializer(typeof(PeldavexLine));
                 var obj = serializer.Deserialize(xmlTextReader);
                 return obj;
             }
@@ -211,13 +211,14 @@ namespace SeldaRix.Data
     }
 
     /// <summary>
-    /// With no explicit values these are 0, 1 and 2 in declaration order, so reordering them
-    /// changes the numbers.
+    /// Stored as these numbers in PeldavexLine.PeldavexLineDisplayType. ListUser shows only the
+    /// channels with connections, All every channel of the lines, ListLast the channels with
+    /// their history.
     /// </summary>
     public enum EPeldavexLineDisplayType
     {
-        ChannelsWithConnections,
-        AllChannels,
-        ChannelsWithHistory
+        ListUser = 0,
+        All = 1,
+        ListLast = 2
     }
 }
