@@ -77,7 +77,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             if (null != OnError)
             {
                 // The error is wrapped so listeners can tell which request object raised it.
-                OnError.Invoke(this, new DataEventArgs<IError>(new CTIP2Error("Object OnCreateGroupReq: " + e)));
+                OnError.Invoke(this, new DataEventArgs<IError>(new Error.Error("Object OnCreateGroupReq: " + e)));
             }
         }
     }

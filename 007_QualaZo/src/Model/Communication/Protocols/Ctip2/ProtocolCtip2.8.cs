@@ -416,6 +416,13 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             smssendReq = new SMSSendReq(parsingManager, framewriter, blocker);
             smssendReq.OnSMSSendReqAnswer += new System.EventHandler<DataEventArgs<ICmdResult>>(smssendReq_OnSMSSendReqAnswer);
             smssendReq.OnError += new System.EventHandler<DataEventArgs<IError>>(smssendReq_OnError);
+            smssendReq.OnRecord += new System.EventHandler<DataEventArgs<object>>(smssendReq_OnRecord);
+        }
+
+        void smssendReq_OnRecord(object sender, DataEventArgs<object> e)
+        {
+            if (OnSMSSendReqRecord != null)
+                OnSMSSendReqRecord(this, e);
         }
 
         void smssendReq_OnError(object sender, DataEventArgs<IError> e)

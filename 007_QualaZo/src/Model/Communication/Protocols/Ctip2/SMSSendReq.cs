@@ -42,8 +42,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         }
 
         /// <summary>
-        /// No code in this class raises this event, so OnRecord subscribers receive nothing from it
-        /// here.
+        /// Raised with an SMSSendReqResult for each Sending_ANS and Report_EV of a sent message.
         /// </summary>
         private EventHandler<DataEventArgs<Object>> OnRecSENDEvent;
 
@@ -80,6 +79,21 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                     SMSSendReqAnswer_ParsingResult);
 
             parsingManager.AddParser(answerParser);
+
+            var sendingParser = new Parsers.SMSSendReq.PResult();
+            sendingParser.ParsingResult += SMSSendReqRecord_ParsingResult;
+            parsingManager.AddParser(sendingParser);
+
+            var reportParser = new Parsers.SMSReport.PResult();
+            reportParser.ParsingResult += SMSSendReqRecord_ParsingResult;
+            parsingManager.AddParser(reportParser);
+        }
+
+        private void SMSSendReqRecord_ParsingResult(object sender, DataEventArgs<object> e)
+        {
+            var answer = e.Data as ModelApi.Communication.Ctip2.ISMSSendAnswer;
+            if (OnRecSENDEvent != null && answer != null)
+                OnRecSENDEvent(this, new DataEventArgs<object>(new SMSSendReqResult(answer)));
         }
 
         private void SMSSendReqAnswer_ParsingResult(object sender, DataEventArgs<object> e)

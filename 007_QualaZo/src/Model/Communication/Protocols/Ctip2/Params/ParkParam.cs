@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using QualaZo.Model.Communication.Calls; using QualaZo.Model.Communication.Protocols.Ctip2.Xml;
 
 namespace QualaZo.Model.Communication.Protocols.Ctip2.Params {
     /// <summary>

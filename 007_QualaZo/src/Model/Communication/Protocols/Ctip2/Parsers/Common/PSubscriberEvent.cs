@@ -72,7 +72,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common
 
                     else if (xmlReader.Name == "Lock")
                     {
-                        nextSubscriber.SetLock(new Services.Lock(xmlReader.ReadString().Trim() == "ON" ? true : false));
+                        nextSubscriber.SetLock(new Lock(xmlReader.ReadString().Trim() == "ON" ? true : false));
                     }
                     else if (xmlReader.Name == "Acc")
                     {
