@@ -21,13 +21,13 @@ namespace QualaZo.Controller.Commands
 
         #region IAbstractCommand Members
 
-        public abstract void VisitAppController(IGuiController controler);
+        public virtual void VisitAppController(IGuiController controler) { }
 
-        public abstract void VisitAppSettingsController(IAppSettingsController controller);
+        public virtual void VisitAppSettingsController(IAppSettingsController controller) { }
 
-        public abstract void VisitPropertiesController(Model.IPropertiesController controller);
+        public virtual void VisitPropertiesController(Model.IPropertiesController controller) { }
 
-        public abstract void VisitNotificationsController(INotificationsController controller);
+        public virtual void VisitNotificationsController(INotificationsController controller) { }
 
         public abstract bool Execute();
 

@@ -12,27 +12,27 @@ namespace QualaZo.Controller.ViewController.Commands {
 	internal abstract class AppCommand : IAbstractCommand {
 		protected IAppContentFacade facade;
 		/// <summary>
-		/// One Visit method per controller kind; adding a controller kind requires an override in
-		/// every concrete command.
+		/// One Visit method per controller kind; a command overrides the ones it acts on.
 		/// </summary>
-		internal abstract void VisitStateController( IStateController controller );
-		internal abstract void VisitDisplayController( IDisplayController controller );
-		internal abstract void VisitActionTabController( IActionTabController controller );
-		internal abstract void VisitFunctionTabController( IFunctionTabController controller );
-		internal abstract void VisitAppCanvasController( ICanvasController controller );
-		internal abstract void VisitAppController( IGuiController controller );
-		internal abstract void VisitDialBoardController( IDialBoardControlller controller );
-		internal abstract void VisitContactsController( IContactsControllerPhone controller );
-		internal abstract void VisitCallController( ICallController controller );
-		internal abstract void VisitLinesController( QualaZo.Controller.ViewController.PhoneCTI.ILinesController controller );
-		internal abstract void VisitHistoryBoardController( IHistoryBoardController controller );
-		internal abstract void VisitServicesPanelController( IServicesPanelController controller );
-		internal abstract void VisitBookBoardController( IBookBoardController controller );
-		internal abstract void VisitMultimediaController( IMultimediaController controller );
-		internal abstract void VisitDisplayWindowController( QualaZo.Controller.ViewController.PhoneCTI.IDisplayWindowController controller );
-		internal abstract void VisitSmsReceiverController( ITrayNotificationController controller );
-		internal abstract void VisitFavoriteContactsController( IFavoriteContactsControllerPhone controller );
-		internal abstract void VisitFavoriteGroupsController( IFavoriteGroupsControllerPhone controller );
+		internal virtual void VisitStateController( IStateController controller ) { }
+		internal virtual void VisitDisplayController( IDisplayController controller ) { }
+		internal virtual void VisitActionTabController( IActionTabController controller ) { }
+		internal virtual void VisitFunctionTabController( IFunctionTabController controller ) { }
+		internal virtual void VisitAppCanvasController( ICanvasController controller ) { }
+		internal virtual void VisitAppController( IGuiController controller ) { }
+		internal virtual void VisitDialBoardController( IDialBoardControlller controller ) { }
+		internal virtual void VisitContactsController( IContactsControllerPhone controller ) { }
+		internal virtual void VisitCallController( ICallController controller ) { }
+		internal virtual void VisitLinesController( QualaZo.Controller.ViewController.PhoneCTI.ILinesController controller ) { }
+		internal virtual void VisitHistoryBoardController( IHistoryBoardController controller ) { }
+		internal virtual void VisitServicesPanelController( IServicesPanelController controller ) { }
+		internal virtual void VisitBookBoardController( IBookBoardController controller ) { }
+		internal virtual void VisitMultimediaController( IMultimediaController controller ) { }
+		internal virtual void VisitDisplayWindowController( QualaZo.Controller.ViewController.PhoneCTI.IDisplayWindowController controller ) { }
+		internal virtual void VisitSmsReceiverController( ITrayNotificationController controller ) { }
+		internal virtual void VisitFavoriteContactsController( IFavoriteContactsControllerPhone controller ) { }
+		internal virtual void VisitFavoriteGroupsController( IFavoriteGroupsControllerPhone controller ) { }
+		internal virtual void VisitPeldavexLinesConfigController( IPeldavexConfigLineController controller ) { }
 		
 		protected AppCommand( IAppContentFacade appFacade ) {
 			facade = appFacade;

@@ -105,7 +105,7 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitDialBoardController(PhoneCTI.IDialBoardControlller controller)
+        internal override void VisitDialBoardController(ViewController.PhoneCTI.IDialBoardControlller controller)
         {
             throw new NotImplementedException();
         }

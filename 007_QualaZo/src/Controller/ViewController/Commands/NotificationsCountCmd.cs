@@ -29,7 +29,7 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitLinesController(PhoneCTI.ILinesController controller)
+        internal override void VisitLinesController(ViewController.PhoneCTI.ILinesController controller)
         {
         }
 
@@ -69,11 +69,11 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitDisplayWindowController(PhoneCTI.IDisplayWindowController controller)
+        internal override void VisitDisplayWindowController(ViewController.PhoneCTI.IDisplayWindowController controller)
         {
         }
 
-        internal override void VisitContactsController(PhoneCTI.IContactsControllerPhone controller)
+        internal override void VisitContactsController(ViewController.PhoneCTI.IContactsControllerPhone controller)
         {
         }
 
@@ -81,7 +81,7 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitDialBoardController(PhoneCTI.IDialBoardControlller controller)
+        internal override void VisitDialBoardController(ViewController.PhoneCTI.IDialBoardControlller controller)
         {
         }
 
@@ -89,11 +89,11 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitFavoriteContactsController(PhoneCTI.IFavoriteContactsControllerPhone controller)
+        internal override void VisitFavoriteContactsController(ViewController.PhoneCTI.IFavoriteContactsControllerPhone controller)
         {
         }
 
-        internal override void VisitFavoriteGroupsController(PhoneCTI.IFavoriteGroupsControllerPhone controller)
+        internal override void VisitFavoriteGroupsController(ViewController.PhoneCTI.IFavoriteGroupsControllerPhone controller)
         {
         }
     }

@@ -41,13 +41,13 @@ namespace QualaZo.Controller.ViewController.Commands
             return done;
         }
 
-        internal override void VisitFavoriteContactsController(PhoneCTI.IFavoriteContactsControllerPhone controller)
+        internal override void VisitFavoriteContactsController(ViewController.PhoneCTI.IFavoriteContactsControllerPhone controller)
         {
             controller.RefreshGroupsList();
             done = true;
         }
 
-        internal override void VisitFavoriteGroupsController(PhoneCTI.IFavoriteGroupsControllerPhone controller)
+        internal override void VisitFavoriteGroupsController(ViewController.PhoneCTI.IFavoriteGroupsControllerPhone controller)
         {
             controller.RefreshGroupsList();
             done = true;

@@ -82,7 +82,7 @@ namespace QualaZo.Controller.ViewController.Commands
         /// Checks if controller is visited. Should call proper method on Active Controller if one is not visited this should not be called 
         /// </summary>
         /// <param name="controller">lines controller that should be visited</param>
-        internal override void VisitLinesController(PhoneCTI.ILinesController controller)
+        internal override void VisitLinesController(ViewController.PhoneCTI.ILinesController controller)
         {
             throw new NotImplementedException();
         }
@@ -160,12 +160,12 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitDisplayWindowController(PhoneCTI.IDisplayWindowController controller)
+        internal override void VisitDisplayWindowController(ViewController.PhoneCTI.IDisplayWindowController controller)
         {
             throw new NotImplementedException();
         }
 
-        internal override void VisitContactsController(PhoneCTI.IContactsControllerPhone controller)
+        internal override void VisitContactsController(ViewController.PhoneCTI.IContactsControllerPhone controller)
         {
             throw new NotImplementedException();
         }
@@ -175,7 +175,7 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitDialBoardController(PhoneCTI.IDialBoardControlller controller)
+        internal override void VisitDialBoardController(ViewController.PhoneCTI.IDialBoardControlller controller)
         {
             throw new NotImplementedException();
         }
@@ -185,12 +185,12 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitFavoriteContactsController(PhoneCTI.IFavoriteContactsControllerPhone controller)
+        internal override void VisitFavoriteContactsController(ViewController.PhoneCTI.IFavoriteContactsControllerPhone controller)
         {
             throw new NotImplementedException();
         }
 
-        internal override void VisitFavoriteGroupsController(PhoneCTI.IFavoriteGroupsControllerPhone controller)
+        internal override void VisitFavoriteGroupsController(ViewController.PhoneCTI.IFavoriteGroupsControllerPhone controller)
         {
             throw new NotImplementedException();
         }

@@ -65,11 +65,11 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitDisplayWindowController(PhoneCTI.IDisplayWindowController controller)
+        internal override void VisitDisplayWindowController(ViewController.PhoneCTI.IDisplayWindowController controller)
         {
         }
 
-        internal override void VisitContactsController(PhoneCTI.IContactsControllerPhone controller)
+        internal override void VisitContactsController(ViewController.PhoneCTI.IContactsControllerPhone controller)
         {
         }
 
@@ -77,7 +77,7 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitLinesController(PhoneCTI.ILinesController controller)
+        internal override void VisitLinesController(ViewController.PhoneCTI.ILinesController controller)
         {
         }
 
@@ -85,7 +85,7 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitDialBoardController(PhoneCTI.IDialBoardControlller controller)
+        internal override void VisitDialBoardController(ViewController.PhoneCTI.IDialBoardControlller controller)
         {
         }
 
@@ -93,11 +93,11 @@ namespace QualaZo.Controller.ViewController.Commands
         {
         }
 
-        internal override void VisitFavoriteContactsController(PhoneCTI.IFavoriteContactsControllerPhone controller)
+        internal override void VisitFavoriteContactsController(ViewController.PhoneCTI.IFavoriteContactsControllerPhone controller)
         {
         }
 
-        internal override void VisitFavoriteGroupsController(PhoneCTI.IFavoriteGroupsControllerPhone controller)
+        internal override void VisitFavoriteGroupsController(ViewController.PhoneCTI.IFavoriteGroupsControllerPhone controller)
         {
         }
     }

@@ -111,7 +111,7 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitDisplayWindowController(PhoneCTI.IDisplayWindowController controller)
+        internal override void VisitDisplayWindowController(ViewController.PhoneCTI.IDisplayWindowController controller)
         {
             throw new NotImplementedException();
         }
@@ -121,7 +121,7 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitDialBoardController(PhoneCTI.IDialBoardControlller controller)
+        internal override void VisitDialBoardController(ViewController.PhoneCTI.IDialBoardControlller controller)
         {
             throw new NotImplementedException();
         }
@@ -131,12 +131,12 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitFavoriteContactsController(PhoneCTI.IFavoriteContactsControllerPhone controller)
+        internal override void VisitFavoriteContactsController(ViewController.PhoneCTI.IFavoriteContactsControllerPhone controller)
         {
             throw new NotImplementedException();
         }
 
-        internal override void VisitFavoriteGroupsController(PhoneCTI.IFavoriteGroupsControllerPhone controller)
+        internal override void VisitFavoriteGroupsController(ViewController.PhoneCTI.IFavoriteGroupsControllerPhone controller)
         {
             throw new NotImplementedException();
         }
@@ -146,7 +146,7 @@ namespace QualaZo.Controller.ViewController.Commands
             throw new NotImplementedException();
         }
 
-        internal override void VisitLinesController(PhoneCTI.ILinesController controller)
+        internal override void VisitLinesController(ViewController.PhoneCTI.ILinesController controller)
         {
             throw new NotImplementedException();
         }

@@ -289,7 +289,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 			(this.gui.GetTrayPopupControl() as View.GUI.GUIPhoneCTI.PhoneCTI.TrayNotificationControl).OnShowBookClick += PhoneCTIController_OnShowBook;
 			
 			this.cmdFactory = commandFactory;
-            this.cmdFactory.AppCommandFactory = new Commands.AppCommandFactory(this,gui);
+            this.cmdFactory.AppCommandFactory = new ViewController.Commands.AppCommandFactory(this,gui);
 			this.displayWindowController = new PhoneCTIDisplayWindowController(iDisplayWindow, this.cmdFactory);
             this.trayNotificationController = new PhoneCTITrayNotificationController(trayNotificationControl,
                                                                                      this.cmdFactory);
@@ -1068,7 +1068,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		{
 			ShowSettingsCmd cmd = this.cmdFactory.AppCommandFactory.GetShowSettings();
 			cmd.DialogMode = true;
-			cmd.SettingsType = Commands.SettingsType.LoginConfiguration;
+			cmd.SettingsType = ViewController.Commands.SettingsType.LoginConfiguration;
 			cmd.Execute();				
 		}
 		
@@ -1323,7 +1323,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 			ShowSettingsCmd cmd = this.cmdFactory.AppCommandFactory.GetShowSettings();
 			cmd.DialogMode = true;
 			
-			cmd.SettingsType = Commands.SettingsType.LoginConfiguration;
+			cmd.SettingsType = ViewController.Commands.SettingsType.LoginConfiguration;
 			cmd.Execute();				
 		}
 

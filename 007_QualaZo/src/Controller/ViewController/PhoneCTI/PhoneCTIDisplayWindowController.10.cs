@@ -24,8 +24,6 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 {
     internal partial class PhoneCTIDisplayWindowController : WpfGuiController, IDisplayWindowController,  IKeyPressObserver, IReadyMadeObserver, IHookOffObserver
     {
-        public static CallStates DEFAULT_CALL_STATE = CallStates.HandsetDown;
-
         public event EventHandler<DataEventArgs<Group>> OnAddAsAGroup;
 
         public event EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> OnAddToConference;
@@ -43,14 +41,6 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             AppUser.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(AppUser_PropertyChanged);
         }
 
-
-        private QualaZo.Controller.Commands.CommandFactory factory;
-
-        public QualaZo.View.ViewApi.PhoneCTI.IDisplayWindow control;
-       
-
-        //CallState - State machine which is controlling states in call window.
-        private CallState CallState { get; set; }
 
         /// <summary>
         /// Registers this window for ready/no-longer-ready notifications and subscribes to
@@ -220,15 +210,6 @@ new PropertiesDB()
             
         }
         
-        //a Contact data information
-        private Contact contact;
-
-        //a Waitning Contact data information
-        private Contact Waiting { get; set; }
-
-        //a Holded Contact data information
-        private Contact Holded { get; set; }
-
 
         private void InitHookOffObservation()
         {
@@ -315,11 +296,6 @@ new PropertiesDB()
 
 
 
-        public SeldaRix.Data.AppUser AppUser
-        {
-            get;
-            set;
-        }
 
 
        

@@ -437,7 +437,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 try
                 {
                   // A disabled green button is turned into an exception on purpose. The catch then
-                  // raises bhr instead, but only when Data3 is true.
+                  // raises OnCallHIDClick instead, but only when Data3 is true.
                   if ((control as QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.DisplayWindow).PART_GreenHandsetBtn.IsEnabled)
                   {
                     (control as QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.DisplayWindow).Dispatcher.BeginInvoke(new Action(() =>
@@ -458,11 +458,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 }
                 catch
                 {
-                  if (bhr != null)
+                  if (OnCallHIDClick != null)
                   {
                     if (e.Data3)
                     {
-                      bhr(this, EventArgs.Empty);
+                      OnCallHIDClick(this, EventArgs.Empty);
                     }
                   }
                 }

@@ -50,6 +50,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         {
             if (AppUser != null)
             {
+                if (bhn != null)
+                {
+                    bhn(this, EventArgs.Empty);
+                }
+
                 GroupCreateREQCmd cmd = factory.Ctip2ControllerCommandsFactory.GetGroupCreateREQCmd();
                 cmd.Param = new QualaZo.Model.Communication.Protocols.Ctip2.Params.GroupCreateREQParam();
                 cmd.Param.ForceBusy = false;
@@ -157,9 +162,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 {
                     if (control.ConferenceData != null && !string.IsNullOrEmpty(control.ConferenceData.Group_Id))
                     {
-                        if (this.OnConfSendToCIV != null)
+                        if (bho != null)
                         {
-                            OnConfSendToCIV(this, EventArgs.Empty);
+                            bho(this, EventArgs.Empty);
                         }
 
 
@@ -496,9 +501,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             }
            
             
-            if (this.OnCreateGroup != null)
+            if (this.OnAddAsAGroup != null)
             {
-                this.OnCreateGroup(this, new QualaZo_II.Tools.DataEventArgs<Group>(group));
+                this.OnAddAsAGroup(this, new QualaZo_II.Tools.DataEventArgs<Group>(group));
             }
         }
 
@@ -527,9 +532,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         void PhoneCTIDisplayWindowController_OnDisplayWindowClose(object sender, EventArgs e)
         {
-            if (OnCallWindowClose != null)
+            if (bhm != null)
             {
-                OnCallWindowClose(this, EventArgs.Empty);
+                bhm(this, EventArgs.Empty);
             }
         }
 
@@ -552,9 +557,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         void control_OnSetVisibility(object sender, QualaZo_II.Tools.DataEventArgs<bool> e)
         {
-            if (OnSetVisibility != null)
+            if (bhl != null)
             {
-                OnSetVisibility(this, new QualaZo_II.Tools.DataEventArgs<bool>(e.Data));
+                bhl(this, new QualaZo_II.Tools.DataEventArgs<bool>(e.Data));
             }
         }
 
@@ -586,11 +591,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         void CallState_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (UpdateState != null)
+            if (bhj != null)
             {
                 // Listeners get the new call and route state before the application state item is
                 // updated.
-                UpdateState(this, new QualaZo_II.Tools.DataEventMultiArgs<CallState, IRouteState>(CallState, control.RouteState));
+                bhj(this, new QualaZo_II.Tools.DataEventMultiArgs<CallState, IRouteState>(CallState, control.RouteState));
             }
             appStateItem.AppState = CallState.State;
             UpdateAppStateItem();

@@ -14,8 +14,6 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 {
     partial class PhoneCTIDisplayWindowController : WpfGuiController, IDisplayWindowController, IController, IDisplayWindowControllerElement, IUIController, QualaZo.Controller.ViewController.Commands.IKeyPressObserver, QualaZo.Model.ModelApi.IReadyMadeObserver, QualaZo.Model.ModelApi.IHookOffObserver
     {
-        public QualaZo.View.ViewApi.PhoneCTI.IDisplayWindow control;
-
         public void ServeCallRequest(CallRequest? callRequest, object cont, QualaZo.Model.ModelApi.CallsState.IRouteState routeState, string errorText, bool modyf)
         {
             // Any other payload skips the list update and goes straight to serving the call

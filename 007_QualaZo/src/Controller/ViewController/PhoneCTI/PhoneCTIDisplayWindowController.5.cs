@@ -64,9 +64,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 if (GalroliaSettings.Default.JabraHIDDevice != JabraHIDDevicesTypes.None)
                     jabraDeviceID = JabraHIDController.GetDeviceID(GalroliaSettings.Default.JabraHIDDevice);
                 // Listeners hear of every request, errors included, before it is handled.
-                if (CallRequestChanged != null)
+                if (bhk != null)
                 {
-                    CallRequestChanged(this, new DataEventArgs<CallRequest?>(callRequest));
+                    bhk(this, new DataEventArgs<CallRequest?>(callRequest));
                 }
 
                 // An error text replaces the request: the window then shows the error for the

@@ -23,7 +23,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         {
                 // The event concerns the conference group shown in this window. Reserve events
                 // carry no participant channel and are skipped.
-                if (control.ConferenceData != null && control.ConferenceData.Group_Id == e.Data.Src_Id && e.Data.Channel != null && e.Data.State != null && e.Data.State.Value != Model.ModelApi.Communication.Ctip2.Calls.ECallState.RESERVE_ST)
+                if (control.ConferenceData != null && control.ConferenceData.Group_Id == e.Data.Src_Id && e.Data.Channel != null && e.Data.State != null && e.Data.State.Value != QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RESERVE_ST)
                 {
                     if ((control as DisplayWindow).ConferenceContacts != null && (control as DisplayWindow).ConferenceContacts.Any() && e.Data.Destination != null && !String.IsNullOrEmpty(e.Data.Destination.Number))
                     {
@@ -139,15 +139,15 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                             {
                                 // A RELEASE without a release cause takes the ordinary path below
                                 // and is stored as RELEASE with no delayed cleanup.
-                                if (e.Data.State.Value == Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE && e.Data.ReleaseCause != null)
+                                if (e.Data.State.Value == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE && e.Data.ReleaseCause != null)
                                 {
                                         // Only the first RELEASE for a channel stores the route
                                         // and marks it DISCONNECT. A repeated RELEASE still starts
                                         // another timer but leaves the stored route unchanged.
-                                        if (channel.CallsState != Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString())
+                                        if (channel.CallsState != QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString())
                                         {
                                             channel.CarriedObject = e.Data;
-                                            channel.CallsState = Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString();
+                                            channel.CallsState = QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString();
                                         }
 
 										// The tick runs on the dispatcher thread 3000 ms after the
@@ -158,7 +158,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 										var dt = new System.Windows.Threading.DispatcherTimer(System.Windows.Threading.DispatcherPriority.Send);
 										dt.Tick += ((timerSender, data) =>
 										{
-											if (channel.CallsState == Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString())
+											if (channel.CallsState == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString())
                                             {
 												// This sleep runs on the UI thread and blocks the
 												// window for 500 ms before the entry is freed.
@@ -170,7 +170,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                                 {
                                                     // A released slot is offered again as a free channel
                                                     // with the same index and an empty call reference.
-                                                    control.FreeChannels.Add(new ChannelItem() { ActualCR = String.Empty, CallsState = Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE.ToString(), Index = (int)channel.Index });
+                                                    control.FreeChannels.Add(new ChannelItem() { ActualCR = String.Empty, CallsState = QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE.ToString(), Index = (int)channel.Index });
                                                     
                                                     // The entry is matched by index and the current call
                                                     // reference. It is then swapped for a fresh RELEASE
@@ -178,7 +178,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                                     // carries the old call.
                                                     AppUser.AllLineConnections.Remove(AppUser.AllLineConnections.Where(x => x.Index == channel.Index && x.ActualCR == channel.ActualCR).First());
 
-                                                    AppUser.AllLineConnections.Add(new ChannelItem() { ActualCR = String.Empty, CallsState = Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE.ToString(), Index = (int)channel.Index });
+                                                    AppUser.AllLineConnections.Add(new ChannelItem() { ActualCR = String.Empty, CallsState = QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE.ToString(), Index = (int)channel.Index });
                                                 }
                                                 else
                                                 {
@@ -207,27 +207,27 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
                                 switch (e.Data.State.Value)
                                 {
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.MAKE_CALL:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.MAKE_CALL:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.ECHO:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.ECHO:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.NEW_CALL:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.NEW_CALL:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.NEW_OC:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.NEW_OC:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.RESERVE_ST:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RESERVE_ST:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.UNRESERVE_ST:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.UNRESERVE_ST:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.PROCEEDING:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.PROCEEDING:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.ALERTING:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.ALERTING:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.CONNECT:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.CONNECT:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT:
                                         break;
-                                    case Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE:
+                                    case QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE:
                                         break;
                                     default:
                                         break;

@@ -31,6 +31,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
     partial class PhoneCTIDisplayWindowController : QualaZo.View.WpfGuiController,IDisplayWindowController, QualaZo.Controller.ViewController.Commands.IKeyPressObserver {
 
 		#region IController: outside events recognizer
+		private EventHandler<DataEventMultiArgs<CallState, IRouteState>> bhj;
+		private EventHandler<DataEventArgs<CallRequest?>> bhk;
+		private EventHandler<DataEventArgs<bool>> bhl;
+		private EventHandler bhm;
+		private EventHandler bhn;
+		private EventHandler bho;
+		private EventHandler<DataEventArgs<string>> bhh;
+
 		//raised when user press call button
 		public event EventHandler<DataEventMultiArgs<CallState, IRouteState>> OnCallStateChangeEvent {
 			// The public events only wrap the private handler fields. Raising them happens through
@@ -69,6 +77,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 			remove { bho -= value; }
 		}
 		//------------------------------------------------KONFERENCIJA-----------------------------------//	
+
+		public event EventHandler openMessageWindow;
+
+		public event EventHandler OnRefreshDisplayWindow;
 
 		#endregion
 

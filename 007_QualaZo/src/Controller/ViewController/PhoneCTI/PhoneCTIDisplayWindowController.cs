@@ -30,7 +30,7 @@ using QualaZo.Controller.Model.JabraHID;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI
 {
-    partial class PhoneCTIDisplayWindowController : WpfGuiController, IDisplayWindowController, Commands.IKeyPressObserver, QualaZo.Model.ModelApi.IReadyMadeObserver, QualaZo.Model.ModelApi.IHookOffObserver
+    partial class PhoneCTIDisplayWindowController : WpfGuiController, IDisplayWindowController, ViewController.Commands.IKeyPressObserver, QualaZo.Model.ModelApi.IReadyMadeObserver, QualaZo.Model.ModelApi.IHookOffObserver
     {
         private CommandFactory factory;
 
@@ -76,7 +76,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         /// <summary>
         /// Default call state
         /// </summary>
-        public static CallStates DEFAULT_CALL_STATE;
+        public static CallStates DEFAULT_CALL_STATE = CallStates.HandsetDown;
        
 
         public bool IsCallWndVisible
@@ -365,7 +365,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     if (control.ConferenceData.State.HasValue
                         &&
                         control.ConferenceData.State.Value ==
-                        Model.Communication.Protocols.Ctip2.EGroupState.Create_ST)
+                        QualaZo.Model.Communication.Protocols.Ctip2.EGroupState.Create_ST)
                     {
                         
                         OnAddContactToConf(c.Contact);
@@ -392,7 +392,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             {
                 if (e.Data.State.HasValue)
                 {
-                    if (e.Data.State.Value == Model.Communication.Protocols.Ctip2.EGroupState.Create_ST)
+                    if (e.Data.State.Value == QualaZo.Model.Communication.Protocols.Ctip2.EGroupState.Create_ST)
                     {
                         if ((control as DisplayWindow).ConferenceContacts != null)
                         {
@@ -446,11 +446,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         }
 
-        void cmd_OnResult(object sender, QualaZo.QualaZo_II.Tools.DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.Conf.GroupAddMemberREQCmd, Model.ModelApi.Communication.ICmdResult> e)
+        void cmd_OnResult(object sender, QualaZo.QualaZo_II.Tools.DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.Conf.GroupAddMemberREQCmd, QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
             // The add result is passed on in the shape of a group create result with no command.
             // Only the result object, Data2, moves on to the shared handler.
-            OnResult(sender, new QualaZo_II.Tools.DataEventMultiArgs<Controller.Model.Ctip2ControllerCommands.Conf.GroupCreateREQCmd, Model.ModelApi.Communication.ICmdResult>(null,e.Data2));
+            OnResult(sender, new QualaZo_II.Tools.DataEventMultiArgs<Controller.Model.Ctip2ControllerCommands.Conf.GroupCreateREQCmd, QualaZo.Model.ModelApi.Communication.ICmdResult>(null,e.Data2));
         }
 
         void cmd_OnTimeOut(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.Conf.GroupAddMemberREQCmd> e)
@@ -506,9 +506,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             OnTimeOut(sender, null);
         }
 
-        void cmd_OnResult(object sender, QualaZo.QualaZo_II.Tools.DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.Conf.RemoveConfElementCmd , Model.ModelApi.Communication.ICmdResult> e)
+        void cmd_OnResult(object sender, QualaZo.QualaZo_II.Tools.DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.Conf.RemoveConfElementCmd , QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            OnResult(sender, new QualaZo_II.Tools.DataEventMultiArgs<Controller.Model.Ctip2ControllerCommands.Conf.GroupCreateREQCmd, Model.ModelApi.Communication.ICmdResult>(null, e.Data2));
+            OnResult(sender, new QualaZo_II.Tools.DataEventMultiArgs<Controller.Model.Ctip2ControllerCommands.Conf.GroupCreateREQCmd, QualaZo.Model.ModelApi.Communication.ICmdResult>(null, e.Data2));
         }
         
         /// <summary>

@@ -13,7 +13,7 @@ namespace QualaZo.Controller.ViewController.Commands.RecordPlaybackControllerCom
         private string windowTitle;
         private int windowWidth;
         private int windowHeight;
-        private Model.Actions.RecordingsCollection mediaRecs;
+        private QualaZo.Model.Actions.RecordingsCollection mediaRecs;
 
         #endregion
         #region Constructors

@@ -35,6 +35,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 	{
 		#region Events
 
+		private EventHandler<DataEventArgs<Object>> cit;
+		private EventHandler ciu;
+
 		/// <summary>
 		/// Lock-free subscribe: the combined delegate is stored only if the field still holds the
 		/// value it was built from; otherwise the loop retries with the newer value, so concurrent
@@ -122,8 +125,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
         private IPageableDataSource<IBookItem> BookDataSource
 		{
-			get { return this.civ; }
-			set { this.civ = value; }
+			get { return this.booksDataSource; }
+			set { this.booksDataSource = value; }
 		}
 
 		#endregion IContactsController Members
@@ -186,7 +189,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 		/// </summary>
 		void control_OnCommentChangeClick(object sender, DataEventArgs<object> e)
 		{
-            if (cis != null) cis(sender, e);
+            if (ShowCommentPopup != null) ShowCommentPopup(sender, e);
 		}
 
         /// <summary>
@@ -206,12 +209,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         
         private void PhoneCTIContactsController_AddingToConferenceEvent(object sender, EventArgs e)
 		{
-			if (cip != null) cip(this, EventArgs.Empty);
+			if (OnAddToConferenceEvent != null) OnAddToConferenceEvent(this, EventArgs.Empty);
 		}
         
         void PhoneCTIContactsController_OnStopConference(object sender, DataEventArgs<bool> e)
         {
-			if (ciq != null) ciq(this, new DataEventArgs<bool>(e.Data));
+			if (OnStopConferenceEvent != null) OnStopConferenceEvent(this, new DataEventArgs<bool>(e.Data));
         }
 
 		/// <summary>
@@ -355,7 +358,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
 		void PhoneCTIContactsController_OnSMSRecord(object sender, DataEventArgs<Contact> e)
 		{
-			if (cir != null) cir(this, new DataEventArgs<Contact>(e.Data));
+			if (ShowHistoryForContact != null) ShowHistoryForContact(this, new DataEventArgs<Contact>(e.Data));
 		}
 
 		void control_OnAddContactsToGroupEvent(object sender, DataEventArgs<Group> e)
@@ -436,7 +439,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
         void control_OnChangeExpandEvent(object sender, DataEventArgs<Boolean> e)
         {
-            if (cio != null) cio(this, new DataEventArgs<bool>(e.Data));
+            if (OnChangeExpandEvent != null) OnChangeExpandEvent(this, new DataEventArgs<bool>(e.Data));
         }
 
 

@@ -1,4 +1,3 @@
-#if APP_PHONECTI
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,19 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using PrivaTia.WPF;
 using SeldaRix.Data;
-using SeldaRix.Logic;
-using QualaZo.Connector.Database;
 using Galrolia.Localization;
 using QualaZo.Controller.ViewController.Commands;
-using QualaZo.Util;
-using QualaZo.View.AppWindows.PhoneCTI.ActionTab;
 using log4net;
-using QualaZo.View.AppWindows.PhoneCTI;
-using QualaZo.Util.TDoc.CTIP2;
-
-#if !NO_REMOTEBOOK
-using QualaZo.Remote.Book.Logic;
-#endif
 
 namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 {
@@ -185,7 +174,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
         void DeleteItem(QualaZo.Model.Communication.Protocols.Ctip2.Row item)
         {
-            if (item.ContactOrGroup == Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
+            if (item.ContactOrGroup == QualaZo.Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
             {
                 foreach (Contact c in AppUser.Contacts.Where(cont => cont.UniqueID == item.Contact.UniqueId))
                 {
@@ -196,7 +185,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                     }
                 }
             }
-            else if (item.ContactOrGroup == Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAGroup)
+            else if (item.ContactOrGroup == QualaZo.Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAGroup)
             {
                 foreach (Group g in AppUser.Groups.Where(gr => gr.UniqueID == item.Group.UniqueId))
                 {
@@ -212,11 +201,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
         void DelField(QualaZo.Model.Communication.Protocols.Ctip2.Row item)
         {
-            if (item.ContactOrGroup == Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
+            if (item.ContactOrGroup == QualaZo.Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
             {
                 if (item.Contact.Phone != null && item.Contact.Phone.Count > 0)
                 {
-                    foreach (Model.Communication.Protocols.Ctip2.RowPhone ph in item.Contact.Phone)
+                    foreach (QualaZo.Model.Communication.Protocols.Ctip2.RowPhone ph in item.Contact.Phone)
                     {
                         foreach (Contact c in AppUser.Contacts)
                         {
@@ -250,11 +239,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
         void AddField(QualaZo.Model.Communication.Protocols.Ctip2.Row item)
         {
-            if (item.ContactOrGroup == Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
+            if (item.ContactOrGroup == QualaZo.Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
             {
                 if (item.Contact.Phone != null && item.Contact.Phone.Count > 0)
                 {
-                    foreach(Model.Communication.Protocols.Ctip2.RowPhone ph in item.Contact.Phone)
+                    foreach(QualaZo.Model.Communication.Protocols.Ctip2.RowPhone ph in item.Contact.Phone)
                     {
                         foreach(Contact c in AppUser.Contacts.Where(cont=>cont.UniqueID==item.Contact.UniqueId))
                         {
@@ -290,4 +279,3 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         }
     }
 }
-#endif

@@ -25,7 +25,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
     /// <summary>
     /// Kontroler umożliwiający wyświetlanie i zarządzanie książkami wizytowymi
     /// </summary>
-    partial class PhoneCTIContactsController : WpfGuiController, IBookBoardControllerPhone, IContactsControllerPhone, Commands.IKeyPressObserver
+    partial class PhoneCTIContactsController : WpfGuiController, IBookBoardControllerPhone, IContactsControllerPhone, ViewController.Commands.IKeyPressObserver
     {
         #region Event Handlers
         /// <summary>

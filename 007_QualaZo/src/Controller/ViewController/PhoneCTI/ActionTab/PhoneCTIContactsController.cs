@@ -37,7 +37,6 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
     {
         public bool IsConnectedToServer = false;
 
-        private AppUser AppUser { get; set; }
         private MainThreadInvoker<InterThreadstringParam> MainThreadMessage;
         /// <summary>
         /// Kontrolka listy kontaktów
