@@ -160,7 +160,9 @@ namespace QualaZo.Tests.QualaZoModel
                 "<Row><RowType>AddRow</RowType><SyncType>Book</SyncType><Contact><ContactId>4</ContactId><Name>Anna</Name><ExtNo>204</ExtNo></Contact></Row>" +
                 "<Row><RowType>RowEnd</RowType><SyncType>Book</SyncType><Marker>m2</Marker></Row>" +
                 "</Records_ANS></Sync></XCTIP>\r\n");
-            Assert.Equal(new[] { ETypeOfRow.AddRow, ETypeOfRow.RowEnd }, rows.Row.Select(r => r.RowType));
+            Assert.Equal(2, rows.Row.Count);
+            Assert.Equal(ETypeOfRow.AddRow, rows.Row[0].RowType);
+            Assert.Equal(ETypeOfRow.RowEnd, rows.Row[1].RowType);
             Assert.Equal("Anna", rows.Row[0].Contact.Name);
             Assert.Equal("204", rows.Row[0].Contact.ExtNo);
             Assert.Equal("m2", rows.Row[1].Marker);
