@@ -1,9 +1,13 @@
 namespace QualaZo.Controller
 {
-  internal class Controller
+  /// <summary>
+  /// Old entry over GUIFactory.GetGui(); nothing creates it. Not named Controller, which inside
+  /// QualaZo.Controller would hide the namespace from every Controller.X name.
+  /// </summary>
+  internal class DefaultController
   {
     QualaZo.Controller.ViewController.DisplayController displayControler;
-    public Controller()
+    public DefaultController()
     {
       // The same GUI instance is passed to both initialisers, so every controller works against
       // one view.

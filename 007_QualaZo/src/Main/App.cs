@@ -14,9 +14,10 @@ namespace QualaZo.Main
         /// <summary>...and at least this version.</summary>
         public const string CTIP_MIN_PROTOCOL_VERSION = "3.0";
 
-        /// <summary>First words of a parameter handed on through NamedPipesCommunication.</summary>
+        /// <summary>First words of a parameter handed on through NamedPipesCommunication. XMPP's
+        /// is the link's own scheme: PhoneCTIContactsController opens a chat for text starting "xmpp:".</summary>
         public const string CALLTO_PARAM = "--callto";
-        public const string XMPP_PARAM = "--xmpp";
+        public const string XMPP_PARAM = "xmpp:";
         public const string SLICANIM_PARAM = "--slicanim";
 
         /// <summary>Settings and log folder, ending with a backslash.</summary>

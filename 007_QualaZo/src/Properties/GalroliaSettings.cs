@@ -2062,6 +2062,55 @@ namespace QualaZo.Properties
             }
         }
 
+        /// <summary>
+        /// Lines configured in the Peldavex line windows; null until the first one is added.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue(null)]
+        public PeldavexLines PeldavexLines
+        {
+            get
+            {
+                return ((PeldavexLines)(this["PeldavexLines"]));
+            }
+            set
+            {
+                this["PeldavexLines"] = value;
+            }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue(null)]
+        public System.Collections.ObjectModel.ObservableCollection<LineItem> PeldavexOutLines
+        {
+            get
+            {
+                return ((System.Collections.ObjectModel.ObservableCollection<LineItem>)(this["PeldavexOutLines"]));
+            }
+            set
+            {
+                this["PeldavexOutLines"] = value;
+            }
+        }
+
+        /// <summary>
+        /// Set before Save after a stored object was changed in place (PeldavexLines): any write
+        /// through the indexer marks the settings changed, so Save then writes the file.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool ForceSave
+        {
+            get
+            {
+                return ((bool)(this["ForceSave"]));
+            }
+            set
+            {
+                this["ForceSave"] = value;
+            }
+        }
+
         [UserScopedSetting]
         [DefaultSettingValue("")]
         public string AudioInDevice

@@ -153,7 +153,7 @@ namespace QualaZo.QualaZo_II.Tools
         {
             bool? result = false;
             List<Contact> selectedContacts = new List<Contact>();
-            Group g = values[0] as Group;
+            SeldaRix.Data.Group g = values[0] as SeldaRix.Data.Group;
             ListView listView = null;
             try
             {

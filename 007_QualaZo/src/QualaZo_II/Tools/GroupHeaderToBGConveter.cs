@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Xml.Serialization;
-using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab.GroupsListItem.HeaderItem;
+using static QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab.GroupsListItem.HeaderItem;
 using System.Windows.Controls;
 
 namespace QualaZo.QualaZo_II.Tools

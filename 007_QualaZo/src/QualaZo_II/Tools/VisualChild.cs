@@ -4,13 +4,13 @@ using System.Windows.Media;
 
 namespace QualaZo.QualaZo_II.Tools
 {
-    internal class VisualChild
+    internal static class VisualChild
     {
         /// <summary>
         /// Depth-first search by x:Name; returns the first match in tree order, or null. A name
         /// match of the wrong type also yields null and ends the search.
         /// </summary>
-        public static T FindVisualChildByName<T>(DependencyObject parent, string name) where T : DependencyObject
+        public static T FindVisualChildByName<T>(this DependencyObject parent, string name) where T : DependencyObject
         {
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
             {
