@@ -349,7 +349,8 @@ namespace SeldaRix.Data
 
     /// <summary>
     /// Access to the public book. Names are parsed from the server's permission names, ignoring
-    /// case; NO_ACCESS and READ_ONLY are other names of NoAccess and ReadOnly.
+    /// case; NO_ACCESS and READ_ONLY are other names of NoAccess and ReadOnly, and the server's
+    /// OnlyRead and ReadAndWrite of ReadOnly and ReadWrite.
     /// </summary>
     public enum TypeOfPermission
     {
@@ -358,7 +359,9 @@ namespace SeldaRix.Data
         Limited = 2,
         ReadWrite = 3,
         NO_ACCESS = NoAccess,
-        READ_ONLY = ReadOnly
+        READ_ONLY = ReadOnly,
+        OnlyRead = ReadOnly,
+        ReadAndWrite = ReadWrite
     }
 
     /// <summary>
@@ -397,11 +400,17 @@ namespace SeldaRix.Data
         de = 2
     }
 
+    /// <summary>
+    /// Access to text messages to outside numbers, parsed from the server's names: OnlyRead is
+    /// None (no sending), ReadAndSend is Enabled, which is also Full.
+    /// </summary>
     public enum ESMSAccess
     {
         None,
         Enabled,
-        Full,
-        SMS_Disabled
+        Full = Enabled,
+        SMS_Disabled,
+        OnlyRead = None,
+        ReadAndSend = Enabled
     }
 }

@@ -238,4 +238,6 @@ public class AudioMedia : Media
     public static AudioMedia typecastFromMedia(Media media) { return media as AudioMedia; }
 
     public void startTransmit(AudioMedia sink) { lock (sinks) if (!sinks.Contains(sink)) sinks.Add(sink); }
+
+    public void stopTransmit(AudioMedia sink) { lock (sinks) sinks.Remove(sink); }
 }

@@ -11,8 +11,8 @@ namespace QualaZo.Controller.Model
 {
     ///Controller imports
 
-    using Controller.Model.Ctip2ControllerCommands;
-    using Controller.Model.Conferences.Commands;
+    using QualaZo.Controller.Model.Ctip2ControllerCommands;
+    using QualaZo.Controller.Model.Conferences.Commands;
 
     /// <summary>
     /// Opisuje menedżer akcji CTIP2.

@@ -10,6 +10,7 @@ using QualaZo.Model.ModelApi.Communication.Ctip2.Log;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2;
+using IService = QualaZo.Model.ModelApi.Communication.Ctip2.IService;
 
 #endregion
 
@@ -20,6 +21,16 @@ namespace QualaZo.Controller.Model
         IDisposable, ITimeoutResponder, ITimeoutResponderElement
     {
         #region ICtip2Controller Members
+
+        private EventHandler<DataEventArgs<IResVoIPConf>> OnLogVoIPConfEvent;
+        private EventHandler<DataEventArgs<ICmdResult>> OnLogStreamResultEvent, OnStartObservationResultEvent, OnStopObservationResultEvent,
+            OnServicesResultEvent, OnDBResultEvent;
+        private static EventHandler<DataEventArgs<ICmdResult>> OnConnectionReadyEvent;
+        private EventHandler<DataEventArgs<ISubscriber>> OnSubscriberStateEvent;
+        private EventHandler<DataEventArgs<IService>> OnServicesStateEvent;
+        private EventHandler<DataEventArgs<Object>> OnSMSAcknowledgeEvent, OnSMSReceiveEvent;
+        private static EventHandler<DataEventArgs<Object>> OnSMSRegisterInfoAnsEvent;
+        private EventHandler<DataEventArgs<IDBResult>> OnDBRecordEvent;
 
         #region OnLogVoIPConf
 

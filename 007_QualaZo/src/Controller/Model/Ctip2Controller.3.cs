@@ -14,6 +14,10 @@ namespace QualaZo.Controller.Model
     /// </summary>
     internal partial class Ctip2Controller : ICtip2ControllerTimeout, ICtip2ControllerTimeoutElement, ICtip2Controller, ICtip2ControllerElement, IDisposable, ITimeoutResponder, ITimeoutResponderElement
     {
+        private EventHandler<DataEventArgs<ICmdResult>> clo, clq, cls, clu, clv, clw, clx, cly, clz;
+        private EventHandler<DataEventArgs<ISyncReqResult>> clp;
+        private EventHandler<DataEventArgs<object>> clr, clt;
+
         #region Public Methods
 
         #region OnSintRequest
@@ -196,7 +200,7 @@ namespace QualaZo.Controller.Model
         {
             if (protocolCtip2 != null)
             {
-                protocolCtip2.PerformSMSReceiveAckReqCmd(param);
+                protocolCtip2.PerformSMSRegisterReqCmd(param);
             }
         }
         public event EventHandler<DataEventArgs<ICmdResult>> OnSMSRegisterReqCmdResult

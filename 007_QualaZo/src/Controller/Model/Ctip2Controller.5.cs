@@ -28,8 +28,6 @@ namespace QualaZo.Controller.Model
 
         public event EventHandler OnContactSyncEnded;
 
-        private IConnection iConnection;
-
         private void AssignConnection(IConnection connection)
         {
             //If assigned connection is already there, Dispose it

@@ -60,6 +60,7 @@ namespace QualaZo.Controller.Model
       protocolCtip2.OnLogAllowedAppType += protocolCtip2_OnLogAllowedAppType;
       protocolCtip2.OnLogVoIPConf += protocolCtip2_OnLogVoIPConf;
       protocolCtip2.OnLogInfo += protocolCtip2_OnLogInfo;
+      protocolCtip2.OnRegisterLineAnswer += protocolCtip2_OnRegisterLineAnswer;
       protocolCtip2.OnDBResult += protocolCtip2_OnDBResult;
       protocolCtip2.OnSyncReqResult += protocolCtip2_OnSyncReqResult;
       protocolCtip2.OnSyncReqRecordsFeedback += protocolCtip2_OnSyncReqRecordsFeedback;
@@ -79,6 +80,7 @@ namespace QualaZo.Controller.Model
       protocolCtip2.OnChangeLangResult += protocolCtip2_OnChangeLangResult;
       protocolCtip2.OnGetPermissionReqResult += protocolCtip2_OnGetPermissionReqResult;
       protocolCtip2.OnSMSSendReqResult += protocolCtip2_OnSMSSendReqResult;
+      protocolCtip2.OnSMSSendReqRecord += protocolCtip2_OnSMSSendReqRecord;
       protocolCtip2.OnHistoryClrResult += protocolCtip2_OnHistoryClrResult;
       protocolCtip2.OnSendChangeReqResult += protocolCtip2_OnSendChangeReqResult;
       protocolCtip2.OnSMSReceiveAckReqResult += protocolCtip2_OnSMSReceiveAckReqResult;
@@ -116,40 +118,40 @@ namespace QualaZo.Controller.Model
     /// </summary>
     private void protocolCtip2_OnGroupConfAcousticsReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (OnGroupConfAcousticsReqResult != null)
-        OnGroupConfAcousticsReqResult(sender, e);
+      if (cnf != null)
+        cnf(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupDialReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (OnGroupDialReqResult != null)
-        OnGroupDialReqResult(sender, e);
+      if (cne != null)
+        cne(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupFreeReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (OnGroupFreeReqResult != null)
-        OnGroupFreeReqResult(sender, e);
+      if (cnd != null)
+        cnd(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupDelMemberReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (OnGroupDelMemberReqResult != null)
-        OnGroupDelMemberReqResult(sender, e);
+      if (cnc != null)
+        cnc(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupAddMemberReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (OnGroupAddMemberReqResult != null)
-        OnGroupAddMemberReqResult(sender, e);
+      if (cnb != null)
+        cnb(sender, e);
 
       DoOnResult(e);
     }
@@ -166,8 +168,8 @@ namespace QualaZo.Controller.Model
 
     private void protocolCtip2_OnGroupCreateReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (OnGroupCreateReqResult != null)
-        OnGroupCreateReqResult(sender, e);
+      if (OnGroupCreateREQResult != null)
+        OnGroupCreateREQResult(sender, e);
 
       DoOnResult(e);
     }
@@ -202,6 +204,14 @@ namespace QualaZo.Controller.Model
       // first, because protocolCtip2 is dereferenced without a null check.
       if (App.WdEnabled)
       { protocolCtip2.SendFirstTimeOutFrame(); }
+    }
+
+    public event EventHandler<DataEventArgs<QualaZo.Model.Communication.Protocols.Ctip2.Log.ILineLogInfo>> OnRegisterLineAnswer;
+
+    private void protocolCtip2_OnRegisterLineAnswer(object sender, DataEventArgs<QualaZo.Model.Communication.Protocols.Ctip2.Log.ILineLogInfo> e)
+    {
+      if (OnRegisterLineAnswer != null)
+        OnRegisterLineAnswer(sender, e);
     }
 
     public event EventHandler<DataEventArgs<RecordEVResult>> OnRecordEvent;

@@ -20,29 +20,33 @@ namespace QualaZo.Controller.Model {
         private void protocolCtip2_OnReleaseResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
             // Pattern for the result handlers: the specific event fires first, and then DoOnResult
             // handles the shared processing of the result.
-            if (this.OnReleaseResult != null) {
-                this.OnReleaseResult(this, e);
+            if (this.OnStopObservationResultEvent != null) {
+                this.OnStopObservationResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnDBResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnDBResult != null) {
-                this.OnDBResult(this, e);
+            if (this.OnDBResultEvent != null) {
+                this.OnDBResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSyncReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnSyncReqResult != null) {
-                this.OnSyncReqResult(this, e);
+            if (this.clo != null) {
+                this.clo(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSyncReqRecordsFeedback(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.ISyncReqResult> e) {
-            if (this.OnSyncReqRecordsFeedback != null) {
-                this.OnSyncReqRecordsFeedback(this, e);
+            if (this.clp != null) {
+                this.clp(this, e);
+            }
+            // A phone-book batch ending in RowEnd closes the contact sync.
+            if (e.Data.SyncType == QualaZo.Model.Communication.Protocols.Ctip2.Params.ETypeOfSync.Book && e.Data.ExecutionRes.Code == QualaZo.Model.ModelApi.Communication.NACode.NO_ERROR && this.OnContactSyncEnded != null) {
+                this.OnContactSyncEnded(this, EventArgs.Empty);
             }
         }
 
@@ -94,16 +98,16 @@ namespace QualaZo.Controller.Model {
 
         private void protocolCtip2_OnAutoChangeReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            if (this.OnAutoChangeReqResult != null)
+            if (this.clq != null)
             {
-                this.OnAutoChangeReqResult(this, e);
+                this.clq(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnGetWebTokenResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnGetWebTokenResult != null) {
-                this.OnGetWebTokenResult(this, e);
+            if (this.cls != null) {
+                this.cls(this, e);
             }
             this.DoOnResult(e);
         }
@@ -118,62 +122,62 @@ namespace QualaZo.Controller.Model {
 		}
 
 		private void protocolCtip2_OnChangePassResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnChangePassResult != null) {
-                this.OnChangePassResult(this, e);
+            if (this.clu != null) {
+                this.clu(this, e);
             }
             this.DoOnResult(e);
         }
 
 		private void protocolCtip2_OnPerformSetVOIPModeReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnPerformSetVOIPModeReqResult != null) {
-                this.OnPerformSetVOIPModeReqResult(this, e);
+            if (this.clv != null) {
+                this.clv(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnChangeLangResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            if (this.OnChangeLangResult != null)
+            if (this.clw != null)
             {
-                this.OnChangeLangResult(this, e);
+                this.clw(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSReceiveAckReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnSMSReceiveAckReqResult != null) {
-                this.OnSMSReceiveAckReqResult(this, e);
+            if (this.clx != null) {
+                this.clx(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSAcknowledgeAckReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnSMSAcknowledgeAckReqResult != null) {
-                this.OnSMSAcknowledgeAckReqResult(this, e);
+            if (this.cly != null) {
+                this.cly(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSRegisterReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            if (this.OnSMSRegisterReqResult != null)
+            if (this.clz != null)
             {
-                this.OnSMSRegisterReqResult(this, e);
+                this.clz(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSRegisterInfoAns(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e) {
-            if (this.OnSMSRegisterInfoAns != null) {
+            if (OnSMSRegisterInfoAnsEvent != null) {
                 // A new event-args object wrapping the same Data is passed on; the incoming e is
                 // not reused.
-                this.OnSMSRegisterInfoAns(this, new QualaZo.QualaZo_II.Tools.DataEventArgs<object>(e.Data));
+                OnSMSRegisterInfoAnsEvent(this, new QualaZo.QualaZo_II.Tools.DataEventArgs<object>(e.Data));
             }
         }
 
 		private void protocolCtip2_OnSpeakerReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnSpeakerReqResult != null) {
-                this.OnSpeakerReqResult(this, e);
+            if (this.OnSpeakerReqCmdResult != null) {
+                this.OnSpeakerReqCmdResult(this, e);
             }
             this.DoOnResult(e);
         }
@@ -194,6 +198,12 @@ namespace QualaZo.Controller.Model {
             this.DoOnResult(e);
         }
 
+        private void protocolCtip2_OnSMSSendReqRecord(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e) {
+            if (this.OnSMSSendReqAnswer != null) {
+                this.OnSMSSendReqAnswer(this, e);
+            }
+        }
+
         private void protocolCtip2_OnSendChangeReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
             if (this.OnSendChangeReqResult != null) {
                 this.OnSendChangeReqResult(this, e);
@@ -202,14 +212,14 @@ namespace QualaZo.Controller.Model {
         }
 
         private void protocolCtip2_OnSubscriberState(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.ISubscriber> e) {
-            if (this.OnSubscriberState != null) {
-                this.OnSubscriberState(this, e);
+            if (this.OnSubscriberStateEvent != null) {
+                this.OnSubscriberStateEvent(this, e);
             }
         }
 
         private void protocolCtip2_OnRegisterResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnRegisterResult != null) {
-                this.OnRegisterResult(this, e);
+            if (this.OnStartObservationResultEvent != null) {
+                this.OnStartObservationResultEvent(this, e);
             }
             // A register result is also raised as OnRegisterRequest, and for that event the
             // original sender is passed on instead of this controller.
@@ -220,61 +230,61 @@ namespace QualaZo.Controller.Model {
         }
 
         private void protocolCtip2_OnDBRecord(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.IDBResult> e) {
-            if (this.OnDBRecord != null) {
-                this.OnDBRecord(sender, e);
+            if (this.OnDBRecordEvent != null) {
+                this.OnDBRecordEvent(sender, e);
             }
         }
 
         private void protocolCtip2_OnMarkerRecord(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<Object> e) {
-            if (this.OnMarkerRecord != null) {
-                this.OnMarkerRecord(this, e);
+            if (this.clr != null) {
+                this.clr(this, e);
             }
             // One-shot event. All subscribers are dropped after the first record, so anyone who
             // wants the next record has to subscribe again.
-            this.OnMarkerRecord = null;
+            this.clr = null;
         }
 
         private void protocolCtip2_OnTokenFeedback(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e)
         {
-            if (this.OnTokenFeedback != null)
+            if (this.clt != null)
             {
-                this.OnTokenFeedback(this, e);
+                this.clt(this, e);
             }
-            // One-shot, like OnMarkerRecord. Subscribers are cleared after the first token
+            // One-shot, like OnAutoChangeReqMarker. Subscribers are cleared after the first token
             // feedback.
-            this.OnTokenFeedback = null;
+            this.clt = null;
         }
 
 		private void protocolCtip2_OnSaltFeedback(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e)
 		{
-			if (this.OnSaltFeedback != null)
+			if (this.OnGetSaltREQFeedback != null)
 			{
-				this.OnSaltFeedback(this, e);
+				this.OnGetSaltREQFeedback(this, e);
 			}
 			// One-shot. Salt feedback subscribers are cleared after each delivery.
-			this.OnSaltFeedback = null;
+			this.OnGetSaltREQFeedback = null;
 		}
 
 		private void protocolCtip2_OnGetPermissionRecord(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e)
 		{
-            if (this.OnGetPermissionRecord != null)
+            if (this.OnGetPermissionReqAnswer != null)
             {
-                this.OnGetPermissionRecord(this, e);
+                this.OnGetPermissionReqAnswer(this, e);
             }
             // One-shot. Permission record subscribers are cleared after each delivery.
-            this.OnGetPermissionRecord = null;
+            this.OnGetPermissionReqAnswer = null;
         }
 
 		private void protocolCtip2_OnServicesResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnServicesResult != null) {
-                this.OnServicesResult(this, e);
+            if (this.OnServicesResultEvent != null) {
+                this.OnServicesResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnServicesState(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.IService> e) {
-            if (this.OnServicesState != null) {
-                this.OnServicesState(this, e);
+            if (this.OnServicesStateEvent != null) {
+                this.OnServicesStateEvent(this, e);
             }
         }
 
@@ -289,8 +299,8 @@ namespace QualaZo.Controller.Model {
         private void protocolCtip2_OnSMSReceive(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e) {
             // Listeners are raised before the acknowledgement is sent, so a handler that throws
             // prevents the acknowledgement for this message.
-            if (this.OnSMSReceive != null) {
-                this.OnSMSReceive(this, e);
+            if (this.OnSMSReceiveEvent != null) {
+                this.OnSMSReceiveEvent(this, e);
             }
 
             QualaZo.Model.Communication.Protocols.Ctip2.SMSReceive sms = e.Data as QualaZo.Model.Communication.Protocols.Ctip2.SMSReceive;
@@ -314,8 +324,8 @@ namespace QualaZo.Controller.Model {
         }
 
         private void protocolCtip2_OnSMSAcknowledge(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e) {
-            if (this.OnSMSAcknowledge != null) {
-                this.OnSMSAcknowledge(this, e);
+            if (this.OnSMSAcknowledgeEvent != null) {
+                this.OnSMSAcknowledgeEvent(this, e);
             }
             if (e.Data != null) {
                 QualaZo.Model.Communication.Protocols.Ctip2.SMSAck sms = e.Data as QualaZo.Model.Communication.Protocols.Ctip2.SMSAck;
@@ -336,14 +346,14 @@ namespace QualaZo.Controller.Model {
         }
 
         private void protocolCtip2_OnIdDeleted(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.IProtocolObjectId> e) {
-            if (this.OnIdDeleted != null) {
-                this.OnIdDeleted(this, e);
+            if (this.OnObjectDeleted != null) {
+                this.OnObjectDeleted(this, e);
             }
         }
 
 		private void protocolCtip2_OnPhoneLogResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.OnPhoneLogResult != null) {
-                this.OnPhoneLogResult(this, e);
+            if (this.OnLogStreamResultEvent != null) {
+                this.OnLogStreamResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
@@ -367,14 +377,14 @@ namespace QualaZo.Controller.Model {
             // The application type is handled internally before listeners are notified, so
             // listeners see the state after DoOnAppType has run.
             DoOnAppType(e.Data);
-            if (this.OnLogAllowedAppType != null) {
-                this.OnLogAllowedAppType(this, e);
+            if (this.OnLogAppType != null) {
+                this.OnLogAppType(this, e);
             }
         }
 
         private void protocolCtip2_OnLogVoIPConf(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.Log.IResVoIPConf> e) {
-            if (this.OnLogVoIPConf != null) {
-                this.OnLogVoIPConf(this, e);
+            if (this.OnLogVoIPConfEvent != null) {
+                this.OnLogVoIPConfEvent(this, e);
             }
         }
 
@@ -385,26 +395,26 @@ namespace QualaZo.Controller.Model {
         }
 
         private void DoOnConnected(string host, int port) {
-            // The protocol is initialised before OnConnected fires, so connected listeners can
+            // The protocol is initialised before OnConnectionOpenedStateEvent fires, so connected listeners can
             // already use it.
             this.InitProtocol();
-            if (this.OnConnected != null) {
-                this.OnConnected(this, new DataEventArgs<QualaZo.Model.ModelApi.Communication.ConnectionOpened>(new QualaZo.Model.ModelApi.Communication.ConnectionOpened(host, port)));
+            if (this.OnConnectionOpenedStateEvent != null) {
+                this.OnConnectionOpenedStateEvent(this, new DataEventArgs<QualaZo.Model.ModelApi.Communication.ConnectionOpened>(new QualaZo.Model.ModelApi.Communication.ConnectionOpened(host, port)));
             }
         }
 
         private void DoOnDisconnected() {
 			// A disconnect always drops ready mode first, so IsLogedIn is false by the time
-			// OnDisconnected listeners run.
+			// OnConnectionClosedStateEvent listeners run.
 			this.FireNotLongerReadyMode();
-			if (this.OnDisconnected != null) {
-                this.OnDisconnected(this, null);
+			if (this.OnConnectionClosedStateEvent != null) {
+                this.OnConnectionClosedStateEvent(this, new DataEventArgs<QualaZo.Model.ModelApi.Communication.ConnectionClosed>(new QualaZo.Model.ModelApi.Communication.ConnectionClosed()));
             }
 
         }
 
         private void DoOnError(QualaZo.Model.ModelApi.Communication.Error.IError error) {
-			// Every error is remembered as the last error, even when no OnError listener is
+			// Every error is remembered as the last error, even when no OnErrorStateEvent listener is
 			// attached.
 			this.lastError = error;
             // Only socket errors end ready mode. Other protocol errors leave the login state as it
@@ -412,8 +422,8 @@ namespace QualaZo.Controller.Model {
             if (error is QualaZo.Model.Connections.TCPIP.Error.SocketError) {
                 this.FireNotLongerReadyMode();
             }
-            if (this.OnError != null) {
-                this.OnError(this, new DataEventArgs<QualaZo.Model.ModelApi.Communication.Error.IError>(error));
+            if (this.OnErrorStateEvent != null) {
+                this.OnErrorStateEvent(this, new DataEventArgs<QualaZo.Model.ModelApi.Communication.Error.IError>(error));
             }
         }
 
@@ -484,6 +494,11 @@ namespace QualaZo.Controller.Model {
         #endregion //ICtip2ControllerTimeout
 
         #region public methods
+        private bool isLogedIn;
+
+        public event EventHandler<QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult>> OnRegisterRequest;
+        public event EventHandler OnSMSRegisterInfoReady;
+
         /// <summary>
         /// Gets the state of the log.
         /// </summary>

@@ -154,6 +154,8 @@ namespace QualaZo.Controller.Model
 
 
         #region Events
+        private EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> cnb, cnc, cnd, cne, cnf;
+
         /// <summary>
         /// These accessors add and remove handlers with a compare-exchange loop instead of a lock.
         /// If another thread changed the field between the read and the exchange, the loop retries
@@ -431,13 +433,13 @@ namespace QualaZo.Controller.Model
         }
 
         /// <summary>
-        /// Raises the invalid-CR event through cms. Nothing happens if there are no subscribers.
+        /// Raises OnRemoveInvalidRoute. Nothing happens if there are no subscribers.
         /// </summary>
         private void SpreadInvalidCR(string cr)
         {
-            if (this.cms != null)
+            if (this.OnRemoveInvalidRoute != null)
             {
-                cms(this, new QualaZo_II.Tools.DataEventArgs<string>(cr));
+                OnRemoveInvalidRoute(this, new QualaZo_II.Tools.DataEventArgs<string>(cr));
             }
         }
 

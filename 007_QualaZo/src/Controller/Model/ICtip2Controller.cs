@@ -21,6 +21,7 @@ using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 using SeldaRix.Data.History;
 
 using SeldaRix.Data;
+using IService = QualaZo.Model.ModelApi.Communication.Ctip2.IService;
 
 namespace QualaZo.Controller.Model
 {
@@ -212,6 +213,7 @@ namespace QualaZo.Controller.Model
         /// </summary>
         event EventHandler<DataEventArgs<EHookOff?>> OnHookOff;
         event EventHandler<DataEventArgs<IRegisterInfo>> OnRegisterInfoAnswer;
+        event EventHandler<DataEventArgs<QualaZo.Model.Communication.Protocols.Ctip2.Log.ILineLogInfo>> OnRegisterLineAnswer;
         event EventHandler<DataEventArgs<RecordEVResult>> OnRecordEvent;
         event EventHandler<DataEventArgs<ILineList>> OnGetLineListReqAns;
 

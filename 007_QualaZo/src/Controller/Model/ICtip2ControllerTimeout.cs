@@ -34,4 +34,12 @@ namespace QualaZo.Controller.Model
         /// </summary>
         void SendFirstTimeOutFrame();
     }
+
+    /// <summary>
+    /// Visitor entry point for commands that reach the exchange controller and, on a timeout, its
+    /// timeout responder.
+    /// </summary>
+    interface ICtip2ControllerTimeoutElement : ICtip2ControllerElement, ITimeoutResponderElement
+    {
+    }
 }

@@ -12,6 +12,7 @@ using QualaZo.QualaZo_II.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IService = QualaZo.Model.ModelApi.Communication.Ctip2.IService;
 
 namespace QualaZo.Controller.Model
 {
@@ -50,7 +51,7 @@ namespace QualaZo.Controller.Model
             if ( cFactory != null )
             {
                 this.cFactory = cFactory;
-                AddServicesObserverCmd cmd = this.cFactory.Ctip2ControllerCommandsFactory.GetAddServicesObserverCmd();
+                var cmd = this.cFactory.Ctip2ControllerCommandsFactory.GetAddServicesObserverCmd();
                 cmd.ServicesPipe = DoOnServicesState;
                 cmd.Execute();
             }

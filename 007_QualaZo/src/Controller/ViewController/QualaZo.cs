@@ -581,6 +581,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2 {
     event System.EventHandler<QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.Log.IResAppType>> OnResAppType;
     event System.EventHandler<QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.Log.ILogInfo>> OnLogInfo;
     event System.EventHandler<QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.Log.IResVoIPConf>> OnResVoIPConf;
+    event System.EventHandler<QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.Communication.Protocols.Ctip2.Log.ILineLogInfo>> OnLineInfo;
     void PerformCmd(QualaZo.Model.Communication.Protocols.Ctip2.Params.IParam param);
   }
 }

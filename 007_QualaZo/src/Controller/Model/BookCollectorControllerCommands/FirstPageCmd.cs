@@ -9,7 +9,7 @@ namespace QualaZo.Controller.Model.BookCollectorControllerCommands
 
     public override bool Execute()
     {
-      this.facade.ServeBookCollectorController((IBookCollectorControllerCmd) this);
+      this.facade.ServeBookCollectorController((IBookCmd) this);
       // Reports whether the facade called VisitBookCollectorController.
       return this.done;
     }

@@ -1,6 +1,7 @@
 using log4net;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.Conferences.Commands;
+using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Conf;
 using QualaZo.Model;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;

@@ -386,6 +386,11 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
             return new Ctip2ControllerCommands.Calls.GetLineListReqCmd(facade, cidController);
         }
 
+        internal Ctip2ControllerCommands.Calls.LineLogCmd GetLineLogCmd()
+        {
+            return new Ctip2ControllerCommands.Calls.LineLogCmd(facade, cidController);
+        }
+
         internal Ctip2ControllerCommands.Calls.SetStateCmd GetCallSetStateCmd()
         {
             return new Ctip2ControllerCommands.Calls.SetStateCmd(facade, cidController);

@@ -21,4 +21,11 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
         /// </summary>
         UInt16? CId { get; }
     }
+
+    /// <summary>
+    /// Asynchronous exchange command that reports a missing answer by a timeout.
+    /// </summary>
+    interface ICtip2ControllerTimeoutCmd : ICtip2AsynCmd
+    {
+    }
 }

@@ -44,5 +44,14 @@ namespace QualaZo.Controller.Model.DatabaseControllerCommands
             get { return observer; }
             set { observer = value; }
         }
+
+        public void VisitPhoneCTIDatabaseController(IDatabaseControllerPhone controller)
+        {
+            if (Observer != null)
+            {
+                controller.RemoveObserver(Observer);
+                bDone = true;
+            }
+        }
     }
 }

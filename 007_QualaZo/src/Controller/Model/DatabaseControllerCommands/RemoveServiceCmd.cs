@@ -1,6 +1,7 @@
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.PhoneCTI;
 using System;
+using SeldaRix.Data;
 
 
 namespace QualaZo.Controller.Model.DatabaseControllerCommands
@@ -23,8 +24,8 @@ namespace QualaZo.Controller.Model.DatabaseControllerCommands
 		IDatabaseControllerElement cFacade = null;
 		bool isDone = false;
 
-		private DtoContact _ServiceButton;
-		public DtoContact ServiceButton
+		private Contact _ServiceButton;
+		public Contact ServiceButton
 		{
 			get { return _ServiceButton; }
 			set { _ServiceButton = value; }

@@ -27,12 +27,22 @@ namespace QualaZo.Controller.Model.DatabaseControllerCommands
 
 		public bool Execute()
 		{
-			// No visit method here sets isDone, so Execute returns false unless shown code
-			// elsewhere changes it.
 			cFacade.ServeDatabaseController(this);
 			return isDone;
 		}
 
 		public Contact ServiceButton { get => _serviceButton; set => _serviceButton = value; }
+
+		/// <summary>
+		/// The changed service contact is stored with the other contacts.
+		/// </summary>
+		public void VisitPhoneCTIDatabaseController(IDatabaseControllerPhone controller)
+		{
+			if (ServiceButton != null)
+			{
+				controller.Update(QualaZo.Controller.ViewController.Commands.UpdateDatabaseCmd.EDataBaseUpdateType.SaveContacts);
+				isDone = true;
+			}
+		}
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 
 using QualaZo.Controller.Model.ServicesControllerCommends;
-using QualaZo.Controller.ViewController.Commands.UpdateDatabaseCmd;
+using static QualaZo.Controller.ViewController.Commands.UpdateDatabaseCmd;
 
 namespace QualaZo.Controller.Model.PhoneCTI
 {

@@ -7,6 +7,7 @@ using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using System.Reflection;
+using SetInerParams = QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams;
 
 namespace QualaZo.Controller.Model.PhoneCTI
 {
@@ -14,7 +15,7 @@ namespace QualaZo.Controller.Model.PhoneCTI
     /// Keeps the state flags of this subscriber's contact service buttons in line with the service
     /// states the exchange reports for the observed object id.
     /// </summary>
-    class PhoneCTIContactServiceSupervisor : IContactServiceSupervisor
+    class PhoneCTIContactServiceSupervisor : IContactServiceSupervisor, QualaZo.Model.ModelApi.IServicesObserver, ICBAddAndRemoveObserver
     {
         private IProtocolObjectId ceo;
         private CommandFactory cFactory = null;

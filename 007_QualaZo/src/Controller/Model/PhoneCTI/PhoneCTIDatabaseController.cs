@@ -7,6 +7,10 @@ using System.Windows;
 using QualaZo.Controller.AppSettings;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
+using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
+using QualaZo.Controller.Model.Ctip2ControllerCommands.DB;
+using QualaZo.Controller.Model.Ctip2ControllerCommands.Log;
+using QualaZo.Controller.Model.Ctip2ControllerCommands.Stream;
 using QualaZo.Controller.Model.ServicesControllerCommends;
 using QualaZo.Controller.Model.DatabaseControllerCommands;
 using QualaZo.Controller.ViewController.Commands;
@@ -16,7 +20,6 @@ using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params.DBInerParams;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams;
 using QualaZo.Model.Communication.Protocols.Ctip2.Services;
-using QualaZo.Model.Communication.Protocols.Ctip2.SyncReq;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
@@ -1133,8 +1136,8 @@ namespace QualaZo.Controller.Model.PhoneCTI
 
         private void AskForTerminalType()
         {
-            ICtip2ControllerCommandsFactory factory = cFactory.Ctip2ControllerCommandsFactory;
-            IAddTermTypeObserver cmd = factory.GetAddTermTypeObserver();
+            Ctip2ControllerCommandsFactory factory = cFactory.Ctip2ControllerCommandsFactory;
+            AddTermTypeObserverCmd cmd = factory.GetAddTermTypeObserver();
             cmd.Handler = OnTerminalTypeData;
             cmd.Execute();
         }
@@ -1155,8 +1158,8 @@ namespace QualaZo.Controller.Model.PhoneCTI
                 }
             }
 
-            ICtip2ControllerCommandsFactory factory = cFactory.Ctip2ControllerCommandsFactory;
-            IRemoveTermTypeObserver cmd = factory.GetRemoveTermTypeObserverCmd();
+            Ctip2ControllerCommandsFactory factory = cFactory.Ctip2ControllerCommandsFactory;
+            RemoveTermTypeObserverCmd cmd = factory.GetRemoveTermTypeObserverCmd();
             // The handler removes itself after the first terminal-type reply, so only one answer
             // is ever applied.
             cmd.Handler = OnTerminalTypeData;

@@ -80,7 +80,7 @@ namespace QualaZo.Controller.Model.PhoneStateController
 
         void RingFWD(string callReference, string number, OnCmdResultHandler resultHandler);
 
-        void Dial(string number, string callReference, OnCmdResultHandler resultHandler, AppUser appuser, ChannelItem channel);
+        void Dial(string number, string callReference, OnCmdResultHandler resultHandler, AppUser appuser, ChannelItem channel = null);
 
         /// <summary>
         /// reason is nullable, so a call may be ended without a release cause.

@@ -953,8 +953,8 @@ namespace QualaZo.Controller.Model.PhoneStateController
                         var cmd = this.cFactory.Ctip2ControllerCommandsFactory.GetSpeakerReqCmd();
 
                         cmd.Param.OnOff = p ?
-                                QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams.EOnOff.ON : // Handset UP
-                                QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams.EOnOff.OFF; // Handset DOWN
+                                QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams.EOnOff.On : // Handset UP
+                                QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams.EOnOff.Off; // Handset DOWN
 
                         cmd.OnResult += cmdPick_OnResult;
                         cmd.Execute();
@@ -996,7 +996,7 @@ namespace QualaZo.Controller.Model.PhoneStateController
                         // When a speaker request fails, the user is asked to do the opposite
                         // physically: an ON request that failed asks for the handset down,
                         // otherwise up.
-                        if (speakerCmd.Param.OnOff == QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams.EOnOff.ON) {
+                        if (speakerCmd.Param.OnOff == QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams.EOnOff.On) {
                             this.AskToLayDownPhone(null);
                         }
                         else {

@@ -20,6 +20,20 @@ namespace QualaZo.Controller.Model.SfxController
         FIRST_MESSAGE = 0x0010,
     }
 
+    /// <summary>
+    /// Flag test on ERingType values.
+    /// </summary>
+    internal static class ERingTypeTest
+    {
+        /// <summary>
+        /// True when every bit of flag is set in value.
+        /// </summary>
+        public static bool EnumVariableContains(ERingType value, ERingType flag)
+        {
+            return (value & flag) == flag;
+        }
+    }
+
     //Commands
     internal interface ISfxControllerElement
     {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using NSound;
 using LumiSoft.Net.Media;
+using SRA = QualaZo.Resources.Audio;
 using QualaZo.Model.ModelApi;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.ViewController;

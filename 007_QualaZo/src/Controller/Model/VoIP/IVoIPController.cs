@@ -39,6 +39,14 @@ namespace QualaZo.Controller.Model.VoIP
         void ShowErrorMsg();
     }
 
+    /// <summary>
+    /// Party that registers with the VoIP controller through ManageObserver (the log monitor,
+    /// the multimedia controller).
+    /// </summary>
+    public interface IVoIPObserver
+    {
+    }
+
     internal interface IVoIPControllerElement
     {
         /// <summary>

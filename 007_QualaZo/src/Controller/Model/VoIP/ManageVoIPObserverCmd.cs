@@ -2,7 +2,7 @@ namespace QualaZo.Controller.Model.VoIP
 {
     ///Controller imports
 
-    using Controller.Model;
+    using QualaZo.Controller.Model;
 
     /// <summary>
     /// Zarządza dodawaniem lub usuwaniem obserwatora zdarzeń VoIP.

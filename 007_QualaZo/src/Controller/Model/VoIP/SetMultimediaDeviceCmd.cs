@@ -2,7 +2,7 @@ namespace QualaZo.Controller.Model.VoIP
 {
     ///Controler imports
 
-    using Controller.Model;
+    using QualaZo.Controller.Model;
 
     /// <summary>
     /// Klasa opisująca komendę ustawienia zestawu urządzeń multimedialnych używanych przez SIPhone.

@@ -7,7 +7,7 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Calls
 {
     ///Controller import
 
-    using Controller.Model;
+    using QualaZo.Controller.Model;
 
     /// <summary>
     /// Opis komendy do bezpośredniego dodania previewera routingu.

@@ -38,6 +38,13 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Calls
         /// Input parameter.
         /// </summary>
         public RegisterParam Param { get; set; }
+
+        /// <summary>
+        /// Caller's data carried with the command to its answer.
+        /// </summary>
+        public object UserObject { get; set; }
+        public object UserObject2 { get; set; }
+        public SeldaRix.Data.PeldavexLine PeldavexLine { get; set; }
         #endregion
 
         #region public constructors

@@ -9,7 +9,7 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Calls
 {
     ///Imports core
 
-    using Controller.Model;
+    using QualaZo.Controller.Model;
 
     /// <summary>
     /// Opis komendy typu UNREGISTER.

@@ -10,7 +10,7 @@ using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Conf
 {
     ///Controller imports
-    using Controller.Model;
+    using QualaZo.Controller.Model;
     using QualaZo.Model.ModelApi.Communication.Ctip2;
 
     /// <summary>

@@ -6,6 +6,13 @@ using System;
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Log
 {
 	/// <summary>
+	/// Request to the exchange's log stream answered by a result or a timeout.
+	/// </summary>
+	interface IGetTermTypeCmd : ICtip2AsynCmd
+	{
+	}
+
+	/// <summary>
 	/// Asynchronous request for the terminal type; the answer comes back through OnResult or
 	/// OnTimeOut.
 	/// </summary>
@@ -29,9 +36,9 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Log
 
 		protected override void DoOnResult(ICmdResult result)
 		{
-			if (null != OnResult)
+			if (null != _onResult)
 			{
-				OnResult(this, new DataEventMultiArgs<GetTermTypeCmd, ICmdResult>(this, result));
+				_onResult(this, new DataEventMultiArgs<GetTermTypeCmd, ICmdResult>(this, result));
 			}
 		}
 		protected override bool DoOnExecute()
@@ -45,9 +52,9 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Log
 		/// </summary>
 		protected override void DoOnTimeOut()
 		{
-			if (null != OnTimeOut)
+			if (null != _onTimeOut)
 			{
-				OnTimeOut(this, new DataEventArgs<GetTermTypeCmd>(this));
+				_onTimeOut(this, new DataEventArgs<GetTermTypeCmd>(this));
 			}
 		}
 		#region IGetTermTypeCmd members

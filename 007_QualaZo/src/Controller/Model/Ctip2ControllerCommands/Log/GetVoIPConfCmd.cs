@@ -6,6 +6,13 @@ using System;
 namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Log
 {
     /// <summary>
+    /// Request for the VoIP settings answered by a result or a timeout.
+    /// </summary>
+    interface IGetVoIPConfCmd : ICtip2AsynCmd
+    {
+    }
+
+    /// <summary>
     /// Asynchronous command that asks the exchange for the VoIP settings of the current CId; the
     /// reply or a timeout comes back through OnResult or OnTimeOut.
     /// </summary>

@@ -44,17 +44,17 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Term
 		/// </summary>
 		protected override void DoOnResult(ICmdResult result)
 		{
-			if (null != OnResult)
+			if (null != _onResult)
 			{
-				OnResult(this, new DataEventMultiArgs<SetTermCmd, ICmdResult>(this, result));
+				_onResult(this, new DataEventMultiArgs<SetTermCmd, ICmdResult>(this, result));
 			}
 		}
 
 		protected override void DoOnTimeOut()
 		{
-			if (null != OnTimeOut)
+			if (null != _onTimeOut)
 			{
-				OnTimeOut(this, new DataEventArgs<SetTermCmd>(this));
+				_onTimeOut(this, new DataEventArgs<SetTermCmd>(this));
 			}
 		}
 

@@ -47,4 +47,11 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
         /// </summary>
         void MakeResetActionParams();
     }
+
+    /// <summary>
+    /// A phone state as the screens see it: they receive the current state and only hand it on.
+    /// </summary>
+    public interface IBaseStateElement
+    {
+    }
 }

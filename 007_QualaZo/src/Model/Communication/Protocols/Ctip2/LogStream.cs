@@ -13,6 +13,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         public event EventHandler<QualaZo_II.Tools.DataEventArgs<Model.ModelApi.Communication.Ctip2.Log.IResAppType>> OnResAppType;
         public event EventHandler<QualaZo_II.Tools.DataEventArgs<Model.ModelApi.Communication.Ctip2.Log.ILogInfo>> OnLogInfo;
         public event EventHandler<QualaZo_II.Tools.DataEventArgs<Model.ModelApi.Communication.Ctip2.Log.IResVoIPConf>> OnResVoIPConf;
+        public event EventHandler<QualaZo_II.Tools.DataEventArgs<Log.ILineLogInfo>> OnLineInfo;
         
         public LogStream(IParsingManager pManager, ICTIP2FrameWriter frameWriter, Blocker blocker)
 			: base(pManager, frameWriter, blocker, "Log")
@@ -71,6 +72,21 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             Parsers.Log.PResVoIPConf parserResVoIPConf = new Model.Communication.Protocols.Ctip2.Parsers.Log.PResVoIPConf("Log");
             parserResVoIPConf.ParsingResult += new EventHandler<QualaZo_II.Tools.DataEventArgs<object>>(parsingResVoIPConf_ParsingResult);
             parsingManager.AddParser(parserResVoIPConf);
+
+            Parsers.Log.PLineInfo parserLineInfo = new Model.Communication.Protocols.Ctip2.Parsers.Log.PLineInfo("Log");
+            parserLineInfo.ParsingResult += new EventHandler<QualaZo_II.Tools.DataEventArgs<object>>(parsingLineInfo_ParsingResult);
+            parsingManager.AddParser(parserLineInfo);
+        }
+
+        private void parsingLineInfo_ParsingResult(object sender, QualaZo_II.Tools.DataEventArgs<object> e)
+        {
+            Log.ILineLogInfo lineInfo = e.Data as Log.ILineLogInfo;
+
+            if (OnLineInfo != null
+                && lineInfo != null)
+            {
+                OnLineInfo(this, new QualaZo_II.Tools.DataEventArgs<Log.ILineLogInfo>(lineInfo));
+            }
         }
 
         private void DoOnLogResult(object sender, QualaZo_II.Tools.DataEventArgs<object> e)

@@ -42,6 +42,15 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             log.OnResAppType += log_OnResAppType;
             log.OnResVoIPConf += log_OnResVoIPConf;
             log.OnLogInfo += log_OnLogInfo;
+            log.OnLineInfo += log_OnLineInfo;
+        }
+
+        public event EventHandler<DataEventArgs<Log.ILineLogInfo>> OnRegisterLineAnswer;
+
+        private void log_OnLineInfo(object sender, DataEventArgs<Log.ILineLogInfo> e)
+        {
+            if (OnRegisterLineAnswer != null)
+                OnRegisterLineAnswer(this, e);
         }
 
         private void log_OnLogInfo(object sender, DataEventArgs<ILogInfo> e)

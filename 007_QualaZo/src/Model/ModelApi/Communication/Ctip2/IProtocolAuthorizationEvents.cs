@@ -23,5 +23,6 @@ namespace QualaZo.Model.ModelApi.Communication.Ctip2
         /// </summary>
         event EventHandler<DataEventArgs<List<IServerInfoPart>>> OnHandshakeResult;
         event EventHandler<DataEventArgs<IResVoIPConf>> OnLogVoIPConf;
+        event EventHandler<DataEventArgs<QualaZo.Model.Communication.Protocols.Ctip2.Log.ILineLogInfo>> OnRegisterLineAnswer;
     }
 }
