@@ -52,6 +52,10 @@ namespace QualaZo.View.ViewApi.PhoneCTI
         Boolean IsParkedCallExist {get;  set;}
         IConference ConferenceData {get;  set;}
         Boolean IsCallWindVisible {get; set;}
+        /// <summary>
+        /// Channels released by the last calls, offered again.
+        /// </summary>
+        ObservableCollection<ChannelItem> FreeChannels { get; }
 
         /// <summary>
         /// CallRequest is nullable, so handlers must allow null; the other arguments are the target

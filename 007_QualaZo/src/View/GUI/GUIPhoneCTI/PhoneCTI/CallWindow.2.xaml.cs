@@ -56,7 +56,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         private void SetMessageTextBoxFocus(TabControl tabControl)
         {
             // Deferred to ApplicationIdle so the selected tab's content exists and is laid out
-            // before focus is moved. Only the first visible SUITextBox in the WrapPanel gets
+            // before focus is moved. Only the first visible TextBox in the WrapPanel gets
             // focus. If the selected item is neither a Message nor an Sms item, nothing is
             // focused.
             Dispatcher.BeginInvoke(new Action(() =>
@@ -75,7 +75,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                                                             if (SelectedCallWindowItem != null)
                                                             if (SelectedCallWindowItem.ReqType == EMsgWndRequestType.Message || SelectedCallWindowItem.ReqType == EMsgWndRequestType.Sms)
                                                             {
-                                                                var textBox = obj as PrivaTia.WPF.SUITextBox;
+                                                                var textBox = obj as TextBox;
                                                                 if (textBox != null)
                                                                 {
                                                                     if (textBox.IsVisible)
@@ -474,23 +474,23 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         private void CallWindow_Deactivated(object sender, EventArgs e)
         {
-            if (OnDeactivated != null)
-                OnDeactivated(this, new DataEventArgs<bool>(false));
+            if (OnWindowActiveChanged != null)
+                OnWindowActiveChanged(this, new DataEventArgs<bool>(false));
         }
 
         /// <summary>
         /// Only while the taskbar is flashing: a read notice is sent without force, flashing stops
-        /// at ContextIdle, and OnDeactivated is raised with true. Plain deactivation raises it with
+        /// at ContextIdle, and OnWindowActiveChanged is raised with true. Plain deactivation raises it with
         /// false. The unread mark of the selected item is cleared in every case.
         /// </summary>
         private void StopFlashingInTaskbar()
         {
-            if (UI.FlashWindow.Flashes)
+            if (NoticeMeLib.FlashWindow.Flashes)
             {
                 SendChatReadNotify(false);
-                Dispatcher.BeginInvoke(new System.Action(() => UI.FlashWindow.Stop(this)), DispatcherPriority.ContextIdle);
-                if (OnDeactivated != null)
-                    OnDeactivated(this, new DataEventArgs<bool>(true));
+                Dispatcher.BeginInvoke(new System.Action(() => NoticeMeLib.FlashWindow.Stop(this)), DispatcherPriority.ContextIdle);
+                if (OnWindowActiveChanged != null)
+                    OnWindowActiveChanged(this, new DataEventArgs<bool>(true));
             }
             if (SelectedCallWindowItem != null)
             SelectedCallWindowItem.HasUnreadMsg = false;
@@ -741,7 +741,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 											}
 											else
 											{
-												QualaZo.QualaZo_II.Tools.Logger.LogMessageCall("COLLECTION ITEM == NULL",this);
+												QualaZo.QualaZo_II.log4net.CLogger.WriteLog(QualaZo.QualaZo_II.log4net.ELogLevel.ERROR, "COLLECTION ITEM == NULL");
 											}
                                         }
                                     }
@@ -872,11 +872,6 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         private void addedItem_OnSendNotify(object sender, EventArgs e)
         {
                 SendChatReadNotify(true);
-        }
-
-        private void SelectedSmsPhone_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            CheckSMSAccess();
         }
 
         /// <summary>

@@ -518,9 +518,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                         }
                         if (AppUser != null && AppUser.Contacts != null)
                         {
-                            // Only contacts that pass all of these filters get their flag reset
-                            // here. Other entries with the same Id keep their InConference value.
-                            foreach (var _item in AppUser.Contacts.Where(i => i.IsManager == false && i.InformationType == AppDatabase.Types.ContactInformationType.ALL && i.CallInSecretary == false && i.CallOut == false && i.Id == contact.Contact.Id))
+                            // The user's own contact objects with the same Id may be separate
+                            // instances, so their flag is reset as well.
+                            foreach (var _item in AppUser.Contacts.Where(i => i.Id == contact.Contact.Id))
                             {
                                 _item.InConference = false;
                             }
@@ -685,7 +685,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             {
                 // The argument type decides the tab type: any string opens an IM tab, and any
                 // other object, such as a Phone, opens an SMS tab.
-                Add(contact, (phone is string) == true ? EMsgWndRequestType.Im : EMsgWndRequestType.Sms, phone);
+                AddItem(contact, (phone is string) == true ? EMsgWndRequestType.Im : EMsgWndRequestType.Sms, phone);
                 if (PART_InformationPopup.IsOpen == true)
                 {
                     PART_InformationPopup.IsOpen = false;

@@ -162,54 +162,6 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }));
         }
 
-        private void RefreshMessageLog()
-        {
-            string reportText = "";
-            DateTime? maxDate = null;
-            string messageid = null;
-            DateTime dateT = DateTime.Now;
-            // A DateFilter holding the default date 1/1/0001 counts as no filter. Comparing long
-            // date strings ignores the time of day.
-            if (SelectedCallWindowItem != null && SelectedCallWindowItem.DateFilter != null && SelectedCallWindowItem.DateFilter.Value.ToLongDateString() != new DateTime(1, 1, 1).ToLongDateString())
-            {
-                maxDate = SelectedCallWindowItem.DateFilter;
-                messageid = SelectedCallWindowItem.MessageIdFilter;
-            }
-
-            // The flag is flipped rather than set, so every refresh produces a change in its
-            // value.
-            RefreshListEnabled = !RefreshListEnabled;
-
-            if (this.PART_WebBrowser != null)
-            {
-                bool hasAnyLogs = false;
-                // A selected contact takes precedence over a conference. If neither applies,
-                // reportText stays empty and hasAnyLogs stays false.
-                if (SelectedContact != null)
-                {
-                    reportText = SmsLogDocumentCreationConverter.GenerateDocument(SelectedContact, true, maxDate, messageid, out hasAnyLogs);
-                }
-                else
-                if (SelectedCallWindowItem != null && SelectedCallWindowItem.Item != null && SelectedCallWindowItem.Item is ObservableCollection<ContactsListItem>
-                    && SelectedCallWindowItem.IsConference)
-                {
-                    reportText = SmsLogDocumentCreationConverter.GenerateDocument(SelectedCallWindowItem.ConferenceID, true, maxDate, messageid, out hasAnyLogs, AppUser);
-                }
-
-                if (SelectedCallWindowItem != null)
-                {
-                    SelectedCallWindowItem.HasAnyLogs = hasAnyLogs;
-                }
-
-                // Web clicks are switched off before the new document is loaded.
-                WebBrowserOverlay.IsWebClickEnabled = false;
-                this.PART_WebBrowser.LoadHtml(reportText);
-            }
-            // The timing is only written to debug output.
-            TimeSpan ts = DateTime.Now - dateT;
-            Debug.WriteLine(string.Format("Message Log Refresh Duration [ms]: {0}", ts.TotalMilliseconds));
-        }
-
         private void ShowSmsMsg()
         {
             if (SelectedCallWindowItem != null && SelectedCallWindowItem.ReqType == EMsgWndRequestType.Sms)

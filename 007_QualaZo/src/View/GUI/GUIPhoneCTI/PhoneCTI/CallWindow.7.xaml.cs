@@ -5,7 +5,6 @@ using Galrolia.Localization;
 using QualaZo.Controller.ViewController.Dialogs;
 using QualaZo.Model;
 using QualaZo.QualaZo_II.Tools;
-using QualaZo.QualaZo_II.Tools.BrowserHack;
 using QualaZo.View.GUI.GUIPhoneCTI.Dialogs;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.View.GUI.GUIPhoneCTI.Special;

@@ -154,8 +154,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         private void DisplayWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // Reports whether the window was already visible at load time to listeners.
-            if (this.LoadedEvent != null)
-                this.LoadedEvent(sender, new DataEventArgs<bool>(this.IsVisible));
+            if (this.OnSetVisibility != null)
+                this.OnSetVisibility(sender, new DataEventArgs<bool>(this.IsVisible));
 
             // The clock timer ticks once a second on the UI thread, so TimeNow can be set directly
             // and bound without marshaling.

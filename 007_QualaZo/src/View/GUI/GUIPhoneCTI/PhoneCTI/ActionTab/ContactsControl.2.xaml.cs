@@ -213,7 +213,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                                     {
                                         Group = null,
                                         Contact = contact,
-                                        PeldavexPosition = new SeldaRix.Data.PeldavexContactPosition()
+                                        PeldavexPosition = new PeldavexContactPosition()
                                         {
                                             Y = 0,
                                             X = 0,
@@ -250,7 +250,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                                     {
                                         Group = null,
                                         Contact = contact,
-                                        PeldavexPosition = new SeldaRix.Data.PeldavexContactPosition()
+                                        PeldavexPosition = new PeldavexContactPosition()
                                         {
                                             Y = 0,
                                             X = 0,

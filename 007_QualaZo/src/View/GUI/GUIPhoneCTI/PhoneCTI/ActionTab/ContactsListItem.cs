@@ -67,6 +67,38 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
 
         public Group OtherContactsGroup { get; set; }
 
+        #region The contact's data as the call window's conference tabs read it
+
+        public int ID { get { return contact != null ? contact.Id : 0; } }
+
+        public string ContactNumber { get { return contact != null ? contact.Number : null; } }
+
+        public string FirstName { get { return contact != null ? contact.Comment : null; } }
+
+        /// <summary>
+        /// The contact's whole name is its Comment (FirstName); there is no separate last name.
+        /// </summary>
+        public string LastName { get { return string.Empty; } }
+
+        /// <summary>
+        /// The PBX conference the contact takes part in.
+        /// </summary>
+        public string ConferenceID { get { return contact != null ? contact.ConfID : null; } }
+
+        /// <summary>
+        /// The text conference of the contact's latest message.
+        /// </summary>
+        public string ConferenceKey { get { return LatestMessage != null ? LatestMessage.ConfId : null; } }
+
+        public string LastMessage { get { return LatestMessage != null ? LatestMessage.LastMessage : null; } }
+
+        private SeldaRix.Data.History.SmsLogItem LatestMessage
+        {
+            get { return contact != null && contact.SmsLog != null && contact.SmsLog.Count > 0 ? contact.SmsLog[contact.SmsLog.Count - 1] : null; }
+        }
+
+        #endregion
+
         /// <summary>
         /// Neither set, or both set, both fall through to OTHER_CONTACTS_GROUP.
         /// </summary>

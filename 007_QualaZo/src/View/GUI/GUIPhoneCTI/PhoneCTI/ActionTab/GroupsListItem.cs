@@ -6,7 +6,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
     /// <summary>
     /// This type marks each item in control as group or header
     /// </summary>
-    public class GroupsListItem
+    public class GroupsListItem : ContactsListItem
     {
         #region  Properties
 
