@@ -58,6 +58,38 @@ namespace QualaZo.QualaZo_II.Tools
         }
 
         /// <summary>
+        /// Likeness of two texts for ranking search hits: 1 - (Damerau-Levenshtein distance, an
+        /// adjacent swap counting as one edit) / (longer length); 1 for equal texts, 0.75 for
+        /// "abcd" and "abdc".
+        /// </summary>
+        public static double DamerauDistance(this string text, string other)
+        {
+            int[,] d = new int[text.Length + 1, other.Length + 1];
+            for (int i = 0; i <= text.Length; i++)
+            {
+                d[i, 0] = i;
+            }
+            for (int j = 0; j <= other.Length; j++)
+            {
+                d[0, j] = j;
+            }
+            for (int i = 1; i <= text.Length; i++)
+            {
+                for (int j = 1; j <= other.Length; j++)
+                {
+                    int cost = text[i - 1] == other[j - 1] ? 0 : 1;
+                    d[i, j] = Math.Min(Math.Min(d[i - 1, j] + 1, d[i, j - 1] + 1), d[i - 1, j - 1] + cost);
+                    if (i > 1 && j > 1 && text[i - 1] == other[j - 2] && text[i - 2] == other[j - 1])
+                    {
+                        d[i, j] = Math.Min(d[i, j], d[i - 2, j - 2] + 1);
+                    }
+                }
+            }
+            int longer = Math.Max(text.Length, other.Length);
+            return longer == 0 ? 1.0 : 1.0 - (double)d[text.Length, other.Length] / longer;
+        }
+
+        /// <summary>
         /// The text between the first start marker and the next end marker after it, or "" when
         /// either is missing; e.g. "From: &lt;sip:101@host&gt;;tag=1".Between("&lt;sip:", "@") is "101".
         /// </summary>

@@ -162,6 +162,9 @@ namespace QualaZo.Tests.QualaZoBasics
             Assert.True("łódź kaliska".Contains_Special("lodz"));
             Assert.True("lodz".Contains_Special("łódź"));
             Assert.False("łódź".Contains_Special("lodzk"));
+            // Hits are ranked by likeness; a swapped pair of letters is one edit.
+            Assert.Equal(1.0, "anna".DamerauDistance("anna"));
+            Assert.Equal(0.75, "abcd".DamerauDistance("abdc"));
 
             Assert.True("zażółć".ContainsPolishCharacter());
             Assert.False("zazolc".ContainsPolishCharacter());
