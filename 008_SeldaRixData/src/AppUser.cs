@@ -30,6 +30,8 @@ namespace SeldaRix.Data
         private string displayCallState;
         [NonSerialized]
         private bool isCallPossible;
+        [NonSerialized]
+        private List<RecordEVResult> recordsEvents = new List<RecordEVResult>();
 
         #region Book and history
 
@@ -45,12 +47,25 @@ namespace SeldaRix.Data
         /// The client version that saved the book.
         /// </summary>
         public string AppVersion { get; set; }
+        /// <summary>
+        /// Count of book records, less those a sync could not take.
+        /// </summary>
+        public int Records { get; set; }
         public string LastDialed { get; set; }
 
         public ObservableCollection<IHistoryRow> History
         {
             get { return history ?? (history = new ObservableCollection<IHistoryRow>()); }
             set { history = value; RaisePropertyChanged("History"); }
+        }
+
+        /// <summary>
+        /// Recording events whose history row has not arrived yet.
+        /// </summary>
+        public List<RecordEVResult> RecordsEvents
+        {
+            get { return recordsEvents ?? (recordsEvents = new List<RecordEVResult>()); }
+            set { recordsEvents = value; }
         }
 
         /// <summary>
@@ -130,12 +145,16 @@ namespace SeldaRix.Data
 
         public bool IsCallPossible { get { return isCallPossible; } set { isCallPossible = value; RaisePropertyChanged("IsCallPossible"); } }
 
+        private bool? hasAnyCall;
+
         /// <summary>
-        /// True while a channel of the user is not FREE; raised again by InsertChannelToAllLineConnections.
+        /// True while the user has a call: as the call window last set it from the routes, else while
+        /// a channel of the user is not FREE; raised again by InsertChannelToAllLineConnections.
         /// </summary>
         public bool HasAnyCall
         {
-            get { return AllLineConnections.Any(c => c.State != "FREE"); }
+            get { return hasAnyCall ?? AllLineConnections.Any(c => c.State != "FREE"); }
+            set { hasAnyCall = value; RaisePropertyChanged("HasAnyCall"); }
         }
 
         public void NotifyLinesCollectionChanged()
@@ -219,6 +238,49 @@ namespace SeldaRix.Data
                 c.Groups.Remove(group);
         }
 
+        /// <summary>
+        /// Adds the contact to the book once; with setAppUser it also becomes this user's contact.
+        /// </summary>
+        public void Add(Contact contact, bool setAppUser)
+        {
+            if (setAppUser)
+                contact.AppUser = this;
+            if (!Contacts.Contains(contact))
+                Contacts.Add(contact);
+        }
+
+        /// <summary>
+        /// Removes the contact from the book and from its groups.
+        /// </summary>
+        public void Remove(Contact contact)
+        {
+            Contacts.Remove(contact);
+            foreach (Group g in contact.Groups.ToList())
+                g.Contacts.Remove(contact);
+        }
+
+        /// <summary>
+        /// Empties the book before a full sync.
+        /// </summary>
+        public void Clear()
+        {
+            Contacts.Clear();
+            Groups.Clear();
+        }
+
+        /// <summary>
+        /// Marks a contact or group of the book as a favourite, as the server holds it.
+        /// </summary>
+        public void AddFavourite(Contact contact)
+        {
+            contact.IsFavourite = contact.SyncFavorite = true;
+        }
+
+        public void AddFavourite(Group group)
+        {
+            group.IsFavourite = group.SyncFavorite = true;
+        }
+
         public void SortGroups(bool ascending)
         {
             Group.SortInPlace(Groups, g => g.Comment, ascending);
@@ -240,6 +302,11 @@ namespace SeldaRix.Data
         public Contact FindContactByNumber(string number)
         {
             return GetMatchingContactsForNumber(number).FirstOrDefault();
+        }
+
+        public Contact FindContactByConfId(string confId)
+        {
+            return Contacts.FirstOrDefault(c => c != null && c.ConfID == confId);
         }
 
         public Contact FindContactByNumberAndName(string number, string name)
@@ -328,6 +395,12 @@ namespace SeldaRix.Data
             foreach (Contact c in GetMatchingContacts(item))
                 if (!c.SmsLog.Contains(item))
                     c.SmsLog.Add(item);
+        }
+
+        public void RefreshMessagesCalendar()
+        {
+            foreach (SmsLogItem item in MessagesHistory)
+                RefreshMessagesCalendar(item);
         }
 
         public void RefreshMessagesCalendar(SmsLogItem item)

@@ -47,6 +47,13 @@ namespace SeldaRix.Data
                 contact.Groups.Add(this);
         }
 
+        public void RemoveContact(Contact contact)
+        {
+            Contacts.Remove(contact);
+            if (contact.Groups != null)
+                contact.Groups.Remove(this);
+        }
+
         /// <summary>
         /// Reorders Contacts in place by Comment, ignoring case; ascending unless told otherwise.
         /// </summary>

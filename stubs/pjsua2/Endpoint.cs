@@ -99,7 +99,7 @@ public class Endpoint : IDisposable
     {
         var lc = config == null ? null : config.logConfig;
         if (lc != null && lc.writer != null && lc.msgLogging != 0 && lc.level >= 4)
-            lc.writer.write(new LogEntry { msg = msg });
+            lc.writer.write(new LogEntry { msg = msg, level = 4 });
     }
 }
 
@@ -166,7 +166,7 @@ public class TransportConfig { public uint port; }
 
 public abstract class LogWriter { public abstract void write(LogEntry entry); }
 
-public class LogEntry { public string msg; }
+public class LogEntry { public string msg; public int level; }
 
 public class CodecInfo
 {

@@ -83,6 +83,8 @@ namespace QualaZo.Controller
             commandFactory.DatabaseCommandFactory = new Model.DatabaseControllerCommands.DatabaseCommandFactory(databaseController);
             commandFactory.BookCommandFactory = new BookCommandFactory(bookController);
             InitFwdController();
+            InitAccController();
+            InitLockController();
             InitSfxController();
 
             //finally
@@ -978,6 +980,7 @@ namespace QualaZo.Controller
 
         public void ServeVoIPController(IVoIPCmd command)
         {
+            command.VisitVoIPController(sIPController);
         }
 
         private void DisableVoIPConnection()

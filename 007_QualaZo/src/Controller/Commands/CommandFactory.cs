@@ -28,6 +28,7 @@ using QualaZo.Controller.ViewController.FwdControllerCommands;
 using QualaZo.Controller.Model.Conferences.Commands;
 using QualaZo.Controller.Model.StateAssemblerControllerCommands;
 using QualaZo.Controller.Model.BookSearchControllerCommands;
+using AddServicesObserverCmd = QualaZo.Controller.Model.ServicesControllerCommends.AddServicesObserverCmd;
 
 namespace QualaZo.Controller.Commands
 {

@@ -15,7 +15,8 @@ namespace QualaZo.Controller.ViewController
                                            ICanvasControllerElement,
                                            IServicesPanelControllerElement,
                                            ICallControllerElement,
-                                           ILinesControllerElement
+                                           ILinesControllerElement,
+                                           IPeldavexLinesConfigControllerElement
     {
     }
 }

@@ -98,6 +98,20 @@ namespace QualaZo.Controller.ViewController.Commands {
     History = 2,
     Call = 3,
     Conference = 4,
+    // Other names the callers use for the same requests: a chat or a message to an own number is
+    // a message, one to an outside phone an SMS (as SmsLogItem.IsExternalMessage and the call
+    // window tell them apart), a dial request a call.
+    Chat = Message,
+    Im = Message,
+    Msg = Message,
+    MsgWndTypeMsg = Message,
+    MultimodalWindow = Message,
+    NA = Message,
+    ExtChat = Sms,
+    Phone = Sms,
+    SingleModeCall = Sms,
+    MsgWndTypeDial = Call,
+    ConferenceCall = Conference,
   }
   /// <summary>
   /// Exposes the KeyPress event and a handler method side by side. A controller can forward key
@@ -373,6 +387,7 @@ namespace QualaZo.Model.CallsState {
     In = 1,
     Out = 2,
     Watch = 3,
+    InOutLast = 4,
   }
 }
 namespace QualaZo.Model.Communication.Protocols {

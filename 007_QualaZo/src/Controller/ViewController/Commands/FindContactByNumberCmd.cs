@@ -3,6 +3,7 @@ using QualaZo.Controller.Model.DatabaseControllerCommands;
 using QualaZo.Model.ModelApi;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Controller.Model.PhoneCTI;
+using SeldaRix.Data;
 
 
 namespace QualaZo.Controller.ViewController.Commands
@@ -19,8 +20,8 @@ namespace QualaZo.Controller.ViewController.Commands
 			set { _Number = value; }
 		}
 
-		DtoContact _Contact;
-		internal DtoContact Contact
+		Contact _Contact;
+		internal Contact Contact
 		{
 			get { return _Contact; }
 			private set { _Contact = value; }
@@ -57,7 +58,7 @@ namespace QualaZo.Controller.ViewController.Commands
 		/// </summary>
 		public void VisitPhoneCTIDatabaseController(IDatabaseControllerPhone controller)
 		{
-			DtoContact c = controller.FindContact(Number);
+			Contact c = controller.FindContact(Number);
 			if (c != null)
 			{
 				Comment = c.Comment;

@@ -50,5 +50,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 			return result;
 		}
 		#endregion IAccConfigController Members
+
+		/// <summary>
+		/// The account dialog is a window, not a control to link: null unless it is both.
+		/// </summary>
+		internal override IWPFControl GetUserControl() {
+			return control as IWPFControl;
+		}
 	}
 }

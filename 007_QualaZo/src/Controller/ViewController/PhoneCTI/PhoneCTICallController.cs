@@ -137,7 +137,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 Communicator item = current.Communicators.Where(p => p.Typ == CommunicatorType.XMPP).FirstOrDefault();
                 if (item != null)
                 {
-                    item.IsOnline = (e.Data.Type == NoticeMeLib.NotificationElement.EType.Available) ? true : false;
+                    item.IsOnline = (e.Data.Type == jabber.protocol.client.PresenceType.available) ? true : false;
                     current.NotifyCommunicatorsChanged();
                 }
             }

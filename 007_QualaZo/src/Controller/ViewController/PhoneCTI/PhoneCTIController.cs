@@ -67,6 +67,7 @@ using QualaZo.Controller.Model.XMPPControllerCommands;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
 using Special = QualaZo.View.GUI.GUIPhoneCTI.Special;
+using SetServiceCmd = QualaZo.Controller.ViewController.Commands.PhoneCTI.SetServiceCmd;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI
 {
@@ -106,7 +107,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 	                                    ICanvasControllerElement,
 	                                    IServicesPanelControllerElement,
 	                                    ICallControllerElement,
-	                                    ILinesControllerElement
+	                                    ILinesControllerElement,
+	                                    IPeldavexLinesConfigControllerElement
 	{
           #region Events
           #endregion // Events
@@ -141,7 +143,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 					                 gui.GetRecordPlaybackWindow(),
 					                 gui.GetTrayPopupControl(),
 					                 gui.GetMultiControl(),
-					                 multimediaControl,
+					                 gui.GetMultimediaControl(),
                                      gui.GetXMPPEditAccountControl(),
                                      gui.GetXMPPSubscribeAccountControl(),
                                      gui,
@@ -164,6 +166,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		
 		private IDatabaseController databaseController = null;
 		private Voip.IMultimediaController multimediaController = null;
+		/// <summary>
+		/// The line configuration window's controller; no window of the GUI builds one.
+		/// </summary>
+		private IPeldavexConfigLineController peldavexConfigLineController = null;
 		private IEditContactController editContactController = null;
 		private IEditPasswordController editPasswordController = null;
 		private IEditGroupController editGroupController = null;
@@ -325,6 +331,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		    this.callController.OnConferenceComplete += callController_OnConferenceComplete;
 		    this.multiController = new PhoneCTIMultiController(multiControl, cmdFactory);
 		    this.cmdFactory.MultiControllerCmdFactory = new QualaZo.Controller.ViewController.Commands.MultiControllCommands.MultiControllerCmdFactory(multiController);
+		    if (multimediaControl != null)
+		    {
+		        this.multimediaController = new Voip.MultimediaController(multimediaControl, cmdFactory);
+		        window.LinkMultimediaControl((this.multimediaController as Voip.MultimediaController).GetUserControl());
+		        LinkMultimediaVoIP();
+		    }
 		    this.servicesPanelController = new PhoneCTIServicesPanelController(iServicesPanelControl, this.cmdFactory);
 		    this.stateController = new PhoneCTIStateController(iStateControl, cmdFactory);
 		    this.stateController.OnChangeState += new EventHandler<DataEventArgs<bool>>(stateController_OnChangeState);
@@ -487,7 +499,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
             cmd.QueryResult += cmd_QueryResult;
 
-            cmd.Show(message);
+            cmd.Show(message, string.Empty);
             GetPhoneCTIUpdate.DownloadInProgress = false;
         }
 
@@ -513,7 +525,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             cmd.Type = DialogType.DIALOG_OK;
 
             var message = I18N._("Update is being downloaded in the background\nand will be installed later.");
-            cmd.ShowModal(message);
+            cmd.ShowModal(message, string.Empty);
         }
 
         void GetPhoneCTIUpdate_UpdateResult(object sender, DataEventArgs<bool> e)
@@ -527,7 +539,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 cmd.Icon = DialogIcon.ICON_INFORMATION;
                 cmd.Type = DialogType.DIALOG_OK;
                 var message = I18N._("Application is already up to date.");
-                cmd.Show(message);
+                cmd.Show(message, string.Empty);
             }
         }
 
@@ -796,7 +808,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		
 		void PhoneCTIController_OnShowConferenceClick(object sender, DataEventArgs<string> e)
 		{
-			((actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnConfSelected(sender, new DataEventArgs<string>(e.Data)));
+			(actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnConfSelected(sender, new DataEventArgs<string>(e.Data));
 		}
 		
 		void PhoneCTIController_OnShowHelpClick(object sender, EventArgs e)
@@ -959,7 +971,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		
 		void PhoneCTIController_OnStartConference(object sender, DataEventArgs<string> e)
 		{
-			((actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnConfSelected(this, new DataEventArgs<string>(e.Data)));
+			(actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnConfSelected(this, new DataEventArgs<string>(e.Data));
 		}
 
         void PhoneCTIController_OnCallReject(object sender, EventArgs e)
@@ -1074,17 +1086,17 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		
 		void PhoneCTIController_OnExpandGroup(object sender, EventArgs e)
 		{
-			((actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnExpandGroups(this, EventArgs.Empty));
+			(actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnExpandGroups(this, EventArgs.Empty);
 		}
 		
 		void PhoneCTIController_OnAddGroup(object sender, EventArgs e)
 		{
-			((actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnAddGroup(this, EventArgs.Empty));
+			(actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnAddGroup(this, EventArgs.Empty);
 		}
 		
 		void PhoneCTIController_OnAddContact(object sender, EventArgs e)
 		{
-			((actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnAddContact(this, EventArgs.Empty));
+			(actionTabController as PhoneCTIActionTabController).PhoneCTIActionTabController_OnAddContact(this, EventArgs.Empty);
 		}
 
         void PhoneCTIController_OnSynchronizeContacts(object sender, DataEventArgs<string> e)
@@ -1501,6 +1513,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 		public void ServeSfxController(Model.SfxController.ISfxCmd command)
 		{
 			throw new NotSupportedException();
+		}
+
+		public void ServePeldavexLinesConfigController(AppCommand command)
+		{
+			if (peldavexConfigLineController != null) peldavexConfigLineController.ServePeldavexLinesConfigController(command);
 		}
 
 		public void ServeMultimediaController(AppCommand command)

@@ -87,7 +87,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 try
                 {
                     var recs =
-                        from record in AppUser.History
+                        from record in AppUser.History.OfType<HistoryRow>()
                         where record.HId.ToString() == e.Data.HId
                         select record;
                     

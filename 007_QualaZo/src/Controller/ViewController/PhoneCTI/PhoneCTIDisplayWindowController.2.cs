@@ -665,13 +665,13 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
     private void cmd_OnResult(object sender, DataEventMultiArgs<GroupConfAcousticsREQCmd, ICmdResult> e)
     {
       // A negative result leaves the mute flag unchanged. Otherwise the first conference contact
-      // whose Channel equals the requested channel is updated. A missing match is silently
+      // whose ConfChannel equals the requested channel is updated. A missing match is silently
       // ignored.
       if (!(e.Data2 is CmdNegativeResult))
       {
         try
         {
-          (control as DisplayWindow).ConferenceContacts.First((item) => item.Contact.Channel == e.Data1.Param.Channel).Contact.Muted =
+          (control as DisplayWindow).ConferenceContacts.First((item) => item.Contact.ConfChannel == e.Data1.Param.Channel).Contact.Muted =
             !(e.Data1.Param.AcousticsType == EGroupAcousticsType.Normal);
         }
         catch

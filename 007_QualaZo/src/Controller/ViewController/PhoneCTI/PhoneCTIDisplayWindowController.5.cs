@@ -61,7 +61,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 ushort? jabraDeviceID = null;
                 // A headset id is looked up only when a headset type is configured; with none,
                 // every headset call below is skipped.
-                if (GalroliaSettings.Default.JabraHIDDevice != JabraHIDDevicesTypes.None)
+                if (GalroliaSettings.Default.JabraHIDDevice != 0)
                     jabraDeviceID = JabraHIDController.GetDeviceID(GalroliaSettings.Default.JabraHIDDevice);
                 // Listeners hear of every request, errors included, before it is handled.
                 if (bhk != null)

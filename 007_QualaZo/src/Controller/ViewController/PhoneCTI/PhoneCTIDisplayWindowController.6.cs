@@ -301,7 +301,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 				AppUser.HasAnyCall =
 					routesCollection.Where(r => r.State == ECallState.PARK_ST).Count() <= 0 &&
 					(routesCollection.Where(r => r.State == ECallState.HOLD_ON).Count() <= 0 ||
-					routesCollection.Where(r => r.State == ECallState.NOTHING).Count() <= 0) &&
+					routesCollection.Where(r => r.State == null).Count() <= 0) &&
 					(routesCollection.Count > 0);
 		}
 		
@@ -322,6 +322,56 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 				list.ForEach(rs => { try { DoOnOwnState(this, new DataEventArgs<IRouteState>(rs)); } catch { } });
 			}
 			catch { }
+		}
+
+		/// <summary>
+		/// The user's own route changed: the window shows the other party in the matching call
+		/// state, with the release cause once the call is cleared. Line reservations are not
+		/// shown here.
+		/// </summary>
+		private void DoOnOwnState(object sender, DataEventArgs<IRouteState> e)
+		{
+			IRouteState rs = e.Data;
+			if (rs == null || !rs.State.HasValue)
+				return;
+
+			// The other party is the initiator, unless the user started the call.
+			bool incoming = rs.Initiator != null && (AppUser == null || rs.Initiator.Number != AppUser.Number);
+			if (incoming)
+				contact = new Contact { Comment = rs.Initiator.Comment, SelectedNumber = rs.Initiator.Number, CLIR = rs.Initiator.ClirType != null };
+			else if (rs.Destination != null)
+				contact = new Contact { Comment = rs.Destination.Comment, SelectedNumber = rs.Destination.Number, CLIR = rs.Destination.ClirType != null };
+
+			switch (rs.State.Value)
+			{
+				case ECallState.NEW_CALL: CallState.State = CallStates.Incomming; break;
+				case ECallState.NEW_OC: CallState.State = CallStates.Incomming_OC; break;
+				case ECallState.MAKE_CALL:
+				case ECallState.ECHO: CallState.State = CallStates.HandsetUp; break;
+				case ECallState.PROCEEDING: CallState.State = CallStates.Outgoing_Procceding; break;
+				case ECallState.ALERTING: CallState.State = incoming ? CallStates.Incomming : CallStates.Outgoing_Alerting; break;
+				case ECallState.CONNECT:
+				case ECallState.HOLD_REJECT: CallState.State = CallStates.Connected; break;
+				case ECallState.HOLD_ON: CallState.State = CallStates.HoldOn; break;
+				case ECallState.EV_HOLD_RES: CallState.State = CallStates.HoldRes; break;
+				case ECallState.THREE_PTY:
+				case ECallState._3PTY: CallState.State = CallStates._3PTY; break;
+				case ECallState.PARKON:
+				case ECallState.PARK_ST: CallState.State = CallStates.Parked; break;
+				case ECallState.DISCONNECT:
+				case ECallState.TRANSFERED:
+				case ECallState.END_CALL:
+					CallState.State = CallStates.EndCall;
+					CallState.Status = GetDisconnectCause(rs.ReleaseCause);
+					break;
+				case ECallState.RELEASE: CallState.State = DEFAULT_CALL_STATE; break;
+				default: return;
+			}
+
+			LastContact = contact;
+			control.RouteState = rs as RouteState;
+			control.ShowWindow(contact, Holded, rs.State);
+			CheckCallPossibility();
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using QualaZo.Model.ModelApi;
+using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI;
 using QualaZo.View.ViewApi;
@@ -65,7 +66,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                             // the index and reference. The catch then builds a
                                             // detached item holding only the index, and this item
                                             // is not added to AllLineConnections.
-                                            channel = line.Single(x => x.Index == e.Data.Channel && x.ActualCR == e.Data.CallRef);
+                                            channel = line.Single(x => x.Index == e.Data.Channel && x.ActualCR == e.Data.CallRef.Value.ToString());
                                         }
                                         catch
                                         {
@@ -105,12 +106,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 }
                                 else
                                 {
-                                    // With no channel number, the first entry carrying a
-                                    // Destination is used. If there is none, channel stays null
+                                    // With no channel number, the first entry carrying a route
+                                    // with a Destination is used. If there is none, channel stays null
                                     // and the state handling below is skipped.
                                     try
                                     {
-                                        channel = line.Where(x => x.CarriedObject is Destination).First();
+                                        channel = line.Where(x => x.CarriedObject is IRoute && (x.CarriedObject as IRoute).Destination != null).First();
                                     }
                                     catch { }
                                 }

@@ -4,7 +4,6 @@ using QualaZo.Controller.Commands;
 using QualaZo.Controller.ViewController;
 using QualaZo.Controller.ViewController.Commands;
 using QualaZo.Controller.ViewController.PhoneCTI;
-using QualaZo.Controller.ViewController.WpfGuiController;
 using QualaZo.Model;
 using QualaZo.Model.CallsState;
 using QualaZo.Model.Communication;

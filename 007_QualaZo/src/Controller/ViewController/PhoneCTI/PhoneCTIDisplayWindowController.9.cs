@@ -28,7 +28,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
     /// <summary>
     /// This class represents view controler for PhoneState
     /// </summary>
-    partial class PhoneCTIDisplayWindowController : QualaZo.View.WpfGuiController,IDisplayWindowController, QualaZo.Controller.ViewController.Commands.IKeyPressObserver {
+    partial class PhoneCTIDisplayWindowController : WpfGuiController,IDisplayWindowController, QualaZo.Controller.ViewController.Commands.IKeyPressObserver {
 
 		#region IController: outside events recognizer
 		private EventHandler<DataEventMultiArgs<CallState, IRouteState>> bhj;
@@ -407,6 +407,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 		#region IController Specification
 		internal override View.ViewApi.IWPFControl GetUserControl() {
 			return control;
+		}
+
+		public bool NewEvent(AbstactEvent data) {
+			return false;
+		}
+
+		public void ServeDisplayWindowController(AppCommand command) {
+			command.VisitDisplayWindowController(this);
 		}
 
 		#endregion

@@ -279,9 +279,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 }
                                 if (part.Acustic.HasValue)
                                 {
-                                    // Only an explicit False counts as unmuted. Every other value
-                                    // of Acustic marks the contact as muted.
-                                    contact.Muted = part.Acustic.Value == EDefaultBool.False ? false : true;
+                                    // Only Normal counts as unmuted. Every other value of
+                                    // Acustic marks the contact as muted.
+                                    contact.Muted = part.Acustic.Value == ECPAcoustic.Normal ? false : true;
                                 }
                                 // A delete flag clears both conference state and id. It runs after
                                 // the fields above, so it wins over any state or id sent in the

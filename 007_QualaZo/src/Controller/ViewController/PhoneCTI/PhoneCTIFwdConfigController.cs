@@ -63,5 +63,13 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             return showSettingsCmd.Execute();
         }
         #endregion
+
+        /// <summary>
+        /// The settings window is not a control to link: null unless it is one.
+        /// </summary>
+        internal override View.ViewApi.IWPFControl GetUserControl()
+        {
+            return control as View.ViewApi.IWPFControl;
+        }
     }
 }

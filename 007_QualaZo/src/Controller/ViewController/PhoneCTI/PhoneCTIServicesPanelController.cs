@@ -69,6 +69,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             command.VisitServicesPanelController(this);
         }
 
+        public bool NewEvent(Events.AbstactEvent data)
+        {
+            return false;
+        }
+
         #endregion
 
         #region WpfGuiController

@@ -35,11 +35,11 @@ using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Controller.Model.SfxController;
-using SeldaRix.Data.XMPP;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
 using Settings = QualaZo.Properties.GalroliaSettings;
 using PAppSettings = QualaZo.View.GUI.GUIPhoneCTI.AppSettings.AppSettings;
+using SetServiceCmd = QualaZo.Controller.ViewController.Commands.PhoneCTI.SetServiceCmd;
 
 namespace QualaZo.Controller.ViewController.PhoneCTI
 {
@@ -478,8 +478,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             DirectBellCmd cmd = commandFactory.GetDirectBellCmd();
             // Test mode is set so the bell command runs as a preview.
             cmd.IsTestModeEnabled = true;
-            // A null ring type plays the test with ERingType.None.
-            cmd.TermState = e.Data ?? ERingType.None;
+            // A null ring type plays the test with ERingType.NONE.
+            cmd.TermState = e.Data ?? ERingType.NONE;
             cmd.Execute();
         }
         void control_OnChangePassword(object sender, EventArgs e)

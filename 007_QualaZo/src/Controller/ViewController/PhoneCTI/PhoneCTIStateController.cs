@@ -446,6 +446,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             command.VisitStateController(this);
         }
 
+        public bool NewEvent(Events.AbstactEvent data)
+        {
+            return false;
+        }
+
         public void UpdateAppUser(AppUser appUser)
         {
             AppUser = appUser;

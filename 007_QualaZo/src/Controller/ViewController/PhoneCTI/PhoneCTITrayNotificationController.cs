@@ -427,7 +427,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     // MSG rings for the first message of a new thread, and TextOk rings for
                     // follow-ups. The bell is skipped after the first buffered message, so a burst
                     // of buffered messages rings only once.
-                    bell.TermState = receivedItem.IsNewToday && receivedItem.ContentList.Count == 1 ? ERingType.MSG : ERingType.TextOk;
+                    bell.TermState = receivedItem.IsNewToday && receivedItem.ContentList.Count == 1 ? ERingType.FIRST_MESSAGE : ERingType.MESSAGE;
                     if (bufferedMsgCount <= 1)
                         bell.Execute();
                 }
@@ -892,7 +892,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 }
                             }
                         }
-                        bell.TermState = receivedItem.IsNewToday && receivedItem.ContentList.Count == 1 ? ERingType.MSG : ERingType.TextOk;
+                        bell.TermState = receivedItem.IsNewToday && receivedItem.ContentList.Count == 1 ? ERingType.FIRST_MESSAGE : ERingType.MESSAGE;
                         if (bufferedMsgCount <= 1)
                             bell.Execute();
                     }
@@ -1433,7 +1433,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 if (eh != null && list.Count > 0)
                 {
                     eh(this, EventArgs.Empty);
-                    bell.TermState = list.First().IsNewToday && list.First().ContentList.Count == 1 ? ERingType.MSG : ERingType.TextOk;
+                    bell.TermState = list.First().IsNewToday && list.First().ContentList.Count == 1 ? ERingType.FIRST_MESSAGE : ERingType.MESSAGE;
                     bell.Execute();
                 }
             }

@@ -15,6 +15,7 @@ using SeldaRix.Data;
 
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.Communication.Protocols.Ctip2;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Controller.ViewController.Commands;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.Controller.ViewController.Dialogs;
@@ -94,7 +95,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                                 IM = _c.IM,
                                 DefaultPhoneId = _c.DefaultPhoneId,
                                 IdExtNo = string.IsNullOrEmpty(_c.IdInPBX) ? (UInt16?)null : Convert.ToUInt16(_c.IdInPBX),
-                                Groups = null,
+                                GroupId = null,
                             };
 
                         cmd.Param.ChangeRow = _rows[(int)Row.ERows.CONTACT];

@@ -176,7 +176,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         {
             if (item.ContactOrGroup == QualaZo.Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAContact)
             {
-                foreach (Contact c in AppUser.Contacts.Where(cont => cont.UniqueID == item.Contact.UniqueId))
+                foreach (Contact c in AppUser.Contacts.Where(cont => cont.Id == item.Contact.ContactId))
                 {
                     if (c != null)
                     {
@@ -187,7 +187,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
             }
             else if (item.ContactOrGroup == QualaZo.Model.Communication.Protocols.Ctip2.EContactOrGroupRow.ItsAGroup)
             {
-                foreach (Group g in AppUser.Groups.Where(gr => gr.UniqueID == item.Group.UniqueId))
+                foreach (Group g in AppUser.Groups.Where(gr => gr.Id == item.Group.GroupId))
                 {
                     if (g != null)
                     {
@@ -226,7 +226,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                     {
                         foreach (Group g in AppUser.Groups.Where(gi => gi.Id == gid))
                         {
-                            foreach (Contact c in g.Contacts.Where(ci => ci.UniqueID == item.Contact.UniqueId))
+                            foreach (Contact c in g.Contacts.Where(ci => ci.Id == item.Contact.ContactId))
                             {
                                 g.RemoveContact(c);
                                 break;
@@ -245,7 +245,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 {
                     foreach(QualaZo.Model.Communication.Protocols.Ctip2.RowPhone ph in item.Contact.Phone)
                     {
-                        foreach(Contact c in AppUser.Contacts.Where(cont=>cont.UniqueID==item.Contact.UniqueId))
+                        foreach(Contact c in AppUser.Contacts.Where(cont=>cont.Id == item.Contact.ContactId))
                         {
                             c.Phones.Add(new Phone
                             {
@@ -264,7 +264,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 }
                 else
                 {
-                    foreach (Contact c in AppUser.Contacts.Where(cont => cont.UniqueID == item.Contact.UniqueId))
+                    foreach (Contact c in AppUser.Contacts.Where(cont => cont.Id == item.Contact.ContactId))
                     {
                         foreach(uint gid in item.Contact.GroupId)
                         {

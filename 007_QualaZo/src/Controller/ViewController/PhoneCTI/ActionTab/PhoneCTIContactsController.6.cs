@@ -46,7 +46,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 // A contact matches on extension number, PBX id or IM address, so one row may
                 // update several contacts.
                 IEnumerable<Contact> result = from p in AppUser.Contacts
-                                              where p.Number == item.Contact.ExtNo || p.IdInPBX == item.Contact.IdExtNo || p.IM == item.Contact.IM
+                                              where p.Number == item.Contact.ExtNo || (item.Contact.IdExtNo.HasValue && p.IdInPBX == item.Contact.IdExtNo.Value.ToString()) || p.IM == item.Contact.IM
                                               select p;
                 foreach (Contact contact in result)
                 {
@@ -245,7 +245,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 // A group matches on its name or its server id, so a rename that keeps the id
                 // still finds the group.
                 IEnumerable<Group> result = from p in AppUser.Groups
-                                            where p.Comment == item.Group.Name || p.IdServer == item.Group.IdGroup
+                                            where p.Comment == item.Group.Name || p.IdServer == item.Group.GroupId
                                             select p;
                 foreach (Group group in result)
                 {
@@ -402,7 +402,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
                                     AppUser.Groups.Add(group);
                                 }
-                                catch (Exception exp) { ((ContactsControlPhone)control).PhoneLog("Error: PhoneCTIContactsController.cmd_OnRecords: Book/Active/Record/Group: "+exp.Message); }
+                                catch (Exception exp) { ((ContactsControl)control).PhoneLog("Error: PhoneCTIContactsController.cmd_OnRecords: Book/Active/Record/Group: "+exp.Message); }
                             }
                         }
                     }
@@ -505,7 +505,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 row.SyncType = ETypeOfSync.Book;
                 // Department goes to the server only as a flag: any value above 0 becomes 1, and 0
                 // becomes null, so it is left out. For example, Department 3 is sent as 1.
-                row.SetGroup(null, g0.Comment, g0.SyncFavorite, g0.Private, g0.Department > 0 ? (byte)1 : (byte?)null);
+                row.Group = new RowGroup() { Name = g0.Comment, Favourite = g0.SyncFavorite, Private = g0.Private, Department = g0.Department > 0 ? (byte)1 : (byte?)null };
 
                 QualaZo.Controller.Model.Ctip2ControllerCommands.SendChangeCmd cmd = cFactory.Ctip2ControllerCommandsFactory.GetSendChangeReqCmd();
                 cmd.OnResult += (object s, DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.ISendChangeCmd, QualaZo.Model.ModelApi.Communication.ICmdResult> r) =>

@@ -209,6 +209,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
             cmd.VisitContactsController(this);
         }
 
+        public void ServeBookBoardController(IBookBoardControllerCmd cmd)
+        {
+            cmd.VisitBookBoardController(this);
+        }
+
         #endregion Interface functions
 
         public void RefreshBook()

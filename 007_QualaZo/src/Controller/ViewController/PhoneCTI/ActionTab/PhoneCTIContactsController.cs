@@ -37,6 +37,13 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
     {
         public bool IsConnectedToServer = false;
 
+        /// <summary>
+        /// A full book sync fed through cmd_OnRecordsFeedback is running; the records it could not
+        /// take are counted in errorNumberOfSyncRecords.
+        /// </summary>
+        private bool IsSynchronizing = false;
+        private int errorNumberOfSyncRecords = 0;
+
         private MainThreadInvoker<InterThreadstringParam> MainThreadMessage;
         /// <summary>
         /// Kontrolka listy kontaktów
@@ -179,9 +186,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 // the same when there is no '?'.
                 jid = e.Data.Contains("?") ? e.Data.Substring(5, e.Data.IndexOf('?') - 5) : e.Data.Substring(5);
 
-                // Matches on the IM field of any communicator. The first matching contact wins
+                // Matches on the contact's IM address. The first matching contact wins
                 // when several share the same JID.
-                Contact currentContact = AppUser.Contacts.Where(p => p.Communicators.Any(c => c.IM == jid)).FirstOrDefault();
+                Contact currentContact = AppUser.Contacts.Where(p => p.IM == jid).FirstOrDefault();
 
                 // An unknown JID gets a temporary contact with an "Outer" XMPP communicator. It is
                 // added to AppUser.Contacts so the message window has a contact to bind to.
@@ -279,6 +286,17 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 }
             }
 
+            // "--callto <number>": a callto:/tel: link, called like a contact of the book (an
+            // unknown number with a contact of its own).
+            if (e.Data.StartsWith(App.CALLTO_PARAM))
+            {
+                string number = e.Data.Substring(App.CALLTO_PARAM.Length).Trim();
+                Contact contact = AppUser.FindContactByNumber(number) ?? new Contact { Number = number, Comment = number };
+                contact.SelectedNumber = number;
+                contact.LastUsed = DateTime.Now;
+                CallOrTransfer(contact);
+            }
+
             // This is a separate if, not an else, so text that starts with "xmpp:" and also
             // contains "slicanim" runs both lookups.
             if (e.Data.Contains("slicanim"))
@@ -322,9 +340,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         /// </summary>
         private void NamedPipesCommunication_ReceivedParameter(object sender, DataEventArgs<string> e)
         {
-            // Only the first two space-separated tokens are checked here. The whole original
-            // string is forwarded, so the prefix and any '?' query are parsed again on the UI
-            // thread.
+            // Only the first two space-separated tokens are checked here. The xmpp: link is
+            // forwarded alone, the other requests as the whole string; the link's '?' query and
+            // the slicanim number are parsed again on the UI thread.
             string[] parts = e.Data.Split(' ');
 
             if (parts[0] == App.XMPP_PARAM)
@@ -334,6 +352,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                     // Pipe events can arrive off the UI thread. HandleMsg passes the text to
                     // MainThreadMessage_MsgReceived, which shows dialogs and opens message
                     // windows.
+                    MainThreadMessage.HandleMsg(new InterThreadstringParam(parts[1]));
+                }
+            }
+
+            if (parts[0] == App.CALLTO_PARAM)
+            {
+                if (parts.Count() > 1 && parts[1] != null && !string.IsNullOrEmpty(parts[1]))
+                {
                     MainThreadMessage.HandleMsg(new InterThreadstringParam(e.Data));
                 }
             }
@@ -354,7 +380,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         {
             // Contacts with a null Communicators list are filtered out first, so Any cannot throw
             // on them.
-            List<Contact> contactsFiltered = AppUser.Contacts.Where(p => p.Communicators != null).Where(p => p.Communicators.Any(c => c.IM == e.Data.XMPPUserName)).ToList();
+            List<Contact> contactsFiltered = AppUser.Contacts.Where(p => p.Communicators != null).Where(p => p.IM == e.Data.Jid.Bare).ToList();
 
             foreach (Contact item in contactsFiltered)
             {

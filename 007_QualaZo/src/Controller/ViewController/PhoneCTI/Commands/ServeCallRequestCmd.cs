@@ -54,7 +54,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.Commands
                 // the conference list is ignored.
                 if (Contact != null)
                 {
-                    controller.ServeCallRequest(CallRequest, Contact);
+                    controller.ServeCallRequest(CallRequest, Contact, null, null);
                 }
                 else if (ConferenceContacts != null)
                 {
@@ -63,7 +63,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.Commands
                     if (ModyfingConference)
                     { controller.ServeCallRequest(CallRequest, ConferenceContacts, null, null, true); }
                     else
-                    { controller.ServeCallRequest(CallRequest, ConferenceContacts); }
+                    { controller.ServeCallRequest(CallRequest, ConferenceContacts, null, null); }
 
                 }
                 // Set whenever a controller was present, even if neither Contact nor
