@@ -27,8 +27,6 @@ namespace SeldaRix.Data
         [NonSerialized]
         private string callState;
         [NonSerialized]
-        private string displayCallState;
-        [NonSerialized]
         private bool isCallPossible;
         [NonSerialized]
         private List<RecordEVResult> recordsEvents = new List<RecordEVResult>();
@@ -119,7 +117,10 @@ namespace SeldaRix.Data
         #region Calls, lines and channels
 
         public string CallState { get { return callState; } set { callState = value; RaisePropertyChanged("CallState"); } }
-        public string DisplayCallState { get { return displayCallState; } set { displayCallState = value; RaisePropertyChanged("DisplayCallState"); } }
+        /// <summary>
+        /// Name of the call state last shown in the display window; one per program, so static.
+        /// </summary>
+        public static string DisplayCallState { get; set; }
         public string CallDirection { get; set; }
         public uint? CallReference { get; set; }
 

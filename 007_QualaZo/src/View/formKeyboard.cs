@@ -65,7 +65,7 @@ namespace QualaZo.View
 		{
 			// Created before InitializeComponent, so the mouse, key and closing handlers wired
 			// there always find a non-null actKeyboard.
-			this.actKeyboard = new global::QualaZo.View.actionsKeyboard(this);
+			this.actKeyboard = new global::QualaZo.actionsKeyboard(this);
 			this.InitializeComponent();
 			// UserPaint with AllPaintingInWmPaint and DoubleBuffer lets OnPaintBackground draw the
 			// whole gradient off-screen, avoiding flicker on redraw.

@@ -88,6 +88,13 @@ namespace SeldaRix.Data.History
     }
 
     /// <summary>
+    /// Criteria the history board asks the history list to be filtered by.
+    /// </summary>
+    public interface IFilterHistoryCriteria
+    {
+    }
+
+    /// <summary>
     /// A call of the history board and its direction.
     /// </summary>
     public class HistoryCallItem

@@ -5,7 +5,7 @@ using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 
 namespace QualaZo.View.ViewApi
 {
-    public interface IAppWindow : IMainWindow
+    public interface IAppWindow : IMainWindow, IWindow
     {
         event EventHandler OnShowSettings;
         event EventHandler OnGoToWeb;

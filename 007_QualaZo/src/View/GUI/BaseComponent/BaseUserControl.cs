@@ -6,9 +6,6 @@ using System.Windows.Forms;
 
 namespace QualaZo.View.GUI.BaseComponent
 {
-    public delegate void SelectEnter(object sender,EventArgs e);
-    public delegate void SelectLeave(object sender, EventArgs e);
-
     /// <summary>
     /// Panel base that paints its own background: a selection fill, then a hover border with a
     /// light tint on top. Selection changes raise onSelectEnter/onSelectLeave and recolour child

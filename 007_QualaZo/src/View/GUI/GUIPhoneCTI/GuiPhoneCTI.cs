@@ -11,6 +11,7 @@ using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using QualaZo.View.ViewApi;
 using QualaZo.View.ViewApi.ActionTab;
 using QualaZo.View.ViewApi.PhoneCTI;
+using QualaZo.View.ViewApi.ServicesConfigControls;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI
 {
@@ -315,6 +316,26 @@ namespace QualaZo.View.GUI.GUIPhoneCTI
             }
             return phoneCTIdisplayWindow;
         }
+
+        public IAccConfigControl GetAccConfigControl()
+        {
+            return new AccConfigControl();
+        }
+
+        public ILockConfigControl GetLockConfigControl()
+        {
+            return new LockConfigControl();
+        }
+
+        /// <summary>
+        /// The PhoneCTI controllers never ask for these (forwarding is set in the settings window)
+        /// and this GUI has no such controls, so they return null.
+        /// </summary>
+        public IDisplayControl GetDisplayControl() { return null; }
+        public IFunctionTabControl GetFunctionTab() { return null; }
+        public IFwdConfigControl GetFwdConfigControl() { return null; }
+        public IMultimediaControl GetMultimediaControl() { return null; }
+        public IDisplay GetPhoneCallDisplay() { return null; }
 
         private IDisplayWindow phoneCTIdisplayWindow = null;
         private ITrayPopup trayPopupControl = null;

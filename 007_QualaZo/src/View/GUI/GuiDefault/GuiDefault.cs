@@ -6,6 +6,7 @@ using QualaZo.QualaZo_II.Mail;
 using QualaZo.View.ViewApi.ActionTab;
 using System.Windows.Forms;
 using QualaZo.View.GUI.GuiDefault.AppSettings;
+using QualaZo.View.ViewApi.ServicesConfigControls;
 
 namespace QualaZo.View.GUI.GuiDefault
 {
@@ -112,6 +113,34 @@ namespace QualaZo.View.GUI.GuiDefault
         {
             return new GUIPhoneCTI.PhoneCTI.ActionTab.EditGroupControl();
         }
+
+        /// <summary>
+        /// The other screens are the PhoneCTI ones, each made anew on every call; this GUI has no
+        /// display, function tab, forwarding, multimedia or call display controls (null).
+        /// </summary>
+        public ISplashScreen GetSplashScreen() { return new GUIPhoneCTI.PhoneCTI.SplashScreen(); }
+        public ISplashScreen GetAboutScreen() { return GetSplashScreen(); }
+        public IAppWindow GetCTIWindow() { return new GUIPhoneCTI.PhoneCTI.PhoneCTIWindow(); }
+        public INotificationsWindow GetNotificationsWindow() { return GetFormAppSettings(); }
+        public IServicesPanelControl GetServicesPanelControl() { return (IServicesPanelControl)GetActionTab(); }
+        public IEditPasswordControl GetEditPasswordControl() { return new GUIPhoneCTI.PhoneCTI.ActionTab.EditPasswordDialog(); }
+        public IMultiControl GetMultiControl() { return new GUIPhoneCTI.PhoneCTI.MultiControl(); }
+        public ICallControl GetCallControl() { return new GUIPhoneCTI.PhoneCTI.CallWindow(); }
+        public ILinesWindow GetLinesWindow() { return new GUIPhoneCTI.PhoneCTI.ActionTab.LinesWindow(); }
+        public ILinesControl GetLinesUC() { return new GUIPhoneCTI.PhoneCTI.ActionTab.LinesUC(); }
+        public IBrowserControl GetBrowserControl() { return new GUIPhoneCTI.PhoneCTI.BrowserWindow(); }
+        public IRecordPlaybackWindow GetRecordPlaybackWindow() { return new GUIPhoneCTI.PhoneCTI.ActionTab.RecordPlaybackWindow(); }
+        public IAccConfigControl GetAccConfigControl() { return new GUIPhoneCTI.PhoneCTI.AccConfigControl(); }
+        public ILockConfigControl GetLockConfigControl() { return new GUIPhoneCTI.PhoneCTI.LockConfigControl(); }
+        public ICrashWindow GetCrashWindow() { return new GUIPhoneCTI.PhoneCTI.CrashWindow(); }
+        public IMailSenderObserver GetMailProgressWindow() { return new GUIPhoneCTI.PhoneCTI.MailSendObserverWindow(); }
+        public IDisplayWindow GetDisplayWindow() { return new GUIPhoneCTI.PhoneCTI.DisplayWindow(); }
+        public ITrayPopup GetTrayPopupControl() { return new GUIPhoneCTI.PhoneCTI.TrayNotificationControl(); }
+        public IDisplayControl GetDisplayControl() { return null; }
+        public IFunctionTabControl GetFunctionTab() { return null; }
+        public IFwdConfigControl GetFwdConfigControl() { return null; }
+        public IMultimediaControl GetMultimediaControl() { return null; }
+        public IDisplay GetPhoneCallDisplay() { return null; }
 
         #endregion API IGUI
     }

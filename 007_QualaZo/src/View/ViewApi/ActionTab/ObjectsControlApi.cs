@@ -33,6 +33,26 @@ namespace QualaZo.View.ViewApi.ActionTab
         bool CanReloadHistoryItems();
         void UpdateItem(System.Collections.Generic.ICollection<HistoryItem> items);
         void UpdateAppMode(EAppMode newMode);
+
+        /// <summary>
+        /// The board shows this user's History; the events carry the contact behind a row.
+        /// </summary>
+        AppUser AppUser { get; set; }
+        event EventHandler<DataEventArgs<Contact>> OnCallNumber;
+        event EventHandler<DataEventArgs<Contact>> OnClickNumber;
+        event EventHandler<DataEventArgs<Contact>> OnClickEditContact;
+        event EventHandler<DataEventArgs<Contact>> OnFindHistoryForContact;
+        event EventHandler<DataEventArgs<string>> OnFindHistoryForConference;
+        void RefreshHistory();
+        void SetSearchText(string text);
+        /// <summary>
+        /// Shows only the lost calls, until the next search text.
+        /// </summary>
+        void ShowNotRespondedHistoryFilter();
+        /// <summary>
+        /// While true, choosing a row adds its contact to the conference instead of calling it.
+        /// </summary>
+        void Conference(bool isConference);
     }
 
     /// <summary>

@@ -109,5 +109,18 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
             return favoriteContactsDialog;
         }
+
+        public IEditContactControl GetEditContactControl()
+        {
+            return new EditContactDialog();
+        }
+
+        /// <summary>
+        /// Conferences are shown in the display window; there is no separate conferences control.
+        /// </summary>
+        public IConferencesControl GetConferencesControl()
+        {
+            return null;
+        }
     }
 }

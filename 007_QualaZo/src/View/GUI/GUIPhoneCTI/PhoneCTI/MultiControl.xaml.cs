@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Controller.ViewController;
 using QualaZo.QualaZo_II.Tools.UI;
+using Global = QualaZo.QualaZo_II.Tools.UI.Global;
 using QualaZo.View.ViewApi;
 using SeldaRix.Data;
 using System.ComponentModel;

@@ -244,9 +244,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 // below is still raised.
                 ESubscriberState state = (ESubscriberState)Enum.Parse(typeof(ESubscriberState?).GetUnderlyingTypeIfNullable(), this.AppUser.State);
                 // Calling or texting is offered only when there is text to dial and the subscriber
-                // is READY or SLEEP; every other state disables the green handset and both menu
+                // is FREE or SLEEP; every other state disables the green handset and both menu
                 // items.
-                if (this.PART_SearchBox.Text.Length > 0 && (state == ESubscriberState.READY || state == ESubscriberState.SLEEP))
+                if (this.PART_SearchBox.Text.Length > 0 && (state == ESubscriberState.FREE || state == ESubscriberState.SLEEP))
                 {
 
                     this.IsGreenHandsetEnabled = true;

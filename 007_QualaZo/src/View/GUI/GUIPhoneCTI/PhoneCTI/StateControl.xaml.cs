@@ -29,6 +29,7 @@ using System.Configuration;
 using QualaZo.Controller.Model;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Properties;
+using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.UserStatus;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 {

@@ -30,6 +30,7 @@ using QualaZo.View.ViewApi;
 using System.Windows.Markup;
 using System.ComponentModel;
 using System.Windows.Threading;
+using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.UserStatus;
 
 
 #endregion
@@ -1650,6 +1651,29 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         public void ShowCallWindowFromTray()
         {
             ShowCallWindow();
+        }
+
+        /// <summary>
+        /// Brings the program back from the tray as a left click on the icon does.
+        /// </summary>
+        public void RestoreFromTray()
+        {
+            DoOnTrayClick(MouseButtons.Left);
+        }
+
+        public System.Windows.Controls.Control GetHandle()
+        {
+            return this;
+        }
+
+        public void RestoreState()
+        {
+            IsEnabled = true;
+        }
+
+        public void LockState(bool block)
+        {
+            IsEnabled = !block;
         }
 
         /// <summary>

@@ -5,8 +5,9 @@ using Galrolia.Localization.Forms;
 namespace QualaZo.View.GUI.GuiDefault.AppSettings
 {
     /// <summary>
-    /// Settings dialog bound to a CfgCtip object supplied through AssignData; only the phone number
-    /// and PIN are edited here, and the other interface members are empty stubs.
+    /// Settings dialog bound to a CfgCtip object supplied through AssignData; only the phone number,
+    /// the PIN and the server found by "Find Server" are edited here, and the other interface
+    /// members are empty stubs.
     /// </summary>
     public class FormAppSettings : LocalizableForm, QualaZo.View.ViewApi.IAppSettings, QualaZo.View.ViewApi.INotificationsWindow, QualaZo.View.ViewApi.IWindow, QualaZo.View.ViewApi.IUIControl
     {
@@ -45,18 +46,18 @@ namespace QualaZo.View.GUI.GuiDefault.AppSettings
         public event EventHandler<QualaZo_II.Tools.DataEventArgs<System.Collections.Generic.List<View.GUI.GUIPhoneCTI.Special.SpecialWindow>>> OnCloseSpecialWindowsRequest;
 
         /// <summary>
-        /// Always returns null and ignores assignment; this WinForms dialog exposes no WPF
-        /// dispatcher.
+        /// The dispatcher of the thread that made the form (the UI thread).
         /// </summary>
         public System.Windows.Threading.Dispatcher DispatcherObject
         {
-            get { return null; }
-            set { }
+            get;
+            set;
         }
 
         public FormAppSettings()
         {
             InitializeComponent();
+            DispatcherObject = System.Windows.Threading.Dispatcher.CurrentDispatcher;
         }
 
         /// <summary>
@@ -69,6 +70,7 @@ namespace QualaZo.View.GUI.GuiDefault.AppSettings
             {
                 textBoxPhoneNumber.Text = settingsData.PhoneNumber;
                 textBoxPinCode.Text = settingsData.Pin;
+                labelIpAddress.Text = Galrolia.Localization.I18N._("IP Address") + ": " + settingsData.IpAddress;
             }
         }
 
@@ -213,8 +215,16 @@ namespace QualaZo.View.GUI.GuiDefault.AppSettings
             }
         }
 
+        /// <summary>
+        /// Takes the address of the server the user picked (null when none was picked).
+        /// </summary>
         public void SetQualavikData(QualaZo.QUALAVIK.Control.USRv1 usrData)
         {
+            if (usrData != null && settingsData != null)
+            {
+                settingsData.IpAddress = usrData.IPAddress;
+                labelIpAddress.Text = Galrolia.Localization.I18N._("IP Address") + ": " + usrData.IPAddress;
+            }
         }
 
         /// <summary>
@@ -301,14 +311,19 @@ namespace QualaZo.View.GUI.GuiDefault.AppSettings
         public void LockState(bool block)
         { }
 
+        /// <summary>
+        /// This form has one page, so the page type and hidetabs change nothing; the result is
+        /// always null.
+        /// </summary>
         public bool? ShowSettings(bool dialogMode, SettingsType settingsType)
         {
+            ShowWindow(dialogMode);
             return null;
         }
 
         public bool? ShowSettings(bool dialogMode, SettingsType settingsType, bool hidetabs)
         {
-            return null;
+            return ShowSettings(dialogMode, settingsType);
         }
 
         public void SaveLogData(string login, string password, string ip)
@@ -330,6 +345,20 @@ namespace QualaZo.View.GUI.GuiDefault.AppSettings
         { }
 
         #endregion
+
+        /// <summary>
+        /// The form is made once and shown again on every settings request, so closing it by the
+        /// user only hides it.
+        /// </summary>
+        protected override void OnFormClosing(System.Windows.Forms.FormClosingEventArgs e)
+        {
+            if (e.CloseReason == System.Windows.Forms.CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                Hide();
+            }
+            base.OnFormClosing(e);
+        }
 
         /// <summary>
         /// Disposes designer components only on explicit disposal, not during finalization.

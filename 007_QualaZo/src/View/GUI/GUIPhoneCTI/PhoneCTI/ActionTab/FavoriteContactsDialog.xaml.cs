@@ -76,8 +76,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                 foreach (Object obj in this.PART_DestinationGroupsCombo.Items)
                 {
                     if (
-                            (value == null && (obj as GroupsListItem).Header.Type == GroupsAreas.Header_ContactsFavourites) ||
-                            ((obj as GroupsListItem).ItemType == GroupsAreas.Item_ContactGroup && (obj as GroupsListItem).Group == value)
+                            (value == null && (obj as GroupsListItem).Header.Type == GroupsListItem.HeaderItem.HeaderType.Favourite) ||
+                            ((obj as GroupsListItem).ItemType == GroupsListItemType.GROUP && (obj as GroupsListItem).Group == value)
                         )
                     {
                         // The selection is deferred to ContextIdle so it runs after pending

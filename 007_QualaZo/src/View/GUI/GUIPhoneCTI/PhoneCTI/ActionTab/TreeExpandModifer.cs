@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Threading;
+using QualaZo.QualaZo_II.Tools;
 
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
 {
