@@ -326,8 +326,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
 		/// <summary>
 		/// The user's own route changed: the window shows the other party in the matching call
-		/// state, with the release cause once the call is cleared. Line reservations are not
-		/// shown here.
+		/// state, with the release cause once the call ends. Line reservations are not shown here.
 		/// </summary>
 		private void DoOnOwnState(object sender, DataEventArgs<IRouteState> e)
 		{
@@ -370,7 +369,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
 			LastContact = contact;
 			control.RouteState = rs as RouteState;
-			control.ShowWindow(contact, Holded, rs.State);
+			// A cleared call only updates the window; it is not brought up again for it.
+			if (rs.State.Value != ECallState.RELEASE)
+				control.ShowWindow(contact, Holded, rs.State);
 			CheckCallPossibility();
 		}
 	}
