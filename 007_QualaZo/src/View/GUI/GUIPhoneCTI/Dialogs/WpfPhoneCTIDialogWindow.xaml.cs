@@ -20,9 +20,17 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.Dialogs
             set { Topmost = value; }
         }
 
+        /// <summary>
+        /// Hides the close button of the window's title bar (PART_Close of its template).
+        /// </summary>
         public void HideExitButton()
         {
-            PART_ExitButton.Visibility = Visibility.Collapsed;
+            ApplyTemplate();
+            UIElement close = GetTemplateChild("PART_Close") as UIElement;
+            if (close != null)
+            {
+                close.Visibility = Visibility.Collapsed;
+            }
         }
     }
 }
