@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Runtime.Serialization;
+using System.Text;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Encodings;
+using Org.BouncyCastle.Crypto.Engines;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.OpenSsl;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities;
+using QualaZo.Controller;
+using QualaZo.Controller.Commands;
+using QualaZo.Controller.Model;
+using QualaZo.Controller.Model.Ctip2ControllerCommands;
+using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
+using QualaZo.Controller.Model.BookCollectorControllerCommands;
+using QualaZo.Controller.Model.Redirector;
+using QualaZo.Controller.ViewController.Common;
+using QualaZo.Controller.Model.SIP;
+using QualaZo.Controller.Model.TerminalTypeController;
+using QualaZo.Model.Actions;
+using QualaZo.Model.Communication.Protocols.Ctip2;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params.CallInnerParams;
+using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
+using QualaZo.Model.ModelApi.Communication;
+using QualaZo.Model.ModelApi.Communication.Ctip2;
+using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
+using QualaZo.QualaZo_II.Tools;
+using SIPhone.Wrapper.Elements;
+using Xunit;
+using Phone = SIPhone.SIPhone;
+
+namespace QualaZo.Tests.QualaZoControllerModel
+{
+    /// <summary>Fake of an interface: every call is recorded and answered by answer (else the return type's default).</summary>
+    class Fake<T> : RealProxy
+    {
+        public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+        readonly Func<string, object[], object> answer;
+
+        public Fake(Func<string, object[], object> answer = null) : base(typeof(T)) { this.answer = answer; }
+
+        public T Object => (T)GetTransparentProxy();
+
+        public object[] Args(string name) => Calls.Single(c => c.Name == name).Args;
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            Calls.Add((call.MethodName, call.Args));
+            var returns = ((MethodInfo)call.MethodBase).ReturnType;
+            object result = answer?.Invoke(call.MethodName, call.Args);
+            if (result == null && returns.IsValueType && returns != typeof(void)) result = Activator.CreateInstance(returns);
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
+    /// <summary>The facade commands are served by: it hands each command to the given controller.</summary>
+    class Facade : ICtip2ControllerTimeoutElement
+    {
+        public ICtip2Controller Controller;
+        public void ServeCtip2Controller(ICtip2Cmd command) => command.VisitCtip2Controller(Controller);
+        public void ServeTimeoutResponder(ITimeoutCmd command) => command.VisitTimeoutController((ITimeoutResponder)Controller);
+    }
+
+    /// <summary>
+    /// Command ids from the generator. (Ctip2CommandsController, which adds a timeout per id, reads
+    /// GalroliaSettings, which cannot load under Mono: one of its settings is a WPF GridLength.)
+    /// </summary>
+    class CIds : ICtip2CommandsController
+    {
+        readonly CIdGenerator generator = new CIdGenerator();
+        public ushort? GetCId(CIdTimeOut timeoutCallback) => generator.GetCid();
+        public ushort? FreeCid => generator.ShowFreeCid();
+        public void ReleaseCId(ushort cid) => generator.FreeCid(cid);
+        public void Reset() => generator.Reset();
+    }
+
+    public class ModelControllersTests
+    {
+        readonly Facade facade = new Facade();
+        readonly CIds cids = new CIds();
+        readonly Ctip2ControllerCommandsFactory commands;
+        readonly CommandFactory commandFactory = (CommandFactory)FormatterServices.GetUninitializedObject(typeof(CommandFactory));
+
+        public ModelControllersTests()
+        {
+            commands = new Ctip2ControllerCommandsFactory(facade, cids);
+            commandFactory.Ctip2ControllerCommandsFactory = commands;
+        }
+
+        /// <summary>The controller with the exchange link held by protocol; results are fed as the protocol raises them.</summary>
+        Ctip2Controller Controller(IProtocolCtip2 protocol = null)
+        {
+            var controller = new Ctip2Controller(commandFactory);
+            Private(controller, "InitWaitingList");
+            typeof(Ctip2Controller).GetField("protocolCtip2", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, protocol);
+            return controller;
+        }
+
+        static object Private(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+
+        static DataEventArgs<ICmdResult> Result(ICmdResult result) => new DataEventArgs<ICmdResult>(result);
+
+        [Fact]
+        public void Commands_CarryTheirParam_AndAFreshCId_ToTheController()
+        {
+            var controller = new Fake<ICtip2Controller>((name, args) => name == "get_IsLogedIn" ? (object)true : null);
+            facade.Controller = controller.Object;
+
+            var park = commands.GetCallParkCmd();
+            park.Param = new ParkParam { CR = "12", Channel = "3", Line_Id = "L1" };
+            var change = commands.GetSendChangeReqCmd();
+            change.Param.ChangeRow.RowType = ETypeOfRow.Update;
+            var unregister = commands.GetUnregisterLampCmd();
+            Assert.True(park.Execute());
+            Assert.True(change.Execute());
+            Assert.True(unregister.Execute());
+
+            var sentPark = (ParkParam)controller.Args("PerformCallCmd")[0];
+            Assert.Same(park.Param, sentPark);
+            Assert.Equal("12", park.GetCR());
+            Assert.Equal(park.CId.Value, sentPark.CId);
+            Assert.Same(change.Param, controller.Args("PerformSendChangeReqCmd")[0]);
+            Assert.Equal(change.CId.Value, change.Param.CId);
+            Assert.Equal(unregister.CId.Value, ((UnregisterParam)controller.Args("StopObservation")[0]).CId);
+            Assert.Equal(3, new[] { park.CId, change.CId, unregister.CId }.Distinct().Count());
+            Assert.Equal(3, controller.Calls.Count(c => c.Name == "AddAsynCmdForProcess"));
+        }
+
+        [Fact]
+        public void Result_ReachesTheCommandWaitingWithItsCId_InvalidHoldIdSpreadsTheHeldCall()
+        {
+            var controller = Controller();
+            facade.Controller = controller;
+            var reserve = commands.GetReserveReqCmd();
+            reserve.Param = new ReserveReqParam { Channel = "1" };
+            var unhold = new UnHoldCmd(facade, cids);
+            unhold.Param = new UnHoldParam { CR = "21", Holded = new HoldedParam { CR = "20" } };
+            var results = new List<object>();
+            reserve.OnResult += (s, e) => results.Add(e.Data1);
+            unhold.OnResult += (s, e) => results.Add(e.Data2);
+            var invalid = new List<string>();
+            controller.OnRemoveInvalidRoute += (s, e) => invalid.Add(e.Data);
+            reserve.Execute();
+            unhold.Execute();
+            ushort unholdCId = unhold.CId.Value;
+
+            var refused = new CmdNegativeResult(unholdCId, NACode.InvalidHoldID);
+            Private(controller, "protocolCtip2_OnCallResult", null, Result(refused));
+            Assert.Equal(new object[] { refused }, results);
+            Assert.Equal(new[] { "20" }, invalid);
+            Assert.Null(unhold.CId);
+
+            Private(controller, "protocolCtip2_OnCallResult", null, Result(new CmdPositiveResult(unholdCId)));
+            Assert.Single(results);
+            Private(controller, "protocolCtip2_OnCallResult", null, Result(new CmdPositiveResult(reserve.CId.Value)));
+            Assert.Same(reserve, results[1]);
+        }
+
+        [Fact]
+        public void ReceivedSms_IsAcknowledged_WhenItCarriesUserDataOrIsBuffered_NotASystemOrDisplayedNotice()
+        {
+            var exchange = new Fake<ICtip2Controller>((name, args) => name == "get_IsLogedIn" ? (object)true : null);
+            facade.Controller = exchange.Object;
+            var controller = Controller();
+            var received = new List<object>();
+            controller.OnSMSReceive += (s, e) => received.Add(e.Data);
+
+            controller.ForceSendSMS(new SMSReceive { SMSId = "5", UserData = "hello" });
+            controller.ForceSendSMS(new SMSReceive { SMSId = "6", UserData = "<Notify>Message displayed</Notify>" });
+            controller.ForceSendSMS(new SMSReceive { SMSId = "7", Buffered = true });
+            controller.ForceSendSMS(new SMSReceive { SMSId = "8", UserData = "hello", IsSystem = true });
+            controller.ForceSendSMS(new SMSReceive { UserData = "hello" });
+            Private(controller, "protocolCtip2_OnSMSAcknowledge", null, new DataEventArgs<object>(new SMSAck { ACKId = "a1", Buffered = true }));
+            Private(controller, "protocolCtip2_OnSMSAcknowledge", null, new DataEventArgs<object>(new SMSAck { ACKId = "a2" }));
+
+            Assert.Equal(5, received.Count);
+            Assert.Equal(new[] { "5", "7" }, exchange.Calls.Where(c => c.Name == "PerformSMSReceiveAckReq").Select(c => ((ReceiveAckReqParam)c.Args[0]).SMSId));
+            Assert.Equal("a1", ((AcknowledgeAckReqParam)exchange.Args("PerformSMSAcknowledgeAckReq")[0]).ACKId);
+        }
+
+        [Fact]
+        public void ProtocolResults_AreRaisedUnderTheControllerEvents_AndRequestsGoToTheirProtocolMethods()
+        {
+            var protocol = new Fake<IProtocolCtip2>();
+            var controller = Controller(protocol.Object);
+            var raised = new List<string>();
+            controller.OnStopObservationResult += (s, e) => raised.Add("stop");
+            controller.OnStartObservationResult += (s, e) => raised.Add("start");
+            controller.OnLogStreamResult += (s, e) => raised.Add("log");
+            controller.OnSMSRegisterReqCmdResult += (s, e) => raised.Add("smsRegister");
+            controller.OnGroupDialREQResult += (s, e) => raised.Add("groupDial");
+            controller.OnAutoChangeReqMarker += (s, e) => raised.Add("marker");
+            controller.OnConnectionClosedStateEvent += (s, e) => raised.Add(e.Data != null ? "closed" : "closed without data");
+
+            Private(controller, "protocolCtip2_OnReleaseResult", null, Result(new CmdPositiveResult(1)));
+            Private(controller, "protocolCtip2_OnRegisterResult", null, Result(new CmdPositiveResult(1)));
+            Private(controller, "protocolCtip2_OnPhoneLogResult", null, Result(new CmdPositiveResult(1)));
+            Private(controller, "protocolCtip2_OnSMSRegisterReqResult", null, Result(new CmdPositiveResult(1)));
+            Private(controller, "protocolCtip2_OnGroupDialReqResult", null, Result(new CmdPositiveResult(1)));
+            Private(controller, "protocolCtip2_OnMarkerRecord", null, new DataEventArgs<object>("m1"));
+            Private(controller, "protocolCtip2_OnMarkerRecord", null, new DataEventArgs<object>("m2"));
+            Private(controller, "DoOnDisconnected");
+            Assert.Equal(new[] { "stop", "start", "log", "smsRegister", "groupDial", "marker", "closed" }, raised);
+
+            var register = new SMSRegisterReqParam();
+            controller.PerformSMSRegisterReqCmd(register);
+            Assert.Same(register, protocol.Args("PerformSMSRegisterReqCmd")[0]);
+            Assert.DoesNotContain(protocol.Calls, c => c.Name == "PerformSMSReceiveAckReqCmd");
+        }
+
+        [Fact]
+        public void ContactSync_EndsWithTheRowEndOfThePhoneBook_NotOfAnotherBatchOrTheHistory()
+        {
+            var controller = Controller();
+            int ended = 0;
+            controller.OnContactSyncEnded += (s, e) => ended++;
+            DataEventArgs<ISyncReqResult> Batch(ETypeOfSync sync, ETypeOfRow last) => new DataEventArgs<ISyncReqResult>(new SyncReqResult(new List<Row>
+            {
+                new Row { RowType = ETypeOfRow.AddRow, SyncType = sync },
+                new Row { RowType = last, SyncType = sync },
+            }));
+
+            Private(controller, "protocolCtip2_OnSyncReqRecordsFeedback", null, Batch(ETypeOfSync.Book, ETypeOfRow.AddRow));
+            Private(controller, "protocolCtip2_OnSyncReqRecordsFeedback", null, Batch(ETypeOfSync.HistoryCall, ETypeOfRow.RowEnd));
+            Assert.Equal(0, ended);
+            Private(controller, "protocolCtip2_OnSyncReqRecordsFeedback", null, Batch(ETypeOfSync.Book, ETypeOfRow.RowEnd));
+            Assert.Equal(1, ended);
+        }
+
+        [Fact]
+        public void BookSearch_FillsThePagedList_OfTheBookCollector()
+        {
+            facade.Controller = new Fake<ICtip2Controller>().Object;
+            var search = new BookSearchController(commandFactory);
+            var collector = new BookCollectorController(15);
+            search.Assign(new BookContentHandler(new BookCommandFactory(collector)));
+            DataEventArgs<IDBResult> Found(string number) => new DataEventArgs<IDBResult>(new DBResult(0, new RowBook { PhoneNumber = number, Comment = "c" + number }));
+
+            search.NewSearch(new BookSearchCriteria { Size = 2 });
+            search.DoOnIDBRecord(null, Found("201"));
+            search.DoOnIDBRecord(null, new DataEventArgs<IDBResult>(null));
+            Assert.Empty(collector.DataSource.DataList);
+            search.DoOnIDBRecord(null, Found("202"));
+
+            Assert.Equal(new[] { "201", "202" }, collector.DataSource.DataList.Select(i => i.PhoneNo));
+            Assert.Equal("c202", collector.DataSource.DataList[1].Comment);
+        }
+
+        [Fact]
+        public void TerminalType_AcceptsTheTelephoneTerminals_AndReportsTheOthers()
+        {
+            var controller = new TerminalTypeController(commandFactory);
+            int invalid = 0;
+            controller.OnInvalidTerminalEvent += (s, e) => invalid++;
+
+            foreach (var type in new[] { ETerminalType.CTS, ETerminalType.Sub, ETerminalType.CTSoIP, ETerminalType.SuboIP, ETerminalType.SubISDN })
+                Assert.True(controller.OnIdArrive(new ClientInfo { PhoneType = type }));
+            Assert.Equal(0, invalid);
+            Assert.False(controller.OnIdArrive(new ClientInfo { PhoneType = ETerminalType.TrGSM }));
+            Assert.False(controller.OnIdArrive(null));
+            Assert.Equal(2, invalid);
+        }
+    }
+
+    public class GalroliaCryptoTests
+    {
+        [Fact]
+        public void Password_EncryptedWithThePublicKey_IsTheSaltAndPasswordForThePrivateKey()
+        {
+            var generator = new RsaKeyPairGenerator();
+            generator.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
+            AsymmetricCipherKeyPair keys = generator.GenerateKeyPair();
+            var pem = new StringWriter();
+            new PemWriter(pem).WriteObject(keys.Public);
+
+            string sent = GalroliaCrypto.EncryptGalroliaPassword("1234", "salt9", pem.ToString(), true);
+
+            var cipher = new Pkcs1Encoding(new RsaEngine());
+            cipher.Init(false, keys.Private);
+            byte[] data = Convert.FromBase64String(sent);
+            Assert.Equal("salt91234", Encoding.UTF8.GetString(cipher.ProcessBlock(data, 0, data.Length)));
+        }
+    }
+
+    /// <summary>SIPController over SIPhone and the pjsua2 stand-in, whose registrar is in-process.</summary>
+    public class SIPControllerTests : IDisposable
+    {
+        readonly SIPController sip = new SIPController((CommandFactory)FormatterServices.GetUninitializedObject(typeof(CommandFactory)));
+        readonly Phone peer = new Phone();
+
+        public void Dispose() { sip.Close(); peer.CloseLibrary(); }
+
+        [Fact]
+        public void Calls_AreFoundByTheirExchangeReference_AndIncomingCallsHandedOn()
+        {
+            sip.Init();
+            sip.Connect("3301@pbx.test", "secret");
+            peer.OnIncomingCall += (s, e) => peer.AnswerCall(e.Data.CallObject.getId().Value);
+            peer.CreateAccount("3302@pbx.test", "secret");
+            peer.ReRegisterAccount();
+            var incoming = new List<CallElement>();
+            sip.OnIncomingCall += (s, e) => incoming.Add(e.Data);
+            Assert.True(sip.IsSIPConnected);
+
+            int id = sip.MakeCall("sip:3302@pbx.test", "17").Value;
+            Assert.Equal(id, sip.GetCallIDFromCR("17"));
+            Assert.Equal(id, sip.FirstCR);
+            Assert.Null(sip.GetCallIDFromCR("18"));
+            sip.DropCall(id, pjsip_status_code.PJSIP_SC_DECLINE);
+            Assert.Null(sip.GetCallIDFromCR("17"));
+
+            peer.MakeCall("sip:3301@pbx.test");
+            Assert.Single(incoming);
+
+            sip.DoOnNoLongerReadyForCooperation(null, EventArgs.Empty);
+            Assert.False(sip.IsSIPConnected);
+        }
+    }
+}
