@@ -106,6 +106,14 @@ namespace QualaZo.QualaZo_II.Tools
         }
 
         /// <summary>
+        /// Whole seconds since 1970-01-01 00:00 UTC.
+        /// </summary>
+        public static long GetUnixEpoch(this DateTime time)
+        {
+            return (long)(time.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+        }
+
+        /// <summary>
         /// Number of line breaks ('\n') in the text.
         /// </summary>
         public static int GetNewLineNumber(this string text)
