@@ -84,13 +84,6 @@ namespace QualaZo.Controller.ViewController.Commands
 			set { _FavoriteGroupsControllerCommandFactory = value; }
 		}
 
-		private PeldavexLinesConfigControllerCommands.PeldavexLinesConfigEditControllerCommandFactory _PeldavexLinesConfigEditControllerCommandFactory;
-
-		public PeldavexLinesConfigControllerCommands.PeldavexLinesConfigEditControllerCommandFactory PeldavexLinesConfigEditControllerCommandFactory {
-			get { return _PeldavexLinesConfigEditControllerCommandFactory; }
-			set { _PeldavexLinesConfigEditControllerCommandFactory = value; }
-		}
-
 		private FavoriteContactsControllerCommandFactory _FavoriteContactsControllerCommandFactory;
 
 		public FavoriteContactsControllerCommandFactory FavoriteContactsControllerCommandFactory {

@@ -72,7 +72,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         private void linesConfigWindow_OnPeldavexLineAdd(object sender, DataEventArgs<PeldavexLine> e)
         {
             PeldavexLine al = e.Data;
-            ViewController.Commands.PeldavexLinesConfigControllerCommands.PeldavexLinesConfigEditCmd cmd = cmdf.AppCommandFactory.PeldavexLinesConfigEditControllerCommandFactory.GetPeldavexLinesConfigEditCmd();
+            PeldavexLinesConfigControllerCommands.PeldavexLinesConfigEditCmd cmd = cmdf.AppCommandFactory.PeldavexLinesConfigEditControllerCommandFactory.GetPeldavexLinesConfigEditCmd();
             cmd.PeldavexLine = al;
             cmd.OnResult = new OnPeldavexEditResultHandler(PeldavexLineEdit_OnResult);
             cmd.Execute();
@@ -84,7 +84,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
             if (al != null)
             {
-                ViewController.Commands.PeldavexLinesConfigControllerCommands.PeldavexLinesConfigEditCmd cmd = cmdf.AppCommandFactory.PeldavexLinesConfigEditControllerCommandFactory.GetPeldavexLinesConfigEditCmd();
+                PeldavexLinesConfigControllerCommands.PeldavexLinesConfigEditCmd cmd = cmdf.AppCommandFactory.PeldavexLinesConfigEditControllerCommandFactory.GetPeldavexLinesConfigEditCmd();
                 cmd.PeldavexLine = al;
                 cmd.OnResult = new OnPeldavexEditResultHandler(PeldavexLineEdit_OnResult);
                 cmd.Execute();

@@ -397,7 +397,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             {
                GalroliaSettings.Default.PeldavexLines = new PeldavexLines();
                GalroliaSettings.Default.PeldavexLines.PeldavexLinesCollection.Add(new PeldavexLine() { 
-                  PeldavexLineDisplayType = (int)EPeldavexLineDisplayType.ListUser,
+                  PeldavexLineDisplayType = PeldavexLineDispType.DEF_TYPE,
                   BusyChannels = 0,
                   ButtonName = I18N._("Own number"),
                   Id = 0,
