@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Automation.Peers;
+using System.Windows.Automation.Provider;
 using System.Windows.Forms;
 using System.Windows.Media;
 
@@ -63,6 +65,15 @@ namespace QualaZo.QualaZo_II.Tools
                 number = new string(number.Where(c => char.IsDigit(c) || c == '+' || c == '*' || c == '#').ToArray());
             }
             return number;
+        }
+
+        /// <summary>
+        /// Presses the button as a click would: its Click handlers and its command run.
+        /// </summary>
+        public static void Press(this System.Windows.Controls.Button button)
+        {
+            IInvokeProvider invoke = new ButtonAutomationPeer(button).GetPattern(PatternInterface.Invoke) as IInvokeProvider;
+            invoke.Invoke();
         }
 
         /// <summary>

@@ -22,6 +22,10 @@ namespace QualaZo.View.ViewApi.PhoneCTI.ActionTab
         void SetVisibility(bool isVisible);
         
         void RefreshContactsList();
+        /// <summary>
+        /// Builds the list again from the stored book (after the server connection came back).
+        /// </summary>
+        void RefreshStaticList();
 
         /// <summary>
         /// The book items arrive as pages through this source instead of as one complete list.

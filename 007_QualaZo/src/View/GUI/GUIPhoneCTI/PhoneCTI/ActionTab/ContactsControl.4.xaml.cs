@@ -12,6 +12,7 @@ using System.Windows.Media;
 using QualaZo.Controller.ViewController.Common;
 using QualaZo.Properties;
 using QualaZo.QualaZo_II.Tools;
+using QualaZo.QualaZo_II.log4net;
 using QualaZo.QualaZo_II.Tools.Validators;
 using QualaZo.View.ViewApi.PhoneCTI.ActionTab;
 using SeldaRix.Data;
@@ -226,6 +227,11 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             RefreshListEnabled = !RefreshListEnabled;
         }
 
+        public void RefreshStaticList()
+        {
+            RefreshContactsList();
+        }
+
         /// <summary>
         /// Chooses the number-type filter (the index of the filter box).
         /// </summary>
@@ -350,6 +356,14 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             {
                 PART_InformationPopup.HorizontalOffset = window.Left >= Part_PopupBody.ActualWidth ? -Part_PopupBody.ActualWidth : window.Width - 20;
             }
+        }
+
+        /// <summary>
+        /// Writes the message to the client's log.
+        /// </summary>
+        public void PhoneLog(string message)
+        {
+            CLogger.WriteLog(ELogLevel.ERROR, message);
         }
 
         private static T FindAnchestor<T>(DependencyObject current) where T : DependencyObject
