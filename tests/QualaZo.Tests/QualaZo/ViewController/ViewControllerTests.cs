@@ -1,14 +1,23 @@
-using System.Collections.ObjectModel;
+using System;
+using QualaZo.Controller;
+using QualaZo.Controller.Commands;
+using QualaZo.Controller.Model;
 using QualaZo.Controller.Model.DatabaseControllerCommands;
+using QualaZo.Controller.Model.XMPPControllerCommands;
 using QualaZo.Controller.Model.PhoneCTI;
 using QualaZo.Controller.ViewController;
 using QualaZo.Controller.ViewController.AppSettingsControllerCommands;
 using QualaZo.Controller.ViewController.Commands;
+using QualaZo.Controller.ViewController.LockControllerCommands;
+using QualaZo.Controller.ViewController.PhoneCTI;
 using QualaZo.Controller.ViewController.RoutesCollectionFilters;
 using QualaZo.Model.CallsState;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
+using QualaZo.QualaZo_II.Tools;
 using QualaZo.Tests.QualaZoControllerModel;
+using QualaZo.View.ViewApi;
+using QualaZo.View.ViewApi.ServicesConfigControls;
 using SeldaRix.Data;
 using Xunit;
 
@@ -16,35 +25,16 @@ namespace QualaZo.Tests.QualaZoViewController
 {
     public class ViewControllerTests
     {
-        /// <summary>The call window's queue, joined as PhoneCTIDisplayWindowController.CreateViewFilters joins it.</summary>
+        /// <summary>Which route states take a slot of the call window's queue (QueueConnectionController asks this filter).</summary>
         [Fact]
-        public void RouteQueue_ShowsRingingAndConnectedCalls_AndFreesTheSlotWhenTheCallEnds()
+        public void RouteQueueFilter_QueuesRingingConnectedAndHeldCalls_NotOwnDiallingOrTheEnd()
         {
-            var queue = new QueueConnectionController();
-            var separator = new RouteStateQueueSeparator(queue);
-            var routes = new ObservableCollection<IRouteState>();
-            separator.AssignSrcCollection(routes);
-
-            var incoming = new RouteState("100", 10) { State = ECallState.NEW_CALL };
-            routes.Add(incoming);
-            Assert.Same(incoming, separator.Collection[0]);
-
-            // Own dialling waits outside the queue until the far side rings.
-            var dialling = new RouteState("100", 11) { State = ECallState.MAKE_CALL };
-            routes.Add(dialling);
-            Assert.DoesNotContain(dialling, separator.Collection);
-            dialling.State = ECallState.ALERTING;
-            Assert.Same(dialling, separator.Collection[1]);
-
-            // A conference ring never takes a slot.
-            var conference = new RouteState("100", 12) { State = ECallState.NEW_CALL, RingType = ERingingType.CONF };
-            routes.Add(conference);
-            Assert.DoesNotContain(conference, separator.Collection);
-
-            incoming.State = ECallState.RELEASE;
-            Assert.DoesNotContain(incoming, separator.Collection);
-            Assert.False(separator.Collection[0].IsNormalField);
-            Assert.Equal(20, separator.Collection.Count);
+            var filter = new RouteStateQueueFilter();
+            foreach (var state in new[] { ECallState.NEW_CALL, ECallState.ALERTING, ECallState.PROCEEDING, ECallState.CONNECT, ECallState.HOLD_ON, ECallState.PARKON, ECallState.DISCONNECT })
+                Assert.True(filter.FilterItem(new RouteState("100", 1) { State = state }));
+            foreach (var state in new[] { ECallState.MAKE_CALL, ECallState.RELEASE, ECallState.END_CALL })
+                Assert.False(filter.FilterItem(new RouteState("100", 1) { State = state }));
+            Assert.False(filter.FilterItem("not a route"));
         }
 
         [Fact]
@@ -104,6 +94,56 @@ namespace QualaZo.Tests.QualaZoViewController
             Assert.Equal(new object[] { true, SettingsType.FwdConfiguration }, canvas.Args("ShowSettings"));
             answer = null;
             Assert.False(cmd.Execute());
+        }
+
+        /// <summary>The XMPP subscribe window: the address is checked from the user's accounts and the account chosen there reaches the caller.</summary>
+        [Fact]
+        public void XMPPSubscribe_ChecksTheAddress_AndHandsOnTheChosenAccount()
+        {
+            Fake<IXMPPController> xmpp = null;
+            xmpp = new Fake<IXMPPController>((name, args) =>
+            {
+                if (name == "ServeXMPPController") ((IXMPPControllerCommand)args[0]).VisitXMPPController(xmpp.Object);
+                return null;
+            });
+            var factory = new CommandFactory(new Fake<IContentFacade>().Object, new Fake<IGUIDialog>().Object)
+            {
+                XMPPControllerCommandsFactory = new XMPPControllerCommandsFactory(xmpp.Object)
+            };
+            var window = new Fake<IXMPPSubscribeAccountControl>();
+            var controller = new PhoneCTIXMPPSubscribeController(window.Object, factory);
+            string chosen = null;
+
+            Assert.True(controller.SubscribeAccount("anna@example.org", (sender, e) => chosen = e.Data));
+            Assert.Equal(new object[] { false }, window.Args("ShowWindow"));
+            Assert.Equal(new object[] { "anna@example.org" }, xmpp.Args("CheckSubscribe"));
+
+            ((EventHandler<DataEventArgs<string>>)window.Args("add_OnResult")[0])(window.Object, new DataEventArgs<string>("me@example.org"));
+            Assert.Equal("me@example.org", chosen);
+        }
+
+        /// <summary>The services panel's lock command: the dialog shows the lock's password and only an OK writes the new one back.</summary>
+        [Fact]
+        public void ConfigLock_WritesThePasswordBackOnlyOnOk()
+        {
+            bool ok = true;
+            var dialog = new Fake<ILockConfigControl>((name, args) => name == "ShowDialog" ? (object)ok : name == "get_Password" ? "4321" : null);
+            var controller = new PhoneCTILockConfigController(dialog.Object, new CommandFactory(new Fake<IContentFacade>().Object, new Fake<IGUIDialog>().Object));
+            var facade = new Fake<IContentFacade>((name, args) =>
+            {
+                if (name == "ServeLockConfigController") controller.ServeLockConfigController((ILockCtrlCmd)args[0]);
+                return null;
+            });
+            var service = new ContactLock { Pass = "1234" };
+
+            Assert.True(new ConfigLockCmd(facade.Object) { Contact = service }.Execute());
+            Assert.Equal(new object[] { "1234" }, dialog.Args("set_Password"));
+            Assert.Equal("4321", service.Pass);
+
+            ok = false;
+            service.Pass = "1234";
+            Assert.False(new ConfigLockCmd(facade.Object) { Contact = service }.Execute());
+            Assert.Equal("1234", service.Pass);
         }
     }
 }
