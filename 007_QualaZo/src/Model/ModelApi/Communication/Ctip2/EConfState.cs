@@ -6,6 +6,7 @@ namespace QualaZo.Model.ModelApi.Communication.Ctip2
     public enum EConfState
     {
         Idle,
-        Active
+        Active,
+        eStatus_Finished
     }
 }
