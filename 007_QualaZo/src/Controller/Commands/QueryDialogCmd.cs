@@ -29,6 +29,7 @@ namespace QualaZo.Controller.Commands
                 // Non-modal: the command reports done at once, and the yes/no answer arrives later
                 // through QueryResult.
                 control.QueryResult += new EventHandler<DataEventArgs<bool>>(dialog_QueryResult);
+                control.Show(Message, Link);
                 done = true;
             }
         }

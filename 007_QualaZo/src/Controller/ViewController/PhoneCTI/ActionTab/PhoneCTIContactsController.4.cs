@@ -168,10 +168,13 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                             {
                                 if (!cmd.ItemsToDel.ContainsKey(c.Id))
                                 {
-                                    cmd.ItemsToDel.TryAdd(c.AppUser.Id, c.Id);
+                                    cmd.ItemsToDel.TryAdd(c.Id, c.AppUser.Id);
                                     // The item is marked as changed from the app, so the change is
                                     // seen as local rather than coming from the server.
                                     c.Source = ESource.FromApp;
+                                    // The exchange deletes the row; the book drops it when that change comes back.
+                                    cmd.Param.ChangeRow = new Row() { RowType = ETypeOfRow.DelRow, SyncType = ETypeOfSync.Book, Contact = new RowContact() { ContactId = (uint)c.Id } };
+                                    cmd.Execute();
                                 }
                             });
                         }
@@ -183,8 +186,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                         if (result)
                             itemsToDelGroup.ForEach(c =>
                             {
-                                cmd.ItemsToDel.TryAdd(c.AppUser.Id, c.Id);
                                 c.Source = ESource.FromApp;
+                                cmd.Param.ChangeRow = new Row() { RowType = ETypeOfRow.DelRow, SyncType = ETypeOfSync.Book, Group = new RowGroup() { GroupId = (uint)c.Id } };
+                                cmd.Execute();
                             });
                     }
                 }

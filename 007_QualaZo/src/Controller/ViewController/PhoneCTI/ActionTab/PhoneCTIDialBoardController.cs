@@ -225,11 +225,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
 		#region IBookStreamHandler
 		/// <summary>
-		/// Throws if called; this controller receives results but never starts a stream search.
+		/// A search this controller asked for starts here while it is the top handler; it only takes
+		/// the results (ResponseOnAskForContact), so there is nothing to reset.
 		/// </summary>
 		public void NewSearch(BookSearchCriteria criteria)
 		{
-			throw new NotImplementedException();
 		}
 		#endregion
 
