@@ -61,6 +61,8 @@ namespace QualaZo.Main
             // The kill path ends the application itself (Application.Current.Shutdown()).
             App app = new App { ShutdownMode = ShutdownMode.OnExplicitShutdown };
             PhoneCTIAppController appController = new PhoneCTIAppController();
+            // WPF made the splash, created first, the main window; the views look for the CTI window.
+            app.MainWindow = appController.GetMainWindow().GetWindow();
 
             ICrashWindow crashWindow = appController.GetCrashWindow();
             crashWindow.OnSendEmailRequest += (sender, e) => SendReport(crashWindow, e.Data, appController);

@@ -19,6 +19,8 @@ namespace QualaZo.QUALAVIK.View
             // The style is looked up in the window's own resources. A missing key makes the cast
             // yield null, which clears Style.
             this.Style = this.Resources["SpecialWindowStyle"] as Style;
+            // Closing only hides the window, so the same instance and its server list are reused.
+            this.Closing += This_Closing;
             this.SelectedCentral = null;
             this.Servers = new ObservableCollection<USRv1>();
             // The hint text is shown only while at least one server is listed. It starts collapsed

@@ -663,6 +663,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                     // CallState is stored as the enum name string, and the busy checks below
                     // compare against enum names the same way.
                     AppUser.CallState = value.State.ToString();
+                    AppUser.CallReference = value.CallRef;
                     // Busy status is reported only when BusyStatePhone is on. An available user is
                     // reported busy on any call state other than RELEASE or NEW_CALL; a busy user
                     // is reported free again on RELEASE.
