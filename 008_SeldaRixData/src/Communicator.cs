@@ -15,18 +15,22 @@ namespace SeldaRix.Data
         public bool IsOnline { get; set; }
     }
 
+    /// <summary>
+    /// XMPP, XMPP_JID, eXMPP and CtipIM are other names of IM, a contact's outer XMPP address;
+    /// the other names keep the numbers the saved contacts file holds.
+    /// </summary>
     public enum CommunicatorType
     {
         Phone,
         IM,
-        XMPP,
-        XMPP_JID,
-        eXMPP,
-        eSMS,
+        XMPP = IM,
+        XMPP_JID = IM,
+        eXMPP = IM,
+        eSMS = 5,
         AppUser,
         Ctip1,
-        CtipIM,
-        Sipaxx,
+        CtipIM = IM,
+        Sipaxx = 9,
         Telephone
     }
 }

@@ -22,7 +22,7 @@ namespace SeldaRix.Data
         public string Server { get { return server; } set { server = value; RaisePropertyChanged("Server"); } }
         public int Port { get; set; }
         public string Password { get; set; }
-        public string Login { get; set; }
+        public string Login { get { return DisplayInfo; } }
         /// <summary>
         /// The account as shown to the user: UserName@Server.
         /// </summary>
