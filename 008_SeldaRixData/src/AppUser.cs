@@ -100,10 +100,15 @@ namespace SeldaRix.Data
         public string SetAppState { get; set; }
         public Phone SelectedLine { get; set; }
 
-        public UserFwd Fwd { get; set; }
-        public UserFwdAll FwdAll { get; set; }
-        public UserFwdNoAnswer FwdNoAnswer { get; set; }
-        public UserFwdOnBusy FwdOnBusy { get; set; }
+        private UserFwd fwd;
+        private UserFwdAll fwdAll;
+        private UserFwdNoAnswer fwdNoAnswer;
+        private UserFwdOnBusy fwdOnBusy;
+
+        public UserFwd Fwd { get { return fwd; } set { fwd = value; RaisePropertyChanged("Fwd"); } }
+        public UserFwdAll FwdAll { get { return fwdAll; } set { fwdAll = value; RaisePropertyChanged("FwdAll"); } }
+        public UserFwdNoAnswer FwdNoAnswer { get { return fwdNoAnswer; } set { fwdNoAnswer = value; RaisePropertyChanged("FwdNoAnswer"); } }
+        public UserFwdOnBusy FwdOnBusy { get { return fwdOnBusy; } set { fwdOnBusy = value; RaisePropertyChanged("FwdOnBusy"); } }
         /// <summary>
         /// The forwarding settings before the user edited them.
         /// </summary>

@@ -60,6 +60,19 @@ namespace QualaZo.Tests.SeldaRixData
         }
 
         [Fact]
+        public void ForwardingsTheExchangeReportsAreRaisedOnTheUser()
+        {
+            var user = Book();
+            var raised = new System.Collections.Generic.List<string>();
+            user.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            user.Fwd = new UserFwd { IsOn = true };
+            user.FwdAll = new UserFwdAll { IsOn = true };
+            user.FwdNoAnswer = new UserFwdNoAnswer { IsOn = true };
+            user.FwdOnBusy = new UserFwdOnBusy { IsOn = true };
+            Assert.Equal(new[] { "Fwd", "FwdAll", "FwdNoAnswer", "FwdOnBusy" }, raised);
+        }
+
+        [Fact]
         public void RemovingAGroupTakesItFromItsContacts()
         {
             var user = Book();

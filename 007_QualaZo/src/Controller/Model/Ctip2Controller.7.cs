@@ -86,6 +86,7 @@ namespace QualaZo.Controller.Model {
 		/// </summary>
 		private void protocolCtip2_OnStartRegisterLamps(object sender, EventArgs e) {
             RegisterLampCmd registerLampCmd = commandFactory.Ctip2ControllerCommandsFactory.GetRegisterLampCmd();
+            PhoneCTI.PhoneCTIDatabaseController.IsLampEnabled = true;
             registerLampCmd.Execute();
             protocolCtip2.OnStartRegisterLamps -= protocolCtip2_OnStartRegisterLamps;
         }

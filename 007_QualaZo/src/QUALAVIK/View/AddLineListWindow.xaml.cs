@@ -63,14 +63,13 @@ namespace QualaZo.QUALAVIK.View
 
         #region Password
         /// <summary>
-        /// Defaults to "", so OnLineAdd never receives a null password for an untouched field.
+        /// The PIN typed in pinTextBox; an untouched box gives "", so OnLineAdd never receives a
+        /// null password.
         /// </summary>
-        public static readonly DependencyProperty PasswordProperty =
-            DependencyProperty.Register("Password", typeof(string), typeof(AddLineListWindow), new UIPropertyMetadata(""));
         public string Password
         {
-            get { return (string)GetValue(PasswordProperty); }
-            set { SetValue(PasswordProperty, value); }
+            get { return pinTextBox.Password; }
+            set { pinTextBox.Password = value; }
         }
         #endregion
         #endregion

@@ -20,6 +20,7 @@ using QualaZo.Controller.Model;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
 using QualaZo.Controller.Model.BookCollectorControllerCommands;
+using QualaZo.Controller.Model.PhoneCTI;
 using QualaZo.Controller.Model.Redirector;
 using QualaZo.Controller.ViewController.Common;
 using QualaZo.Controller.Model.SIP;
@@ -269,6 +270,17 @@ namespace QualaZo.Tests.QualaZoControllerModel
             Assert.False(controller.OnIdArrive(new ClientInfo { PhoneType = ETerminalType.TrGSM }));
             Assert.False(controller.OnIdArrive(null));
             Assert.Equal(2, invalid);
+        }
+
+        [Fact]
+        public void RegisteringTheLamps_AsksForThemAndLetsTheStatusEventsThrough()
+        {
+            var exchange = new Fake<ICtip2Controller>();
+            facade.Controller = exchange.Object;
+            PhoneCTIDatabaseController.IsLampEnabled = false;
+            Private(Controller(new Fake<IProtocolCtip2>().Object), "protocolCtip2_OnStartRegisterLamps", null, EventArgs.Empty);
+            Assert.Null(((RegisterParam)exchange.Args("StartObservation")[0]).Id);
+            Assert.True(PhoneCTIDatabaseController.IsLampEnabled);
         }
     }
 

@@ -613,6 +613,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                             {
                                 helpWindowCmd.IsShow = true;
                                 helpWindowCmd.Text = I18N._("Select the contact to transfer.");
+                                this.CallState.IsTransferEnabled = true;
 
                                 showOrHideMainWindowCmd.IsShow = true;
                                 // The main window is shown only outside the two suspended states;

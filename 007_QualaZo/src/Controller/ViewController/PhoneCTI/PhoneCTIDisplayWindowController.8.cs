@@ -258,9 +258,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     chann.ThreePTY = state.Is3PTY;
                     chann.AutoDial = state.AutoDial;
                     chann.CarriedObject = state;
-                    // Index is always reset to null here. Because of that, the slot write into
-                    // Line.Channels below throws and is swallowed.
-                    chann.Index = null;
+                    // Index is the event's channel number (from 1), the slot written into
+                    // Line.Channels below; an event without one leaves the channel's own index.
+                    chann.Index = state.Channel != null ? (int)state.Channel.Value : chann.Index;
                     // ParentId is the source id. The conference block below matches it against the
                     // conference group id.
                     chann.ParentId = state.Src_Id.ToString();
