@@ -696,7 +696,7 @@ namespace SeldaRix.Data
         {
             get
             {
-                bool hasAnyMobilePhone = false;
+                bool hasAnyMobilePhone = this.Phones.Any(p => p.MobilePhone);
                 return hasAnyMobilePhone;
             }
         }
@@ -1337,7 +1337,11 @@ namespace SeldaRix.Data
         public virtual bool IsMobileNumber(string number)
         {
             bool isMobileNumber = false;
-
+            // As IsLandlineNumber, among the phones flagged MobilePhone only.
+            if (this.Phones.Any(p => p.MobilePhone && (number.StartsWith("+") && p.Number.Contains(number.TrimStart(new char[]{'+'})) || p.Number == number)))
+            {
+                isMobileNumber = true;
+            }
             return isMobileNumber;
         }
 

@@ -123,5 +123,17 @@ namespace QualaZo.Tests.SeldaRixData
             Assert.True(WithPhones("100", "200").CompareByAllPhoneNumber(WithPhones(null, "300", "100")));
             Assert.False(WithPhones("100", "200").CompareByAllPhoneNumber(WithPhones("101", "201")));
         }
+
+        [Fact]
+        public void MobileNumbersAreThePhonesFlaggedMobile()
+        {
+            var c = WithPhones(null, "0048601002003", "221234567");
+            c.Phones[0].MobilePhone = true;
+            Assert.True(c.HasAnyMobilePhone);
+            Assert.True(c.IsMobileNumber("+48601002003"));
+            Assert.False(c.IsMobileNumber("221234567"));
+            c.Phones[0].MobilePhone = false;
+            Assert.False(c.HasAnyMobilePhone);
+        }
     }
 }

@@ -177,7 +177,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
             
             control.AssignDataSource(cmd.BookDataSource);
 
-			ProtocolCtip2.OnSyncRecordsBook += new EventHandler<DataEventArgs<ISyncReqResult>>(cmd_OnRecordsFeedback);
+			ProtocolCtip2.OnSyncRecordsBook += new EventHandler<DataEventArgs<ISyncReqResult>>(MarkerSyncReq_OnResult);
+			ProtocolCtip2.OnSyncRecordsBook += new EventHandler<DataEventArgs<ISyncReqResult>>(HistorySyncReq_OnResult);
 			ProtocolCtip2.OnMarkerRecordBook +=new EventHandler<DataEventArgs<object>>(ProtocolCtip2_OnMarkerRecordBook);
 			CTIController.OnConnectedChange += new EventHandler<DataEventArgs<bool>>(CTIController_OnConnectedChange);
 

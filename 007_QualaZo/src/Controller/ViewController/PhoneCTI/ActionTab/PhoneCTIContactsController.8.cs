@@ -5,6 +5,7 @@ using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.QualaZo_II.Tools;
 using SeldaRix.Data;
+using SeldaRix.Data.History;
 using QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab;
 using System.Windows.Controls;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
@@ -167,6 +168,92 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                     }
                 }
             }).Start();
+        }
+
+        /// <summary>
+        /// Handles one batch of the call history sync as MarkerSyncReq_OnResult does the book's:
+        /// rows are applied to AppUser.History by HId, the last row's marker is kept in
+        /// HistoryMarker and asks for the next batch, and at RowEnd it is saved with the history.
+        /// The rows are applied on the control's thread, since the history board lists
+        /// AppUser.History itself.
+        /// </summary>
+        private void HistorySyncReq_OnResult(object sender, DataEventArgs<ISyncReqResult> e)
+        {
+            ((ContactsControl)control).Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+            {
+                ISyncReqResult result = e.Data;
+
+                if (result != null && result.Row.Last().SyncType == ETypeOfSync.HistoryCall)
+                {
+                    foreach (Row row in result.Row)
+                    {
+                        HistoryRow stored = AppUser.History.OfType<HistoryRow>().FirstOrDefault(h => row.HistoryCall != null && (uint)h.HId == row.HistoryCall.HId);
+                        switch (row.RowType)
+                        {
+                            case ETypeOfRow.DelAll:
+                                {
+                                    foreach (HistoryRow h in AppUser.History.OfType<HistoryRow>().ToList())
+                                        AppUser.History.Remove(h);
+                                } break;
+                            case ETypeOfRow.AddRow:
+                                {
+                                    if (stored == null && row.HistoryCall != null)
+                                        AppUser.History.Add(SetHistoryRow(new HistoryRow(), row.HistoryCall));
+                                } break;
+                            case ETypeOfRow.Update:
+                                {
+                                    if (stored != null)
+                                        SetHistoryRow(stored, row.HistoryCall);
+                                } break;
+                            case ETypeOfRow.DelRow:
+                                {
+                                    if (stored != null)
+                                        AppUser.History.Remove(stored);
+                                } break;
+                        }
+                    }
+
+                    AppUser.HistoryMarker = result.Row.Last().Marker;
+                    if (result.Row.Last().RowType != ETypeOfRow.RowEnd)
+                    {
+                        SyncReqCmd cmd = cFactory.Ctip2ControllerCommandsFactory.GetSyncReqCmd(AppUser.HistoryMarker, SyncReq.NUMBER_OF_SYNC_RECORDS);
+                        cmd.Param.SyncType = ETypeOfSync.HistoryCall;
+                        cmd.Execute();
+                    }
+                    else
+                    {
+                        // The marker is saved with the user, the rows in the history file.
+                        UpdateDatabaseCmd save = cFactory.AppCommandFactory.GetUpdateDatabaseCmd();
+                        save.Param = UpdateDatabaseCmd.EDataBaseUpdateType.SaveAll;
+                        save.Execute();
+                    }
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Copies the fields a history sync row carries onto the entry; the fields it leaves out
+        /// keep their values. The CLIR types are listed in the same order on both sides.
+        /// </summary>
+        private HistoryRow SetHistoryRow(HistoryRow h, RowHistoryCall r)
+        {
+            h.HId = r.HId.HasValue ? (int)r.HId.Value : h.HId;
+            h.HType = !r.HType.HasValue ? h.HType : r.HType == EHistoryType.OutCall ? EAppHistoryType.CallOut : r.HType == EHistoryType.InCall ? EAppHistoryType.CallIn
+                : r.HType == EHistoryType.MissedCall ? EAppHistoryType.CallLost : r.HType == EHistoryType.VoiceMail ? EAppHistoryType.Voicemail : EAppHistoryType.Any;
+            h.StartTime = r.StartTime ?? h.StartTime;
+            h.CName = r.CName ?? h.CName;
+            h.CNumber = r.CNumber ?? h.CNumber;
+            h.CClir = r.CClir.HasValue ? (EAppHistoryClirType)r.CClir.Value : h.CClir;
+            h.DialName = r.DialName ?? h.DialName;
+            h.DialNumber = r.DialNumber ?? h.DialNumber;
+            h.ColpName = r.ColpName ?? h.ColpName;
+            h.ColpNumber = r.ColpNumber ?? h.ColpNumber;
+            h.InfoName = r.InfoName ?? h.InfoName;
+            h.InfoNumber = r.InfoNumber ?? h.InfoNumber;
+            h.InfoClir = r.InfoClir.HasValue ? (EAppHistoryClirType)r.InfoClir.Value : h.InfoClir;
+            h.Unread = r.Unread ?? h.Unread;
+            h.Record = r.Record ?? h.Record;
+            return h;
         }
         #endregion
     }

@@ -10,9 +10,9 @@ using SeldaRix.Data;
 namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
 {
     /// <summary>
-    /// Group editor: the name and the private flag. Save writes them into the group and hands it
-    /// on through OnResult (as Data1 and Data3, with the name as Data2); an empty name raises
-    /// OnEmptyGroupName instead.
+    /// Group editor: the name and the private flag. Save hands them on in a copy of the group
+    /// through OnResult (as Data1 and Data3, with the name as Data2), leaving the group as it is;
+    /// an empty name raises OnEmptyGroupName instead.
     /// </summary>
     public partial class EditGroupControl : SpecialWindow, IEditGroupControl
     {
@@ -90,12 +90,11 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                     OnEmptyGroupName(this, new DataEventArgs<string>(I18N._("Group name cannot be empty")));
                 return;
             }
-            group.Comment = name;
-            group.Private = PART_PrivateBox.IsChecked == true;
+            Group edited = new Group { Id = group.Id, Comment = name, Private = PART_PrivateBox.IsChecked == true, Department = group.Department, SyncFavorite = group.IsFavourite };
             Hide();
             if (OnResult != null)
             {
-                OnResult(this, new DataEventMultiArgs<Group, String, Group>(group, name, group));
+                OnResult(this, new DataEventMultiArgs<Group, String, Group>(edited, name, edited));
             }
         }
 
