@@ -17,6 +17,7 @@ namespace SeldaRix.Data
 
     /// <summary>
     /// XMPP, XMPP_JID, eXMPP and CtipIM are other names of IM, a contact's outer XMPP address;
+    /// Ctip1 is another name of Phone, a contact's extension;
     /// the other names keep the numbers the saved contacts file holds.
     /// </summary>
     public enum CommunicatorType
@@ -28,7 +29,7 @@ namespace SeldaRix.Data
         eXMPP = IM,
         eSMS = 5,
         AppUser,
-        Ctip1,
+        Ctip1 = Phone,
         CtipIM = IM,
         Sipaxx = 9,
         Telephone

@@ -33,5 +33,14 @@ namespace QualaZo.Tests.SeldaRixData
                 Assert.Same(outer, contact.Communicators.Where(p => p.Typ == name).FirstOrDefault());
             Assert.Null(contact.Communicators.Where(p => p.Typ == CommunicatorType.eSMS).FirstOrDefault());
         }
+
+        [Fact]
+        public void ASyncedContactsExtensionIsThePhoneCommunicator()
+        {
+            var cti = new Communicator { Name = "PhoneCTI: 100", Typ = CommunicatorType.Ctip1 };
+            var contact = new Contact { Communicators = new ObservableCollection<Communicator> { cti } };
+            Assert.Same(cti, contact.Communicators.Where(p => p.Typ == CommunicatorType.Phone).FirstOrDefault());
+            Assert.Equal(9, (int)CommunicatorType.Sipaxx);
+        }
     }
 }

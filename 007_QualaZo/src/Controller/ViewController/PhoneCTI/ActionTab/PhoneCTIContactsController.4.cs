@@ -473,6 +473,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                         var itemGroup = new Group()
                         {
                             Id = (int)item.Group.GroupId.Value,
+                            IdServer = item.Group.GroupId,
                             Comment = item.Group.Name,
                             Private = item.Group.Private.HasValue ? item.Group.Private.Value : false,
                             Department = item.Group.Department.HasValue ? item.Group.Department.Value : (byte)0

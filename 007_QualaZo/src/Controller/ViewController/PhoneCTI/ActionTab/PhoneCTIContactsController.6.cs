@@ -471,6 +471,13 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                     ChangeReqSent = 2;
                 }
             }
+            else if (autoChReqResult != null && autoChReqResult.SyncType == QualaZo.Model.Communication.Protocols.Ctip2.Params.ETypeOfSync.HistoryCall)
+            {
+                // The rows come back through OnSyncRecordsBook to HistorySyncReq_OnResult.
+                QualaZo.Controller.Model.Ctip2ControllerCommands.SyncReqCmd cmd = cFactory.Ctip2ControllerCommandsFactory.GetSyncReqCmd(AppUser.HistoryMarker, QualaZo.Model.Communication.Protocols.Ctip2.SyncReq.NUMBER_OF_SYNC_RECORDS);
+                cmd.Param.SyncType = QualaZo.Model.Communication.Protocols.Ctip2.Params.ETypeOfSync.HistoryCall;
+                cmd.Execute();
+            }
         }
 
         private void control_OnAddGroupEvent(object sender, DataEventArgs<String> e)
