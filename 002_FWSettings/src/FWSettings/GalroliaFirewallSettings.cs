@@ -32,7 +32,7 @@ namespace FWSettings
 				authApps = fwProfile.AuthorizedApplications;
 				authApp = GetInstance("INetAuthApp") as INetFwAuthorizedApplication;
 
-				authApp.Name = "Galrolia PhoneCTI";
+				authApp.Name = appName;
 				authApp.ProcessImageFileName = appPath;
 				authApp.Scope = NET_FW_SCOPE_.NET_FW_SCOPE_ALL;
 				authApp.IpVersion = NET_FW_IP_VERSION_.NET_FW_IP_VERSION_ANY;
@@ -87,8 +87,8 @@ namespace FWSettings
 					authApps = netFwMgr.LocalPolicy.CurrentProfile.AuthorizedApplications;
 
 					foreach (INetFwAuthorizedApplication app in authApps) {
-					    // Compared against appName, while AddGalroliaPhoneCTIRule writes a fixed
-					    // display name; they only match when appName equals that text.
+					    // Compared against appName, which AddGalroliaPhoneCTIRule also writes as
+					    // the display name.
 					    if (app.Name == appName) {
 						    ret = true;
 							break;
