@@ -94,10 +94,14 @@ namespace Galrolia.Localization.Forms
                             for (int i = 0; i < childs.Count; i++)
                             {
                                 // Plain string items such as ComboBox entries are written back in
-                                // place; anything else is walked as a nested element.
+                                // place unless the list is bound to a DataSource; anything else is
+                                // walked as a nested element.
                                 if (childs[i] is String)
                                 {
-                                    childs[i] = I18N.@_((string)childs[i]);
+                                    if (!(obj is ListControl && ((ListControl)obj).DataSource != null))
+                                    {
+                                        childs[i] = I18N.@_((string)childs[i]);
+                                    }
                                 }
                                 else
                                 {
