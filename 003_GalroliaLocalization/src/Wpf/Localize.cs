@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Reflection;
 using System.Windows;
+using System.ComponentModel;
+using System.Windows.Data;
 
 namespace Galrolia.Localization.Wpf
 {
@@ -212,7 +214,9 @@ namespace Galrolia.Localization.Wpf
                     // Read-only or write-only properties are skipped, and so are null, empty and
                     // non-string values, so objects held in Content or Header are never
                     // overwritten here.
-                    if (property.CanRead && property.CanWrite)
+                    DependencyObject depObj = obj as DependencyObject;
+                    DependencyPropertyDescriptor descriptor = depObj != null ? DependencyPropertyDescriptor.FromName(sProperty, objType, objType) : null;
+                    if (property.CanRead && property.CanWrite && (descriptor == null || !BindingOperations.IsDataBound(depObj, descriptor.DependencyProperty)))
                     {
                         Object propertyValue = property.GetValue(obj, null);
                         if (propertyValue != null)
