@@ -174,6 +174,7 @@ namespace NSound
             WaveChannel32 inputStream;
             WaveStream resultWaveStream = null;
             string fileType = "";
+            long startPosition = fileStream.Position;
             //odczyt pliku wav
             try
             {
@@ -182,7 +183,7 @@ namespace NSound
                 resultWaveStream = new WaveFileReader(fileStream);
                 fileType = "wav";
             }
-            catch { }
+            catch { fileStream.Position = startPosition; }
 
             //odczyt pliku mp3
             try
@@ -374,6 +375,7 @@ namespace NSound
                     case PlaybackState.Stopped:
                         // From Stopped, the device is always rebuilt, rewound and re-initialised
                         // before playing.
+                        float volume = waveOut.Volume;
                         try
                         {
                             //usuwamy bo tli
@@ -394,6 +396,7 @@ namespace NSound
                         try
                         {
                             waveOut.Init(MainOutputStream);
+                            waveOut.Volume = volume;
                             RiseAudioReadyEvent();
                         }
                         catch (Exception e)
@@ -516,7 +519,7 @@ namespace NSound
         {
             get
             {
-                // Reads 0 with no device. A value set is not carried over to the device Play
+                // Reads 0 with no device. A value set is carried over to the device Play
                 // creates from Stopped.
                 if (waveOut != null) return waveOut.Volume;
                 else return 0;
