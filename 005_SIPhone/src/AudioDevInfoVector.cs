@@ -228,7 +228,11 @@ public class AudioDevInfoVector : IDisposable, IList<AudioDevInfo>, ICollection<
 
     private AudioDevInfo getitemcopy(int index)
     {
-        return WrapItem(pjsua2PINVOKE.AudioDevInfoVector_getitemcopy(swigCPtr, index));
+        // The copy is a new native object, so its wrapper owns it and frees it when disposed.
+        IntPtr cPtr = pjsua2PINVOKE.AudioDevInfoVector_getitemcopy(swigCPtr, index);
+        AudioDevInfo item = (cPtr == IntPtr.Zero) ? null : new AudioDevInfo(cPtr, true);
+        ThrowPendingException();
+        return item;
     }
 
     private AudioDevInfo getitem(int index)
