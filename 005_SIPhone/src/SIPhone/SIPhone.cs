@@ -206,7 +206,7 @@ namespace SIPhone
                 }
                 catch
                 {
-
+                    AccountObject = null;
                 }
             }
         }
@@ -678,8 +678,8 @@ namespace SIPhone
                 {
                     State = pjsip_inv_state.PJSIP_INV_STATE_NULL;
                 }
+                if (!callId.HasValue) State = pjsip_inv_state.PJSIP_INV_STATE_NULL;
             }
-            if (!callId.HasValue) State = pjsip_inv_state.PJSIP_INV_STATE_NULL;
             return callId;
         }
 
