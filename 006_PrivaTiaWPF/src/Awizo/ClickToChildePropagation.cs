@@ -53,8 +53,11 @@ namespace PrivaTia.WPF.Awizo
                                 if (button.IsFocused)
                                 {
                                     NativeKeyboard.NativeSendInput(0x20, true);
-                                    this.mouseDownArg.Source = content;
-                                    button.RaiseEvent(mouseDownArg);
+                                    if (this.mouseDownArg != null)
+                                    {
+                                        this.mouseDownArg.Source = content;
+                                        button.RaiseEvent(mouseDownArg);
+                                    }
                                 }
 
                             }
