@@ -138,11 +138,11 @@ namespace PrivaTia.WPF.Connector
                 Top = !startTop.Value.Equals(double.NaN) ? startTop.Value : (startMargin.HasValue ? startMargin.Value.Top : 0),
             };
 
-            // The centre is taken from the margin even when Canvas.Left or Canvas.Top is set.
+            // The centre is taken from Left and Top, which fall back to the margin when Canvas.Left or Canvas.Top is not set.
             // Example: margin 40,10 with a size of 100×20 gives (90,20).
             if (startMargin.HasValue)
             {
-                startInfo.ItemCenter = new Point(startMargin.Value.Left + startWith.Value / 2, startMargin.Value.Top + startHeight.Value / 2);
+                startInfo.ItemCenter = new Point(startInfo.Left + startWith.Value / 2, startInfo.Top + startHeight.Value / 2);
             }
             startInfo.ConnectionDock = connectionDocks[0];
 
@@ -160,7 +160,7 @@ namespace PrivaTia.WPF.Connector
 
             if (endMargin.HasValue)
             {
-                endInfo.ItemCenter = new Point(endMargin.Value.Left + endWith.Value / 2, endMargin.Value.Top + endHeight.Value / 2);
+                endInfo.ItemCenter = new Point(endInfo.Left + endWith.Value / 2, endInfo.Top + endHeight.Value / 2);
             }
             endInfo.ConnectionDock = connectionDocks[1];
 
