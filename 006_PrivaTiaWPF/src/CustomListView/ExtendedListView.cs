@@ -54,6 +54,7 @@ namespace PrivaTia.WPF.CustomListView
             ExtendedListView clusteredListView = (ExtendedListView)d;
             // A new page size redraws from the first page of rows.
             clusteredListView.ShowSubPage(0);
+            clusteredListView.ResetPageView();
         }
         private static void OnNavigationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -65,6 +66,7 @@ namespace PrivaTia.WPF.CustomListView
         {
             // WPF refuses an ItemsSource while Items holds direct entries, so Items starts empty.
             this.Items.Clear();
+            this.Navigation = new NavigationOption();
             // The CanExecute handlers read Navigation, so buttons that target this control enable
             // only when a previous or next page exists.
             this.CommandBindings.Add(new CommandBinding(NavigationCommands.NextPage, CommandNext_Executed, CommmandNext_CanExecute));
