@@ -78,6 +78,13 @@ namespace PrivaTia.WPF.CustomListView
             DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty(
                 ListView.SelectedItemProperty, typeof(ExtendedListView));
             dpd.AddValueChanged(this.viewList, OnSelectecItemChanged);
+            this.Loaded += (s, e) =>
+            {
+                dpd.RemoveValueChanged(this.viewList, OnSelectecItemChanged);
+                dpd.AddValueChanged(this.viewList, OnSelectecItemChanged);
+                SetSelectedItem(viewList.SelectedItem);
+            };
+            this.Unloaded += (s, e) => dpd.RemoveValueChanged(this.viewList, OnSelectecItemChanged);
         }
         #region Propeties
         /// <summary>
