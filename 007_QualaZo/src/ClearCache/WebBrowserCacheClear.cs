@@ -246,18 +246,19 @@ namespace ClearCache
                     // the next call.
                     firstCacheEntryInfoBufferSize = nextCacheEntryInfoBufferSize;
 
-                    // The entry is deleted by local file name on major version 6 and later and on
-                    // 64-bit major 5. Otherwise it is deleted by source URL.
+                    // The entry is deleted by local file name on 64-bit major 5. Otherwise it is
+                    // deleted by source URL. The name pointers are read at the native offsets for
+                    // the pointer size of this process.
                     if (osInfo.Version.Major < 6) //WinXP or Less
                     {
                         if (osInfo.Version.Major == 5 && getOSArchitecture() == 64)
-                            loopResult = DeleteUrlCacheEntry(internetCacheEntry.lpszLocalFileName);
+                            loopResult = DeleteUrlCacheEntry(Marshal.ReadIntPtr(firstCacheEntryInfoBuffer, 2 * IntPtr.Size));
                         else
-                            loopResult = DeleteUrlCacheEntry(internetCacheEntry.lpszSourceUrlName);
+                            loopResult = DeleteUrlCacheEntry(Marshal.ReadIntPtr(firstCacheEntryInfoBuffer, IntPtr.Size));
                     }
                     else
                     {
-                        loopResult = DeleteUrlCacheEntry(internetCacheEntry.lpszLocalFileName);
+                        loopResult = DeleteUrlCacheEntry(Marshal.ReadIntPtr(firstCacheEntryInfoBuffer, IntPtr.Size));
                     }
 
                     // As with groups, a successful delete does not advance. The next pass reads
