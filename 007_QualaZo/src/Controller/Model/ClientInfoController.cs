@@ -28,6 +28,7 @@ namespace QualaZo.Controller.Model
 
         private ClientInfo clientInfo = null;
         private List<IWaitingForInfo> lWaitingForId = new List<IWaitingForInfo>();
+        private bool terminalTypeKnown = false;
 
         private Commands.CommandFactory cFactory = null;
 
@@ -69,6 +70,7 @@ namespace QualaZo.Controller.Model
             // Cleared before observation starts so a subscriber-state event arriving in between
             // cannot update the previous session's info.
             ClientInfo = null;
+            terminalTypeKnown = false;
             InitStatesObservation();
             // The terminal type starts as CTS and is overwritten when the terminal type response
             // arrives in OnTerminalTypeData.
@@ -137,6 +139,7 @@ namespace QualaZo.Controller.Model
                     // A response without a terminal value is treated as Sub.
                     ClientInfo.PhoneType = ETerminalType.Sub;
                 }
+                terminalTypeKnown = true;
                 FireWaitingList();
             }
         }
@@ -196,7 +199,7 @@ namespace QualaZo.Controller.Model
         public bool NotifyAboutId(IWaitingForInfo notifyMe)
         {
             bool ok = true;
-            if (ClientInfo != null && ClientInfo.Id != null && !ClientInfo.Id.IsNullEmpty && ClientInfo.PhoneType != null)
+            if (terminalTypeKnown && ClientInfo != null && ClientInfo.Id != null && !ClientInfo.Id.IsNullEmpty && ClientInfo.PhoneType != null)
             {
                 notifyMe.OnIdArrive(ClientInfo);
             }
