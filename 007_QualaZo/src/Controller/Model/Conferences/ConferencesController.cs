@@ -152,7 +152,7 @@ namespace QualaZo.Controller.Model.Conferences
         {
             if (isReady)
             {
-                if (ConferenceExist(conf.ConfId) != null)
+                if (conf.ConfId != null && ConferenceExist(conf.ConfId) != null)
                 {
                     OnSetAcusticResult = resultHandler;
                     MuteConfElementCmd cmd = cFactory.Ctip2ControllerCommandsFactory.GetMuteConfElementCmd();
@@ -178,7 +178,7 @@ namespace QualaZo.Controller.Model.Conferences
         {
             if (isReady)
             {
-                if (ConferenceExist(conf.ConfId) != null)
+                if (conf.ConfId != null && ConferenceExist(conf.ConfId) != null)
                 {
                     OnDialPartResult = resultHandler;
                     DialConfElementCmd cmd = cFactory.Ctip2ControllerCommandsFactory.GetDialConfElementCmd();
@@ -531,6 +531,11 @@ namespace QualaZo.Controller.Model.Conferences
                     Cmd.OnResult += DoOnAddPartResult;
                     Cmd.Execute();
                 }
+                if (AddCounter == 0 && IsInProgres)
+                {
+                    controller.Dial(fakeConf, DialResultHandler);
+                    IsInProgres = false;
+                }
 
             }
 
@@ -571,18 +576,21 @@ namespace QualaZo.Controller.Model.Conferences
             
 
             /// <summary>
-            /// Returns true only for a negative result while a handler is set. In that case the
-            /// dial in progress ends and the caller's handler receives the failure.
+            /// A negative result always ends the dial in progress. Returns true only for a
+            /// negative result while a handler is set; that handler then receives the failure.
             /// </summary>
             private bool ProcesNegativeResult(ICmdResult e)
             {
                 bool result = false;
                 ICmdNegativeResult negRes = e as ICmdNegativeResult;
-                if (negRes != null && DialResultHandler != null)
+                if (negRes != null)
                 {
-                    result = true;
                     IsInProgres = false;
-                    DialResultHandler.Invoke(this, new DataEventArgs<ICmdResult>(negRes));
+                    if (DialResultHandler != null)
+                    {
+                        result = true;
+                        DialResultHandler.Invoke(this, new DataEventArgs<ICmdResult>(negRes));
+                    }
                 }
 
                 return result;
