@@ -53,6 +53,7 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands.Conf
                 controller.PerformGroupCreateREQCmd(Param);
                 this.isDone = true;
                 // Group events are subscribed to only after a request has actually been sent.
+                controller.OnGroupEventFeedback -= controller_OnGroupEventFeedback;
                 controller.OnGroupEventFeedback += controller_OnGroupEventFeedback;
             }
         }
