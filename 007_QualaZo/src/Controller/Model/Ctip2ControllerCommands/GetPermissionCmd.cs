@@ -47,8 +47,9 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
                     // The request goes out before the answer handler is attached, so an answer
                     // raised synchronously here would be missed.
                     controller.PerformGetPermissionReqCmd(param);
-                    // Subscribed on every successful visit and never removed, so repeated runs
-                    // deliver each answer several times.
+                    // Any earlier subscription is removed first, so repeated runs deliver each
+                    // answer once.
+                    controller.OnGetPermissionReqAnswer -= controller_OnGetPermissionReqAnswer;
                     controller.OnGetPermissionReqAnswer += controller_OnGetPermissionReqAnswer;
                     isDone = true;
                 }
