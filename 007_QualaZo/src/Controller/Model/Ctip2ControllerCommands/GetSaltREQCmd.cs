@@ -92,6 +92,7 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
                 controller.PerformGetSaltREQCmd(Param);
 
                 //添加对获取盐值反馈的事件
+                controller.OnGetSaltREQFeedback -= controller_OnGetSaltREQFeedback;
                 controller.OnGetSaltREQFeedback += controller_OnGetSaltREQFeedback;
 
                 isDone = true;
