@@ -33,6 +33,8 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 
         private GetWebTokenParam param;
 
+        private ICtip2Controller feedbackController;
+
         #region Constructors
         public GetWebTokenCmd(ICtip2ControllerTimeoutElement cFacade, ICtip2CommandsController cidController)
             : base(cFacade, cidController, true)
@@ -76,6 +78,8 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 
                 // Feedback from the controller is re-raised by this command, with the command
                 // itself as sender, to its own subscribers.
+                ReleaseFeedback();
+                feedbackController = controller;
                 controller.OnGetWebTokenFeedback += new EventHandler<DataEventArgs<object>>(controller_OnGetTokenFeedback);
                 isDone = true;
             }
@@ -91,7 +95,19 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 
         protected override void DoOnResult(ICmdResult result)
         {
+            // A refused request brings no token. A token that does come clears the controller's
+            // subscribers itself, whether it arrives before or after this result.
+            if (result is ICmdNegativeResult) ReleaseFeedback();
             if (onResult != null) onResult(this, new DataEventMultiArgs<IGetWebTokenCmd, ICmdResult>(this, result));
+        }
+
+        private void ReleaseFeedback()
+        {
+            if (feedbackController != null)
+            {
+                feedbackController.OnGetWebTokenFeedback -= new EventHandler<DataEventArgs<object>>(controller_OnGetTokenFeedback);
+                feedbackController = null;
+            }
         }
 
         /// <summary>
@@ -110,6 +126,7 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
         /// </summary>
         protected override void DoOnTimeOut()
         {
+            ReleaseFeedback();
             if (onTimeOut != null) onTimeOut(this, new DataEventArgs<IGetWebTokenCmd>(this));
         }
         #endregion
