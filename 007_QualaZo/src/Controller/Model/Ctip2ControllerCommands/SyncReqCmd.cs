@@ -94,9 +94,9 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 				// Marked done only when the controller is logged in and a parameter exists;
 				// otherwise Execute returns false and nothing is sent.
 				this.isDone = true;
-                // Subscribed after the request is sent and on each visit, so running the same
-                // command twice adds a second handler and every feedback is then forwarded twice;
-                // the handler is never removed here.
+                // Subscribed after the request is sent; any earlier subscription is removed first
+                // so running the same command again keeps a single handler.
+                controller.OnSyncReqRecordsFeedback -= controller_OnSyncReqRecordsFeedback;
                 controller.OnSyncReqRecordsFeedback += controller_OnSyncReqRecordsFeedback;
 			}
 		}
