@@ -1128,10 +1128,11 @@ namespace QualaZo.Controller.Model.PhoneCTI
                 InitAutoChangeObserver();
             };
 
-            // While any contact save is running the version request is not sent, so this login's
-            // database setup is skipped entirely.
-            if (!Serialization<AppUser>.Serializing)
-                cmd.Execute();
+            // While any contact save is running the version request waits until the save ends,
+            // so this login's database setup still runs.
+            while (Serialization<AppUser>.Serializing)
+                System.Threading.Thread.Sleep(1);
+            cmd.Execute();
         }
 
         private void AskForTerminalType()
@@ -1753,6 +1754,8 @@ namespace QualaZo.Controller.Model.PhoneCTI
                     // result handler then drives the next step.
                     FindSubCmd cmd = lCmd.First();
                     lCmd.Remove(cmd);
+                    cmd.OnResult += DoOnFindSubResult;
+                    cmd.Execute();
                 }
                 else
                 {
