@@ -40,15 +40,18 @@ namespace QualaZo.Controller.Model.PhoneStateController.Commands
         {
             // A null selection is ignored silently.
             if (Selected!=null)
+            {
                 controller.ContactServiceSelected(Selected);
+                isDone = true;
+            }
         }
 
         public bool Execute()
         {
+            isDone = false;
             cFacade.ServePhoneStateController(this);
 
-            // isDone is never set, so this always returns false even when the selection was
-            // delivered.
+            // isDone is set only when the selection was delivered.
             return isDone;
         }
     }
