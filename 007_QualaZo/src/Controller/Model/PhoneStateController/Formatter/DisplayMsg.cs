@@ -21,7 +21,7 @@ namespace QualaZo.Controller.Model.PhoneStateController.Formatter
                 {
                     address = sideInfo.Comment;
                 }
-                else if( sideInfo.ClirType != null )
+                else if( sideInfo.ClirType != null && ( sideInfo.ClirType.Value == EClirType.Restricted || sideInfo.ClirType.Value == EClirType.Hidden ) )
                 {
                     // A restricted caller with a number shows only the area code.
                     if( sideInfo.ClirType.Value == EClirType.Restricted )
