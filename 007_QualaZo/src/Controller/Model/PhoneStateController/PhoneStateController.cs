@@ -986,9 +986,9 @@ namespace QualaZo.Controller.Model.PhoneStateController
             object sender,
             QualaZo.QualaZo_II.Tools.DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.ISpeakerReqCmd, QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
 
-            // The test is on the event args themselves, not on e.Data2, so this branch runs only
-            // if the args type implements ICmdNegativeResult.
-            if (e is ICmdNegativeResult) {
+            // The test is on the command result in e.Data2, so this branch runs only when the
+            // result implements ICmdNegativeResult.
+            if (e.Data2 is ICmdNegativeResult) {
                 if (e.Data1 != null) {
                     var speakerCmd = e.Data1 as QualaZo.Controller.Model.Ctip2ControllerCommands.SpeakerReqCmd;
 
