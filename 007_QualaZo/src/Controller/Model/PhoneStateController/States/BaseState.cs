@@ -246,6 +246,10 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
                 ResetActualService();
                 ShowFlashMessage(phoneStateChange, I18N._("There is already holded connection"));
             }
+            else if (service == null)
+            {
+                ResetActualService();
+            }
             else if ((HoldedRouteState != null && service is ContactTransfer) ||
                 (this is ConnectState) || !(service is ContactTransfer) || force)
             {
@@ -301,7 +305,7 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
             }            
 
             // Whatever path was taken, a service that ends up off must not stay the active one.
-            if (!service.IsOn)
+            if (service == null || !service.IsOn)
             {
                 ResetActualService();
             }     
@@ -677,12 +681,12 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
                 {
                     // Stop ringing can run with no call chosen. In that case a null reference and
                     // a null cause are sent.
-                    phoneStateChange.EndCall(SelectedRoutState == null ? null : SelectedRoutState.CallRef.Value.ToString(), SelectedRoutState == null?(ERelCause?)null:EndCallResonGen.Get(SelectedRoutState), null, DoOnCallOrderResult);
+                    phoneStateChange.EndCall(SelectedRoutState == null || !SelectedRoutState.CallRef.HasValue ? null : SelectedRoutState.CallRef.Value.ToString(), SelectedRoutState == null?(ERelCause?)null:EndCallResonGen.Get(SelectedRoutState), null, DoOnCallOrderResult);
                     executed = true;
                     ResetActualService();
                     ResetActualRoute();
                 }
-                else if (CanMCIDBackground(phoneStateChange, operation))
+                else if (CanMCIDBackground(phoneStateChange, operation) && SelectedRoutState.CallRef.HasValue)
                 {
                     // The trace needs no reply handler. Only the service is cleared, so the chosen
                     // call stays selected.
