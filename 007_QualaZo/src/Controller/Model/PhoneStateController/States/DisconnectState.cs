@@ -96,7 +96,7 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
                                     ContactCallOrder order = ActiveService as ContactCallOrder;
                                     // Transfers only when the busy number is the selected contact
                                     // and both routes are present.
-                                    if (CanTransferByUser(phoneStateChange, order) && SelectedContactPhone != null && RouteState.Destination.Number == SelectedContactPhone.Number)
+                                    if (CanTransferByUser(phoneStateChange, order) && SelectedContactPhone != null && RouteState.Destination != null && RouteState.Destination.Number == SelectedContactPhone.Number)
                                     {
                                         LatestBusyDial = null;
                                         phoneStateChange.Transfer(RouteState.CallRef.Value.ToString(), HoldedRouteState.CallRef.Value.ToString(), null, new EventHandler<QualaZo.QualaZo_II.Tools.DataEventArgs<ICmdResult>>(DoOnCallOrderResult));
