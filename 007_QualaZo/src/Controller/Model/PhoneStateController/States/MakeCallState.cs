@@ -185,10 +185,10 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
         {
             // Retrieval is allowed whenever the current route holds a call; park and retrieve
             // orders are also allowed when the held route is on hold.
-            bool result = !(RouteState.Holded == null);
+            bool result = RouteState != null && !(RouteState.Holded == null);
             if (order is ContactPark || order is ContactRetrieve)
             {
-                if (HoldedRouteState != null && HoldedRouteState.State == ECallState.HOLD_ON)
+                if (RouteState != null && HoldedRouteState != null && HoldedRouteState.State == ECallState.HOLD_ON)
                 {
                     result = true;
                 }
