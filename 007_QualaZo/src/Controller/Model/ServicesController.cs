@@ -99,7 +99,8 @@ namespace QualaZo.Controller.Model
                     cmd.Chest = observer;
                     cmd.OnResult += cmd_OnResult;
 
-                    if ( !cmd.Execute() )
+                    bCommandResult = cmd.Execute();
+                    if ( !bCommandResult )
                         RemoveWaitingForGet( observer );
                 }
             }
@@ -194,7 +195,7 @@ namespace QualaZo.Controller.Model
                 if ( dAddedServicesObservers.ContainsKey( pId ) )
                 {
                     dAddedServicesObservers[ pId ].Add( observer );
-                    observer.DoOnServices( this, new DataEventArgs<IServicesCollection>( GetFullServicesState() ) );
+                    observer.DoOnServices( this, new DataEventArgs<IServicesCollection>( dObservedObjectsServices[ pId ] ) );
                     bCommandResult = true;
                 }
                 else
