@@ -128,14 +128,14 @@ namespace QualaZo.Controller.Model.SfxController
             _cmd.Message = "";
             CLogger.WriteLog(ELogLevel.ERROR, _cmd.Message);
             _cmd.Execute();
-            // This clears the flag that audioErrorBridge_MsgReceived checks. After any ready
-            // event, later device errors are no longer reported to the user.
-            isAudioReady = false;
+            // This sets the flag that audioErrorBridge_MsgReceived checks. After any ready
+            // event, the next device error is reported to the user again.
+            isAudioReady = true;
         }
 
         /// <summary>
         /// Runs on the main thread. The isAudioReady flag makes the device error reach the user and
-        /// the log at most once, because nothing in this class sets it back to true.
+        /// the log at most once until the next ready event sets it back to true.
         /// </summary>
         void audioErrorBridge_MsgReceived(object sender, InterThreadDataParam e)
         {
