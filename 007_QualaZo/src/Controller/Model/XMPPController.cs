@@ -202,9 +202,9 @@ namespace QualaZo.Controller.Model
 
                 if (_item != null)
                 {
-                    clients[_item.server].Remove(_item.roster);
-
                     SplashContactsRemove(_item.roster.Jid.Bare);
+
+                    clients[_item.server].Remove(_item.roster);
                 }
             }
             else
@@ -238,7 +238,8 @@ namespace QualaZo.Controller.Model
                         {
                             SplashContacts.Add(_contact_t);
 
-                            onXMPPUserStateChanged(null, new DataEventArgs<XMPPPresence>(new XMPPPresence() { Jid = ri.JID, Type = PresenceType.unavailable}));
+                            if (onXMPPUserStateChanged != null)
+                                onXMPPUserStateChanged(null, new DataEventArgs<XMPPPresence>(new XMPPPresence() { Jid = ri.JID, Type = PresenceType.unavailable}));
                         }
                     }
 
@@ -413,6 +414,8 @@ namespace QualaZo.Controller.Model
                     ac.State = I18N._("Disconnected");
                     ac.StateType = XMPPState.DISCONNECTED;
                 }
+
+                clients.Remove(jc);
 
                 jc.Dispose();
 
@@ -758,7 +761,7 @@ namespace QualaZo.Controller.Model
         }
 
         /// <summary>
-        /// Acts only when the account is authenticated and its roster has at least one contact.
+        /// Acts only when the account is authenticated.
         /// Merged entries are released before the roster is cleared, while this account still
         /// counts as a holder.
         /// </summary>
@@ -768,7 +771,7 @@ namespace QualaZo.Controller.Model
             {
                 var jc = clients.Where(p => p.Key.User.Equals(XMPPAccount.UserName) && p.Key.Server.Equals(XMPPAccount.Server)).Select(p => p.Key).FirstOrDefault();
 
-                if (jc != null && jc.IsAuthenticated && clients[jc] != null && clients[jc].Count > 0)
+                if (jc != null && jc.IsAuthenticated && clients[jc] != null)
                 {
                     foreach (var r in clients[jc])
                         SplashContactsRemove(r.Jid.Bare);
