@@ -83,9 +83,9 @@ namespace QualaZo.Controller.ViewController.Commands.EditGroupControllerCommands
                     if(Group.AppUser.PrivateBookPermission == TypeOfPrivatePermission.ReadOnly && 
                         (Group.AppUser.PublicBookPermission == TypeOfPermission.ReadOnly || Group.AppUser.PublicBookPermission == TypeOfPermission.Limited))
                     {
-                        // The command is not marked done here, so every further Execute shows this
-                        // warning again.
+                        // The command is marked done here, so the warning is shown only once.
                         state = false;
+                        isDone = true;
                         facade.ShowWarningDialog(I18N.@_("You do not have sufficient access to add any public or private group."));
                     }
                 
@@ -108,8 +108,8 @@ namespace QualaZo.Controller.ViewController.Commands.EditGroupControllerCommands
         /// <returns><see langword="true"></see> command is done and should not be called again</returns>
         public bool Execute()
         {
-            // isDone is read after serving, so it becomes true only once the editor has actually
-            // been opened.
+            // isDone is read after serving, so it becomes true once the editor has been opened
+            // or the access warning has been shown.
             facade.ServeEditGroupController(this);
             return isDone;
         }
