@@ -88,7 +88,7 @@ namespace QualaZo.Controller.ViewController.Commands
             bool tmp = false;
             if (!controller.OpenDatabase() )
             {
-                tmp = true;
+                tmp = false;
             }
             else
             {
