@@ -116,10 +116,10 @@ namespace QualaZo.Controller.ViewController.Commands
                 facade.ServeAppSettingsController(this);
                 facade.ServeServicesPanelController(this);
 
-                // Done when the flags are equal. After both visits true equals true, so done. If
-                // only one visit happened, done is false. If neither controller called back, false
-                // equals false, which also counts as done.
-                done = (this.bDone1 == this.bDone2);
+                // Done when both flags are set. After both visits, done. If
+                // only one visit happened, done is false. If neither controller called back, done
+                // is also false.
+                done = (this.bDone1 && this.bDone2);
             }
 
             return done;
