@@ -542,8 +542,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
             {
                 switch (actionType)
                 {
-                    // This case and ShowMsgWnd dereference contact without a null check.
+                    // This case and ShowMsgWnd ignore a click that carries no contact.
                     case DoubleClickAction.ShowCallWnd:
+                        if (contact == null) break;
                         cmd.CallRequest = CallRequest.ShowCallWindow;
                         cmd.Contact = contact;
                         contact.SelectedNumber = number;
@@ -551,6 +552,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                         break;
                     case DoubleClickAction.ShowMsgWnd:
                         {
+							if (contact == null) break;
 							cmdHandle.Contact = contact;
 							cmdHandle.IsSelected = true;
 							cmdHandle.Phone = contact.DefaultNumber;
