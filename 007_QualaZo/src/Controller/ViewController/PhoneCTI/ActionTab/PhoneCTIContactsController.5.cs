@@ -259,7 +259,6 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                                 CLIR = ph.CLIR==null ? false : ph.CLIR.Value                                                
                             });
                         }
-                        break;
                     }
                 }
                 else
