@@ -109,9 +109,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                         }
                     }
 
-                    // Last() throws if the batch has no rows. The follow-up step depends only on
+                    // An empty batch or a null last row is skipped. The follow-up step depends only on
                     // the last row, whatever the earlier rows were.
-                    if (result.Row.Last().SyncType == ETypeOfSync.Book)
+                    if (result.Row.LastOrDefault() != null && result.Row.Last().SyncType == ETypeOfSync.Book)
                     {
                         if (result.Row.Last().RowType != ETypeOfRow.RowEnd)
                         {
