@@ -226,9 +226,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
                     XMPPCheckRealnameCmd cmdRealName = cFactory.XMPPControllerCommandsFactory.GetXMPPCheckRealNameCmd();
                     cmdRealName.XMPPJid = currentContact.IM;
-                    cmd.Execute();
+                    cmdRealName.Execute();
 
-                    currentContact.Comment = cmd.XMPPUserName;
+                    currentContact.Comment = cmdRealName.XMPPUserName;
                     // This name must equal the text later assigned to SelectedCommunicator, or the
                     // window will not select this communicator.
                     currentContact.Communicators.Add(new Communicator() { CanSeeStatus = Presence, IsOnline = IsOnline, Name = I18N._("Outer") + ": " + jid, Typ = CommunicatorType.XMPP_JID });
