@@ -109,13 +109,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 catch (Exception ex)
                 {
                     CLogger.WriteLog(ELogLevel.ERROR, "Error in encrypting password during change: " + ex.Message);
-                    GetSaltREQCmd retryCmd = cFactory.Ctip2ControllerCommandsFactory.GetGetSaltCmd();
-                    retryCmd.Param = new GetSaltREQParam();
-                    retryCmd.Param.Login = cmd.Param.Login;
-                    retryCmd.UserObject = cmd.UserObject;
-                    retryCmd.OnGetSaltFeedback += new EventHandler<DataEventArgs<object>>(salt_OnGetSaltFeedback);
-                    retryCmd.OnResult += new EventHandler<DataEventMultiArgs<GetSaltREQCmd, ICmdResult>>(salt_OnResult);
-                    retryCmd.Execute();
+                    WarningDialogCmd warnCmd = cFactory.GetWarrningDialogCmd();
+                    warnCmd.Message = Galrolia.Localization.I18N._("Sorry, but your operation was not processed by the server\nTry again");
+                    warnCmd.Execute();
                 }
             }
         }
