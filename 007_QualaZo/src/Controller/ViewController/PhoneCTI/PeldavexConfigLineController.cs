@@ -47,7 +47,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 outLinesConfigWindow = new PeldavexOutLinesConfigWindow();
 
             if (LineListWindow == null)
+            {
                 LineListWindow = new AddLineListWindow();
+                LineListWindow.OnLineAdd += new EventHandler<DataEventMultiArgs<LineParam, string>>(LineListWindow_OnLineAdd);
+            }
 
             if (linesConfigWindow != null && cmdf != null)
             {
@@ -279,7 +282,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 cmd.Param = new GetSaltREQParam();
                 cmd.Param.Login = e.Data1.ExtNo;
                 cmd.UserObject = e.Data2;
-                LinePasswords.Add(e.Data1.ExtNo, e.Data2);
+                LinePasswords[e.Data1.ExtNo] = e.Data2;
                 cmd.OnGetSaltFeedback += new EventHandler<DataEventArgs<object>>(salt_OnGetSaltFeedback);
                 cmd.OnResult += new EventHandler<DataEventMultiArgs<GetSaltREQCmd, ICmdResult>>(salt_OnResult);
                 cmd.Execute();
@@ -363,7 +366,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
             RegisterCmd cmd = cmdf.Ctip2ControllerCommandsFactory.GetCallRegisterCmd();
             cmd.Param = new RegisterParam() { Id = e.Data.Id.HasValue ? e.Data.Id.Value.ToString() : string.Empty };
-            string pass = LinePasswords[e.Data.Number];
+            string pass;
+            if (!LinePasswords.TryGetValue(e.Data.Number, out pass) && sender is LineLogCmd)
+                pass = (sender as LineLogCmd).UserObject as string;
             cmd.UserObject = sender is LineLogCmd ? pass : null;
             cmd.UserObject2 = e.Data;
             cmd.OnTimeOut += new EventHandler<DataEventArgs<RegisterCmd>>(callRegisterCmd_OnTimeOut);
