@@ -103,6 +103,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
          }
          else
          {
+            AddedId = e.Data1.Id;
+            EditedLine = e.Data3;
+            LinePasswords[e.Data1.ExtNo] = e.Data2;
             SendLogin(e.Data1.ExtNo, e.Data2, e.Data2);
          }
       }
