@@ -1678,7 +1678,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     (ctrl as CallWindow).ObjectsCollection.ToList().ForEach((i) =>
                     {
                         Contact t = i.Item as Contact;
-                        if (t != null && t.Id == newContact.Id)
+                        if (t != null && t.Id == newContact.Id && (newItems == null || !newItems.Any(n => n.Id == t.Id)))
                         {
                             ctrl.CloseTab(i);
                         }
