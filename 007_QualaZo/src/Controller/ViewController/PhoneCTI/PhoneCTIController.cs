@@ -1211,7 +1211,6 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     GalroliaSettings.Default.PrevAppSet = false;
                     GalroliaSettings.Default.Save();
                 }
-                appStateCmd.Execute();
                 SetStateCmd cmd2 = appStateCmd;
                 
                 cmd2.Param = new SetStateParam()
