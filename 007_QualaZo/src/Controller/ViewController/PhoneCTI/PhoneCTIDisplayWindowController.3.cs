@@ -408,10 +408,13 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     case DoubleClickAction.ShowCallWnd:
                         cmd.CallRequest = QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.CallRequest.ShowCallWindow;
                         cmd.Contact = contact;
-                        contact.SelectedNumber = tmpPhone;
+                        if (contact != null)
+                            contact.SelectedNumber = tmpPhone;
                         cmd.Execute();
                         break;
                     case DoubleClickAction.ShowMsgWnd:
+                        if (contact == null)
+                            break;
                         msgPhaseCmd.Contact = contact;
                         msgPhaseCmd.IsSelected = true;
                         msgPhaseCmd.Phone = contact.DefaultNumber;
