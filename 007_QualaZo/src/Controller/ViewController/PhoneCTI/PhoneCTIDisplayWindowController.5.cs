@@ -273,7 +273,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                     }
                                 }
                                 else
-                                    if (routeState.State != null && routeState.CallRef != null
+                                    if (routeState != null && routeState.State != null && routeState.CallRef != null
                                         && (routeState.State.Value == default(ECallState) || routeState.State.Value == ECallState.ECHO))
                                     {
                                         endCallCmd = factory.Ctip2ControllerCommandsFactory.GetCallCallEndCmd();
@@ -282,7 +282,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                         endCallCmd.Param.RelCause = ERelCause.normal;
                                         endCallCmd.Execute();
                                     }
-                                    else if (routeState.Holded != null
+                                    else if (routeState != null && routeState.Holded != null
                                         && (routeState.State == ECallState.CONNECT || routeState.State == ECallState.ALERTING)
                                         && routeState.Holded.CallRef != null
                                         && (new GetChanelListConverter().Convert(new object[] { this.AppUser }, null, null, null) as List<ChannelItem>).Any())
@@ -426,6 +426,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                         (this.control as DisplayWindow).IsConference = false;
                                     }
                                 }
+                                if (selectedContact != null)
                                 this.control.Contact = new Contact()
                                 {
                                     SelectedNumber = selectedContact.SelectedNumber,
@@ -451,7 +452,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                     }
                                 // The command needs the owning user; it is filled in only when the
                                 // contact does not already carry one.
-                                if (contactPhoneCmd.ContactPhone.AppUser == null)
+                                if (contactPhoneCmd.ContactPhone != null && contactPhoneCmd.ContactPhone.AppUser == null)
                                 {
                                     contactPhoneCmd.ContactPhone.AppUser = this.AppUser;
                                 }
@@ -479,7 +480,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                         };
 
                                         endCallCmd.Param = new CallEndParam() { RelCause = ERelCause.normal };
-                                        endCallCmd.Param.CR = this.AppUser.CallReference.Value.ToString();
+                                        if (this.AppUser.CallReference.HasValue)
+                                            endCallCmd.Param.CR = this.AppUser.CallReference.Value.ToString();
 
                                         endCallCmd.Execute();
                                     }
@@ -497,6 +499,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 if ((this.control as DisplayWindow).Contact == null
                                     || (this.AppUser != null && (string.IsNullOrEmpty(this.AppUser.CallState)
                                     || this.AppUser.CallState == ECallState.RELEASE.ToString()
+                                    || selectedContact == null
                                     || (this.control as DisplayWindow).Contact.SelectedNumber != selectedContact.SelectedNumber)))
                                 {
                                     // In conference mode the window is shown only while a
