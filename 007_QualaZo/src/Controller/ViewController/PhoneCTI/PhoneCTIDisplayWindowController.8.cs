@@ -132,7 +132,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     // state was NEW_CALL or NEW_OC, which is the first update after the call
                     // appeared. Whenever this branch runs, state.Initiator must not be null.
                     if ((state.Initiator != null && !(stateo is QualaZo.Model.ModelApi.CallsState.IRouteState))
-                        || (stateo is QualaZo.Model.ModelApi.CallsState.IRouteState &&
+                        || (state.Initiator != null && stateo is QualaZo.Model.ModelApi.CallsState.IRouteState &&
                            (state.State.Value == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.NEW_OC ||
                            ((stateo as QualaZo.Model.ModelApi.CallsState.IRouteState).OldState != null && (stateo as QualaZo.Model.ModelApi.CallsState.IRouteState).OldState.Any()) &&
                             ((stateo as QualaZo.Model.ModelApi.CallsState.IRouteState).OldState.Last() == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.NEW_CALL ||
@@ -176,9 +176,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                         }
 
                     }
-                    // On PROCEEDING the destination is read with no null check. ALERTING is taken
-                    // only with a destination.
-                    if (state.State.Value == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.PROCEEDING ||
+                    // PROCEEDING and ALERTING are taken only with a destination.
+                    if ((state.State.Value == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.PROCEEDING && state.Destination != null) ||
                             (state.State.Value == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.ALERTING && state.Destination != null))
                     {
                         chann.BusyWithNumber = state.Destination.ClirType != null ?
@@ -576,7 +575,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 cmd.Service = new ContactHold() { IsOn = true };
                 cmd.Route = new QualaZo.Model.CallsState.RouteState()
                 {
-                    CallRef = (UInt32?)(UInt16)Convert.ToInt16(CI.ActualCR),
+                    CallRef = (UInt32?)(string.IsNullOrEmpty(CI.ActualCR) ? 0u : Convert.ToUInt32(CI.ActualCR)),
                     Channel = (UInt32?)(UInt16)(CI.Index != null ? CI.Index.Value : 0)
                 };
                 cmd.Execute();
@@ -602,7 +601,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 };
                 cmd.Route = new QualaZo.Model.CallsState.RouteState()
                 {
-                    CallRef = (UInt32?)(UInt16)Convert.ToInt16(CI.ActualCR),
+                    CallRef = (UInt32?)(string.IsNullOrEmpty(CI.ActualCR) ? 0u : Convert.ToUInt32(CI.ActualCR)),
                     Channel = (UInt32?)(UInt16)(CI.Index != null ? CI.Index.Value : 0)
                 };
                 try
