@@ -248,7 +248,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                         .ConferenceContacts.Where(
                                             el =>
                                             (el.Contact.DefaultNumber ==
-                                             part.Number) || (el.Contact.ConfState == null));
+                                             part.Number));
                                     if (els.Any())
                                     {
                                         contact = els.First().Contact;
