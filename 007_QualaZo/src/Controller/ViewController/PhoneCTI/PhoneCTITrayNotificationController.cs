@@ -148,7 +148,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
                 SmsLogItem.SmsContentItem ci = null;
 
-                CallWindowItem wndItem = VisibleMessageLogItems.FirstOrDefault(i => i.IsSelected);
+                ObservableCollection<CallWindowItem> visibleItems = VisibleMessageLogItems ?? new ObservableCollection<CallWindowItem>();
+
+                CallWindowItem wndItem = visibleItems.FirstOrDefault(i => i.IsSelected);
 
                 ObservableCollection<SmsLogItem> messageLog = AppUser.MessagesHistory;
 
@@ -377,7 +379,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                         wndItem != null ?
                             !AppUser.GetMatchingContacts(receivedItem).Contains((wndItem.Item as Contact)) : true;
 
-                    IEnumerable<CallWindowItem> cwl = VisibleMessageLogItems.Where(i => i.Item is Contact && (i.Item as Contact).SmsLog.Contains(receivedItem));
+                    IEnumerable<CallWindowItem> cwl = visibleItems.Where(i => i.Item is Contact && (i.Item as Contact).SmsLog.Contains(receivedItem));
 
                     // The open window whose contact log holds this item gets a new-message event
                     // and switches its communicator to XMPP, so a reply goes back over the same
@@ -395,7 +397,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     if (cList != null)
                     {
                         // contacts, for which a call window is opened
-                        List<Contact> ctlsList = VisibleMessageLogItems.Where(i => i.Item is Contact).Select(i => i.Item).Cast<Contact>().ToList();
+                        List<Contact> ctlsList = visibleItems.Where(i => i.Item is Contact).Select(i => i.Item).Cast<Contact>().ToList();
                         // if no contact currently active
                         if (ctlsList.Intersect(cList).Count() == 0)
                         {
@@ -794,7 +796,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                                                     if (c != null)
                                                                     {
                                                                         if (!((cwl.First().Item as ObservableCollection<ContactsListItem>).Any(
-                                                                                 w0 => w0.ItemType == ContactsListItemType.CONTACT && w0.Contact.HasNumber && w0.Contact.Number == action.Number)))
+                                                                                 w0 => w0.ItemType == ContactsListItemType.CONTACT && w0.Contact.HasNumber && w0.Contact.Number == w)))
                                                                         {
                                                                             (cwl.First().Item as ObservableCollection<ContactsListItem>).Add(new ContactsListItem { Contact = c });
                                                                         }
