@@ -206,7 +206,7 @@ namespace QualaZo.Controller.ViewController.RoutesCollectionFilters
 
             IRouteState fieldFor = null;
             //Nie znaleziony nie o najni¿szym priorytecie? do ostatniego widocznego obszaru
-            if(!backIndex.HasValue && routePriority == ERoutePriority.ACTUAL)
+            if(!backIndex.HasValue && routePriority == ERoutePriority.ACTUAL && lastVisibleIndex < RouteCollection.Count)
             {
                 fieldFor = RouteCollection[lastVisibleIndex];
                 RouteCollection.OverrideItem(lastVisibleIndex, calleeR);
@@ -219,7 +219,7 @@ namespace QualaZo.Controller.ViewController.RoutesCollectionFilters
                 }
                 else
                 {
-                    int index = GetFirstFreeIndex();
+                    int index = routePriority == ERoutePriority.ACTUAL ? lastVisibleIndex : GetFirstFreeIndex();
                     PutOnFreeIndex(index, ref calleeR);
                 }
 
@@ -504,7 +504,7 @@ namespace QualaZo.Controller.ViewController.RoutesCollectionFilters
                                     ovrr = true;
                                 }
                             }
-                            else
+                            else if (!RouteCollection.Contains(r))
                             {
                                 RouteCollection.Add(r);
                                 ovrr = true;
@@ -522,7 +522,7 @@ namespace QualaZo.Controller.ViewController.RoutesCollectionFilters
                                     ovrr = true;
                                 }
                             }
-                            else
+                            else if (!RouteCollection.Contains(r))
                             {
                                 RouteCollection.Add(r);
                                 ovrr = true;
