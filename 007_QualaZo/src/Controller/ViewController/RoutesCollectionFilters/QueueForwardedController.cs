@@ -121,6 +121,7 @@ namespace QualaZo.Controller.ViewController.RoutesCollectionFilters
             }
             if (permament)
             {
+                r.PropertyChanged -= this.routeState_PropertyChanged;
                 if (r.CallRef != null) ignoreCR.Remove(r.CallRef.Value);
             }
 
