@@ -60,6 +60,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Algorithms
 
                 this.WaitForAnswer();
                 this.timeoutTimer.Off();
+                this.Processing = false;
             }
         }
         protected abstract void DoRun();
@@ -75,7 +76,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Algorithms
         private void WaitForAnswer()
         {
             // The loop ends on a reply (Processing set false) or on a timeout (HasError set true);
-            // after a timeout Processing is left true, so later Runs are skipped.
+            // after a timeout Run clears Processing, so later Runs can proceed.
             while (this.Processing && !this.HasError)
             {
                 Thread.Sleep(50);
