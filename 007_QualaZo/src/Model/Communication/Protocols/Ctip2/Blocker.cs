@@ -157,9 +157,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             }
             catch (Exception ex)
             {
-                // Exceptions from the invoked command arrive wrapped by reflection and are logged
-                // only; Processing may then stay true.
+                // Exceptions from the invoked command arrive wrapped by reflection and are logged;
+                // Processing is cleared so later commands can run.
                 CLogger.WriteLog(ELogLevel.ERROR, "Blocker.Run: " + ex.Message);
+                Processing = false;
             }
         }
 
