@@ -111,19 +111,19 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                         // Only the most recent command's handler is kept, so if a second command
                         // is sent before the first answer arrives, that answer is reported through
                         // the second command's event.
-                        _onConfAnswer = OnAddAnswer.Invoke;
+                        _onConfAnswer = (s, a) => { var h = OnAddAnswer; if (h != null) h(s, a); };
                         break;
                     case EConfCommandTypes.BEGIN:
-                        _onConfAnswer = OnBeginAnswer.Invoke;
+                        _onConfAnswer = (s, a) => { var h = OnBeginAnswer; if (h != null) h(s, a); };
                         break;
                     case EConfCommandTypes.DIAL:
-                        _onConfAnswer = OnDialAnswer.Invoke;
+                        _onConfAnswer = (s, a) => { var h = OnDialAnswer; if (h != null) h(s, a); };
                         break;
                     case EConfCommandTypes.MUTE:
-                        _onConfAnswer = OnMuteAnswer.Invoke;
+                        _onConfAnswer = (s, a) => { var h = OnMuteAnswer; if (h != null) h(s, a); };
                         break;
                     case EConfCommandTypes.REMOVE:
-                        _onConfAnswer = OnRemoveAnswer.Invoke;
+                        _onConfAnswer = (s, a) => { var h = OnRemoveAnswer; if (h != null) h(s, a); };
                         break;
                     default:
                         // Trace.Fail only reports; execution continues and the command is still
