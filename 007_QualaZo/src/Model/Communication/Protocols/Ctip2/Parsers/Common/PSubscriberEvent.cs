@@ -187,6 +187,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common
                     }
 
                     // --------------   FACILITIES  ------- START
+                    else if (xmlReader.IsEmptyElement)
+                    {
+                        // An empty facility element has no end tag for its helper to stop at.
+                        continue;
+                    }
                     else if (xmlReader.Name == cDnd)
                     {
                         // Each facility helper reads on until its own closing tag, so the outer
