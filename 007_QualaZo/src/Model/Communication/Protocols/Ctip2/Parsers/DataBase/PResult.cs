@@ -25,6 +25,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.DataBase
 
             string index = null;
             bool finished = false;
+            this.parsed = null;
 
             xmlReader.WhitespaceHandling = WhitespaceHandling.None;
             while (xmlReader.Read())
