@@ -69,11 +69,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers
         /// <returns>Wynik parsowania.</returns>
         public bool Read(XmlTextReader xmlReader)
         {
-            // The result is always false; the value returned by Parse is discarded.
+            // The result is false when no reader is given; otherwise it is the value returned by Parse.
             bool result = false;
             if (xmlReader != null)
             {
-                this.Parse(xmlReader);
+                result = this.Parse(xmlReader);
             }
 
             return result;
