@@ -88,6 +88,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSAck
                         {
                             Console.WriteLine("'{0}' is not a member of the DateTime enumeration.", recv);
                         }
+                        catch (FormatException)
+                        {
+                            Console.WriteLine("'{0}' is not a member of the DateTime enumeration.", recv);
+                        }
                     }
                 }
                 else
