@@ -31,6 +31,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSSendReq
             bool flag_foundCId = false;
             bool flag_foundSMSId = false;   
 
+            smsAnswer = null;
+
             xmlReader.WhitespaceHandling = WhitespaceHandling.None;
 
             while (xmlReader.Read())
@@ -50,8 +52,12 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSSendReq
                         if (smsAnswer != null)
                         {
                             // An answer created earlier by SMSId still gets here with an empty or
-                            // non-numeric CId, and int.Parse throws.
-                            smsAnswer.CId = int.Parse(tempCIdTag);
+                            // non-numeric CId, which is then left unset.
+                            int tempCId;
+                            if (int.TryParse(tempCIdTag, out tempCId))
+                            {
+                                smsAnswer.CId = tempCId;
+                            }
                         }
                         flag_foundCId = true;
                     }
