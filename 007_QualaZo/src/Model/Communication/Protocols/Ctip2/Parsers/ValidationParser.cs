@@ -159,6 +159,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers
             //Needed for control.
             string startElement = null;
             string endTag = null;
+            IsValidXML = false;
+            sMainTag = null;
 
             try
             {
