@@ -213,13 +213,13 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             }
             // The end of a call-history sync is the point where a large batch has been handed
             // over, so a collection is forced here.
-            if (e.Data.Row.First().SyncType == ETypeOfSync.HistoryCall && e.Data.Row != null && e.Data.Row.Last().RowType == ETypeOfRow.RowEnd)
+            if (e.Data.Row != null && e.Data.Row.First().SyncType == ETypeOfSync.HistoryCall && e.Data.Row.Last().RowType == ETypeOfRow.RowEnd)
             {
                 GC.Collect(); 
             }
             // Only phone-book batches drive the reading, serving and deferred-change state; other
             // sync types skip straight to forwarding.
-            if (e.Data.Row.First().SyncType == ETypeOfSync.Book)
+            if (e.Data.Row != null && e.Data.Row.First().SyncType == ETypeOfSync.Book)
             {
                 if (e.Data.Row != null && e.Data.Row.Last().RowType == ETypeOfRow.DelAll)
                 {
