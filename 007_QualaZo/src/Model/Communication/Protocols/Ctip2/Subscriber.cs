@@ -163,8 +163,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         /// <summary>
         /// Recursively copies every readable and writable public property whose source value is
-        /// non-null, so a null in the source never clears the target. Values whose type has no
-        /// public properties are assigned directly. Any other value is merged into the target's
+        /// non-null, so a null in the source never clears the target. Strings and values whose type
+        /// has no public properties are assigned directly. Any other value is merged into the target's
         /// existing object in place, so every holder of that instance sees the change. A null
         /// target first gets a new instance of the source's runtime type, which needs a public
         /// parameterless constructor.
@@ -190,7 +190,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                                 PropertyInfo[] holdArr2 = srcValType.GetProperties();
 
                                 object rezVal = pInfo.GetValue(target, null);
-                                if (holdArr2.Length == 0)
+                                if (holdArr2.Length == 0 || srcValType.Equals(typeof(string)))
                                 {
                                     if (srcVal != rezVal)
                                         pInfo.SetValue(target, srcVal, null);
