@@ -134,6 +134,7 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms
         {
             // Only the add request is sent here. The dial request follows from OnCPST once the
             // exchange reports the party.
+            state = State.Add;
             iCTIP.CADD(ConfId, Numbers[0]);
         }
 
