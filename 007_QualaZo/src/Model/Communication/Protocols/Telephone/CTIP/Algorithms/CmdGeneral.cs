@@ -136,6 +136,9 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms
         /// </summary>
         private void LinkProtocol() {
             if (iCTIP != null) {
+                iCTIP.OnOK -= DoOnOKHandled;
+                iCTIP.OnERROR -= DoOnERRORHandled;
+                iCTIP.OnNA -= DoOnNAHandled;
                 iCTIP.OnOK += DoOnOKHandled;
                 iCTIP.OnERROR += DoOnERRORHandled;
                 iCTIP.OnNA += DoOnNAHandled;
@@ -172,8 +175,8 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms
 
 
         /// <summary>
-        /// A second Run while one is in progress does nothing. Handlers are linked on each run, so
-        /// repeated runs add the subscriptions again.
+        /// A second Run while one is in progress does nothing. Handlers are linked on each run,
+        /// replacing any earlier subscriptions.
         /// </summary>
         public void Run() {
 
@@ -182,9 +185,13 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms
                 hardError = false;
                 LinkProtocol();
                 timeoutTimer.On();
-                DoRun();
-                WaitForAnswer();
-                timeoutTimer.Off();
+                try {
+                    DoRun();
+                    WaitForAnswer();
+                } finally {
+                    timeoutTimer.Off();
+                    Processing = false;
+                }
             }
         }
 
