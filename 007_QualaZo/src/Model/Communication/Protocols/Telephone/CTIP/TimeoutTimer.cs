@@ -14,6 +14,7 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP
         Timer timer = null;
         uint timeoutPeriod;
         bool actived = false;
+        volatile int armGeneration = 0;
 
         bool disposed = false;
 
@@ -77,6 +78,7 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP
             if (!actived)
             {
                 // Runs asynchroniously
+                armGeneration++;
                 timer.Change(timeoutPeriod, Timeout.Infinite);
                 actived = true;
             }
@@ -99,17 +101,18 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP
 
         private void DoOnTimer(object param)
         {
-            if (!disposed)
+            MainThreadInvoker<InterThreadTimeoutParam> bridge = timerBridge;
+            if (!disposed && bridge != null)
             {
                 // The timer thread never raises the event directly; it is passed to the main
                 // thread through the bridge.
-                timerBridge.HandleMsg(new InterThreadTimeoutParam());
+                bridge.HandleMsg(new InterThreadTimeoutParam { Generation = armGeneration });
             }
         }
 
         private void BridgeDoOnTimer(object sender, InterThreadTimeoutParam arg)
         {
-            if (!disposed)
+            if (!disposed && arg.Generation == armGeneration)
             {
                 // actived is cleared before the handlers run, so a handler can call On to arm the
                 // timer again.
@@ -126,9 +129,11 @@ namespace QualaZo.Model.Communication.Protocols.Telephone.CTIP
 
     internal class InterThreadTimeoutParam : EventArgs, ICloneable
     {
+        internal int Generation;
+
         public object Clone()
         {
-            return new InterThreadTimeoutParam();
+            return new InterThreadTimeoutParam { Generation = Generation };
         }
     }
 
