@@ -78,7 +78,6 @@ namespace QualaZo.Model.Communication.Protocols.Telephone
                 iCTIP.OnLogEvent += new EventHandler<DataEventArgs<ILogItem>>(DoOnCTIPLog);
                 iCTIP.OnRING += new EventHandler<TelephoneRingEventArgs>(DoOnRing);
 
-                iCTIP.OnECHO += new EventHandler<TelephoneEchoEventArgs>(DoOnECHO);
                 iCTIP.OnAOC += new EventHandler<TelephoneAocEventArgs>(DoOnAOC);
                 iCTIP.OnCONN += new EventHandler<TelephoneConnEventArgs>(DoOnCONN);
                 iCTIP.OnCW += new EventHandler<TelephoneCwEventArgs>(DoOnCW);
@@ -285,8 +284,10 @@ namespace QualaZo.Model.Communication.Protocols.Telephone
         {
             this.sCallNumber = sCallNumber;
             bool ret = false;
-            // Handlers are added on every call, and they persist after the call completes.
+            // Handlers are attached at most once and are removed when the call is released.
+            OnPhoneDialReady -= new EventHandler<TelephoneDrdyEventArgs>(MakeCall_OnPhoneDialReady);
             OnPhoneDialReady += new EventHandler<TelephoneDrdyEventArgs>(MakeCall_OnPhoneDialReady);
+            OnPhoneRelease -= new EventHandler<TelephoneRelEventArgs>(MakeCall_OnPhoneRelease);
             OnPhoneRelease += new EventHandler<TelephoneRelEventArgs>(MakeCall_OnPhoneRelease);
             QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms.CmdPick cmdPick =
                 new QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms.CmdPick(iCTIP, this);
@@ -316,6 +317,7 @@ namespace QualaZo.Model.Communication.Protocols.Telephone
         void MakeCall_OnPhoneRelease(object sender, TelephoneRelEventArgs e)
         {
             OnPhoneDialReady -= new EventHandler<TelephoneDrdyEventArgs>(MakeCall_OnPhoneDialReady);
+            OnPhoneRelease -= new EventHandler<TelephoneRelEventArgs>(MakeCall_OnPhoneRelease);
             QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms.CmdHang cmdHang =
                 new QualaZo.Model.Communication.Protocols.Telephone.CTIP.Algorithms.CmdHang(iCTIP, this);
             commandsQueue.Add(cmdHang);
@@ -555,12 +557,17 @@ namespace QualaZo.Model.Communication.Protocols.Telephone
                             // This flag is set in finally so that the recursive pass for the next
                             // command is requested even when Run or Dispose throws inside the try.
                             processNextLock = true;
+                            if (cmd != null && commandsQueue.Count > 0 && commandsQueue[0] == cmd)
+                                commandsQueue.RemoveAt(0);
+                            cmd = null;
+                            Interlocked.Decrement(ref cmdWaiting);
                         }
                     }
 
                     // The guard must drop back to 0 before recursing. Otherwise the recursive call
                     // would see 2 and return without processing anything.
-                    Interlocked.Decrement(ref cmdWaiting);
+                    if (!processNextLock)
+                        Interlocked.Decrement(ref cmdWaiting);
                     if (processNextLock)
                     {
                         ProcessCommand();
