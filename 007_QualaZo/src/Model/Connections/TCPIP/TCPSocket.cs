@@ -336,12 +336,16 @@ namespace QualaZo.Model.Connections.TCPIP
                 {
                     bytesWritten = stateObj.workStream.EndRead(param);
 
-                    // Zero bytes from EndRead is a closed connection; nothing is forwarded, but
-                    // readSignal is still set so the loop starts another read.
+                    // Zero bytes from EndRead is a closed connection; nothing is forwarded and
+                    // terminateSignal is set so the loop ends and reports the disconnect.
                     if (bytesWritten > 0)
                     {
                         InterThreadDataParam tdParam = new InterThreadDataParam(stateObj.buffer, bytesWritten);
                         receiverBridge.HandleMsg(tdParam);
+                    }
+                    else
+                    {
+                        terminateSignal.Set();
                     }
                 }
 
@@ -402,6 +406,11 @@ namespace QualaZo.Model.Connections.TCPIP
 
                 // TryConnect blocks for at most 4000 ms and throws a TimeoutException if the
                 // client is not connected by then.
+                if (socket != null)
+                {
+                    socket.Close();
+                }
+                socket = new TcpClient();
                 TryConnect(socket, hostNameIP, portIP, 4000);
 
                 netStream = socket.GetStream();
