@@ -289,7 +289,8 @@ namespace QualaZo.Model.Storage.Common
             // Statement limits intensive view updates, send event only when necessary.
             if (navi.IsFirst != isFirst ||
                 navi.IsLast != isLast ||
-                navi.HasMoreData != hasData)
+                navi.HasMoreData != hasData ||
+                navi.PageNo != PageNo)
 
             {
                 navi.IsFirst = isFirst;
