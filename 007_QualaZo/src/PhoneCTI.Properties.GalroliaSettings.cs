@@ -197,9 +197,10 @@ namespace QualaZo.Properties {
                     global::QualaZo.QualaZo_II.Tools.FileManager.CopyAllFiles(global::QualaZo.Properties.GalroliaSettings.Default.ConfigFileDirectory, global::QualaZo.Main.App.RootConfigPath, "*.config");
                 }
             } catch (Exception) {
+                return;
             }
-            // Reached even when writing or copying failed, because the catch is empty, so a failed
-            // save is not retried by the next Save call.
+            // Reached only when writing and copying succeeded; a failure leaves the change flag
+            // set, so the next Save call tries again.
             wasChange = false;
         }
         
@@ -439,10 +440,9 @@ namespace QualaZo.Properties {
                         BinaryFormatter formatter = new BinaryFormatter();
                         formatter.Serialize(stream, this[value.Property.Name]);
                         stream.Position = 0L;
-                        StreamReader reader = new StreamReader(stream);
-                        // The binary stream is read back through a UTF-8 StreamReader and written
-                        // raw, so the bytes are not kept as they are.
-                        writer.WriteRaw(reader.ReadToEnd());
+                        // The binary stream is written as Base64 text, so the bytes are kept as
+                        // they are.
+                        writer.WriteString(Convert.ToBase64String(stream.ToArray()));
                     }
                     writer.WriteEndElement();
                 } else {
