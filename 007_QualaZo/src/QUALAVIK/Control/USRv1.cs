@@ -43,10 +43,10 @@ namespace QualaZo.QUALAVIK.Control
             set
             {
                 // Only the first two parts are kept: "host:80" gives IPAddress "host" and Port
-                // "80", and "a:b:c" drops "c". Input without ':' throws IndexOutOfRangeException.
+                // "80", and "a:b:c" drops "c". Input without ':' leaves Port empty.
                 string[] values = value.Split(':');
                 IPAddress = values[0];
-                Port = values[1];
+                Port = values.Length > 1 ? values[1] : "";
             }
         }
 
