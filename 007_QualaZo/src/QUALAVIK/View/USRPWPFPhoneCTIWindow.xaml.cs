@@ -10,8 +10,8 @@ namespace QualaZo.QUALAVIK.View
 {
     public partial class USRPWPFPhoneCTIWindow : SpecialWindow
     {
-        public DependencyProperty SelectedCentralProperty = DependencyProperty.Register("SelectedCentral", typeof(USRv1), typeof(USRPWPFPhoneCTIWindow));
-        public DependencyProperty ServersProperty = DependencyProperty.Register("Servers", typeof(ObservableCollection<USRv1>), typeof(USRPWPFPhoneCTIWindow));
+        public static DependencyProperty SelectedCentralProperty = DependencyProperty.Register("SelectedCentral", typeof(USRv1), typeof(USRPWPFPhoneCTIWindow));
+        public static DependencyProperty ServersProperty = DependencyProperty.Register("Servers", typeof(ObservableCollection<USRv1>), typeof(USRPWPFPhoneCTIWindow));
 
         public USRPWPFPhoneCTIWindow()
         {
