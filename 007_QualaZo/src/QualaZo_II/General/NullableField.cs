@@ -75,6 +75,9 @@ namespace QualaZo.QualaZo_II.General
 				return (i_other == null);
 			if (i_other == null)
 				return false;
+			NullableField<T> otherField = i_other as NullableField<T>;
+			if (otherField != null)
+				return otherField.HasValue && _value.Equals(otherField._value);
 			return _value.Equals(i_other);
 		}
 
