@@ -45,7 +45,7 @@ namespace QualaZo.QualaZo_II.Tools
                                 (state2 == ESubscriberState.CALL.ToString()) ||
                                 (state2 == ESubscriberState.RING.ToString()));
                 else
-                    b = user.CallState == ECallState.CONNECT.ToString();
+                    b = user != null && user.CallState == ECallState.CONNECT.ToString();
 
                 if (user != null && b)
                 {
