@@ -72,7 +72,7 @@ namespace QualaZo.QualaZo_II.Tools
             }
 
             string mode = "areCommunicatorsAvailabe";
-            if (!String.IsNullOrEmpty(parameter.ToString()))
+            if (parameter != null && !String.IsNullOrEmpty(parameter.ToString()))
                 mode = parameter.ToString();
 
             if (mode == "checkCommunicatorsVisibility")
