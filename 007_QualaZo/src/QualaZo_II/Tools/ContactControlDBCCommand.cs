@@ -15,10 +15,10 @@ namespace QualaZo.QualaZo_II.Tools
 
         /// <summary>
         /// Element shown in the popup over the button; a mouse down on it runs the stored command.
-        /// The setter needs a non-null value.
+        /// A null value attaches nothing.
         /// </summary>
         public static readonly DependencyProperty ActivatorProperty = DependencyProperty.RegisterAttached("Activator",
-            typeof(FrameworkElement), typeof(ContactControlDBCCommand), new UIPropertyMetadata(null));
+            typeof(FrameworkElement), typeof(ContactControlDBCCommand), new UIPropertyMetadata(null, OnActivatorChanged));
 
         public static readonly DependencyProperty DefaultCommandProperty = DependencyProperty.RegisterAttached("DefaultCommand",
             typeof(RoutedCommand), typeof(ContactControlDBCCommand), new UIPropertyMetadata(null));
@@ -62,9 +62,18 @@ namespace QualaZo.QualaZo_II.Tools
         public static void SetActivator(Button feItem, FrameworkElement value)
         {
             feItem.SetValue(ActivatorProperty, value);
-            // Passing true also catches mouse downs that the activator marks handled itself, as a
-            // button does.
-            value.AddHandler(UIElement.MouseDownEvent, DoOnActivatorMouseDownHandler, true);
+        }
+
+        private static void OnActivatorChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
+        {
+            FrameworkElement value = e.NewValue as FrameworkElement;
+            if (value != null)
+            {
+                value.RemoveHandler(UIElement.MouseDownEvent, DoOnActivatorMouseDownHandler);
+                // Passing true also catches mouse downs that the activator marks handled itself, as a
+                // button does.
+                value.AddHandler(UIElement.MouseDownEvent, DoOnActivatorMouseDownHandler, true);
+            }
         }
 
         public static RoutedCommand GetDefaultCommand(Button feItem)
