@@ -123,7 +123,7 @@ namespace QualaZo.QualaZo_II.Tools
                     {
                         rvalue = cnt.Number;
                     }
-                    else if (contactsFilter.Value == EContactsFilter.LANDLINE_NUMBERS && cnt.Phones.Count > 0)
+                    else if (contactsFilter.Value == EContactsFilter.LANDLINE_NUMBERS && cnt.Phones != null && cnt.Phones.Count > 0)
                     {
                         rvalue = cnt.Phones.ElementAt(0).Number;
 
