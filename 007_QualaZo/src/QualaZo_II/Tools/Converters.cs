@@ -26,7 +26,7 @@ namespace QualaZo.QualaZo_II.Tools
                     MobilePhone phone0;
                     if ((phone0 = value as MobilePhone) != null)
                     {
-                        Comment = new GetPhoneCommentConverter().Convert(new object[] { phone0.Comment }, null, null, null) as string;
+                        Comment = new GetPhoneCommentConverter().Convert(new object[] { phone0.Comment, null }, null, null, null) as string;
                     }
                 }
                 else if (value is Phone)
