@@ -91,9 +91,13 @@ namespace QualaZo.QualaZo_II.Tools
             List<string> content = new List<string>();
             foreach (object dictionary in SpellCheck.GetCustomDictionaries(control))
             {
-                // Every dictionary entry is taken to be a file Uri, and each whole file is read
-                // into memory.
-                content.Add(File.ReadAllText((dictionary as Uri).LocalPath));
+                // Every dictionary entry is taken to be a file Uri, and each existing file is read
+                // whole into memory.
+                string path = (dictionary as Uri).LocalPath;
+                if (File.Exists(path))
+                {
+                    content.Add(File.ReadAllText(path));
+                }
             }
             return content;
         }
