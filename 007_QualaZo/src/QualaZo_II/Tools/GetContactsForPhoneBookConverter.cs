@@ -40,9 +40,8 @@ namespace QualaZo.QualaZo_II.Tools
             AddContactsFromBookCmd.Mode? mode = null;
             Group selectedDestinationGroup = null;
 
-            // Takes the app user from the first contact that has one. If the list is non-empty but
-            // no contact has an AppUser, First throws rather than returning null.
-            AppUser currentUser = ContactList != null && ContactList.Any() ? ContactList.First(c => c != null && c.AppUser != null).AppUser : null;
+            // Takes the app user from the first contact that has one, or null if no contact has one.
+            AppUser currentUser = ContactList != null && ContactList.Any() ? ContactList.Where(c => c != null && c.AppUser != null).Select(c => c.AppUser).FirstOrDefault() : null;
             Contact appUserContact = currentUser != null ? currentUser.GetAppUserContact : null;
 
 
@@ -278,11 +277,10 @@ namespace QualaZo.QualaZo_II.Tools
             {
                 try
                 {
-                    // If any contact has a null Comment or Number, or a phone has a null Number or
-                    // Comment, the exception is swallowed and the list is left unfiltered.
-                    listOfContactsInGroup = listOfContactsInGroup.Where(c => ExtensionMethods.Contains_Special(c.Comment.ToLower(), searchText.ToLower()) ||
-                                                                            c.Number.Contains(searchText) ||
-                                                                            (c.Phones != null && c.Phones.Any() && c.Phones.Where(p => p.Number.Contains(searchText) || ExtensionMethods.Contains_Special(p.Comment.ToLower(), searchText.ToLower()) ||
+                    // A null Comment or Number on a contact or phone simply does not match.
+                    listOfContactsInGroup = listOfContactsInGroup.Where(c => (c.Comment != null && ExtensionMethods.Contains_Special(c.Comment.ToLower(), searchText.ToLower())) ||
+                                                                            (c.Number != null && c.Number.Contains(searchText)) ||
+                                                                            (c.Phones != null && c.Phones.Any() && c.Phones.Where(p => (p.Number != null && p.Number.Contains(searchText)) || (p.Comment != null && ExtensionMethods.Contains_Special(p.Comment.ToLower(), searchText.ToLower())) ||
                                                                             (!String.IsNullOrEmpty(p.ServiceId) && p.ServiceId.Contains(searchText.Replace("#", "").Replace("*", "")))
                                                                             ).Count() > 0)
                                                                             ).ToList();
@@ -344,9 +342,9 @@ namespace QualaZo.QualaZo_II.Tools
 
                 // Phones marked CLIR are left out of number and ServiceId scoring, but their
                 // comments still count.
-                if (x.Phones.Any(p => !p.CLIR && p.Number.ToLower().Contains_Special(searchText.ToLower())))
+                if (x.Phones != null && x.Phones.Any(p => !p.CLIR && p.Number != null && p.Number.ToLower().Contains_Special(searchText.ToLower())))
                 {
-                    foreach (var p in x.Phones.Where(p => !p.CLIR && p.Number.ToLower().Contains_Special(searchText.ToLower())))
+                    foreach (var p in x.Phones.Where(p => !p.CLIR && p.Number != null && p.Number.ToLower().Contains_Special(searchText.ToLower())))
                     {
                         // For each field group, the best-scoring phone wins.
                         if (ExtensionMethods.DamerauDistance(p.Number, searchText) > PhoneNumberScore)
@@ -356,7 +354,7 @@ namespace QualaZo.QualaZo_II.Tools
                     }
                 }
 
-                if (x.Phones.Any(p => !p.CLIR && (!String.IsNullOrEmpty(p.ServiceId) && p.ServiceId.ToLower().Contains_Special(searchText.ToLower().Replace("#", "").Replace("*", "")))))
+                if (x.Phones != null && x.Phones.Any(p => !p.CLIR && (!String.IsNullOrEmpty(p.ServiceId) && p.ServiceId.ToLower().Contains_Special(searchText.ToLower().Replace("#", "").Replace("*", "")))))
                 {
                     foreach (var p in x.Phones.Where(p => !p.CLIR && (!String.IsNullOrEmpty(p.ServiceId) && p.ServiceId.ToLower().Contains_Special(searchText.ToLower().Replace("#", "").Replace("*", "")))))
                     {
@@ -367,7 +365,7 @@ namespace QualaZo.QualaZo_II.Tools
                     }
                 }
 
-                if (x.Phones.Any(p => !String.IsNullOrEmpty(p.Comment) && p.Comment.ToLower().Contains_Special(searchText.ToLower())))
+                if (x.Phones != null && x.Phones.Any(p => !String.IsNullOrEmpty(p.Comment) && p.Comment.ToLower().Contains_Special(searchText.ToLower())))
                 {
                     foreach (var p in x.Phones.Where(p => !String.IsNullOrEmpty(p.Comment) && p.Comment.ToLower().Contains_Special(searchText.ToLower())))
                     {
