@@ -219,7 +219,7 @@ namespace QualaZo.QualaZo_II.Tools
 			{
 				if (contact != null)
 				{
-					searchString = searchString.ToLower();
+					searchString = (searchString ?? string.Empty).ToLower();
 
 					switch (numberFilter)
 					{
