@@ -34,8 +34,8 @@ namespace QualaZo.QualaZo_II.Tools
         }
 
         /// <summary>
-        /// Shared by every instance and every call; each Convert either clears it or replaces it
-        /// with a new list, so the previous result is only reused when no filter applies.
+        /// Shared by every instance and every call; each Convert replaces it with a new list, so a
+        /// result already handed to a binding is never changed by a later call.
         /// </summary>
         private static List<IHistoryRow> recordsList = null;
         #region IMultiValueConverter Members
@@ -59,9 +59,9 @@ namespace QualaZo.QualaZo_II.Tools
             }
             else
             {
-                // Clearing keeps the same list object, which was handed to the binding by the last
-                // call; it is emptied in place when no filter branch assigns a new list.
-                recordsList.Clear();
+                // A new list is used so that the one handed to the binding by the last call keeps
+                // its contents; it stays empty when no filter branch assigns another list.
+                recordsList = new List<IHistoryRow>();
             }
 
             if (appUser != null && appUser.History != null)
@@ -518,10 +518,9 @@ namespace QualaZo.QualaZo_II.Tools
                                     match = true;
                                 }
 
-                                // Message text is only searched while no earlier word has matched;
-                                // once matches is true, later words are tested only against number
-                                // and contact name.
-                                if (!matches.HasValue || matches.Equals(false))
+                                // Message text is searched for every word not already found in
+                                // the number or the contact name.
+                                if (!match)
                                 {
                                     if (row.ContentList != null)
                                     {
@@ -536,7 +535,7 @@ namespace QualaZo.QualaZo_II.Tools
                                     }
                                 }
                             
-                                if ((!matches.HasValue || matches.Equals(false)) && contact != null)
+                                if (!match && contact != null)
                                 {
                                     // Walks the contact's later messages up to the first one
                                     // marked new today, so text in the rest of that group is also
@@ -557,7 +556,7 @@ namespace QualaZo.QualaZo_II.Tools
                                             }
                                         }
 
-                                        if (matches.Equals(true))
+                                        if (match)
                                         {
                                             break;
                                         }
@@ -580,19 +579,19 @@ namespace QualaZo.QualaZo_II.Tools
 
                 else
                 {
-                    // Splitting on quotes and '+' leaves an empty first part for the leading
-                    // quote; empty parts are skipped below.
-                    var words = searchText.Split(new char[] { '"', '+' });
+                    // Splitting on quotes and '+' drops the empty parts left by the quotes and
+                    // the separator.
+                    var words = searchText.Split(new char[] { '"', '+' }, StringSplitOptions.RemoveEmptyEntries);
 
-                    // The second part is compared with the localized word for a conference, so the
+                    // The first part is compared with the localized word for a conference, so the
                     // keyword depends on the UI language.
-                    if (words.Length >= 2 && words[1].ToLower() == I18N._("Conference").ToLower())
+                    if (words.Length >= 1 && words[0].ToLower() == I18N._("Conference").ToLower())
                     {
                         matches = false;
                         if (recordrow != null && recordrow is SmsLogItem)
                         {
                             var row = recordrow as SmsLogItem;
-                            if (words.Length >= 3 && !string.IsNullOrEmpty(row.ConfId) && row.ConfId.ToLower() == words[2].ToLower())
+                            if (words.Length >= 2 && !string.IsNullOrEmpty(row.ConfId) && row.ConfId.ToLower() == words[1].ToLower())
                             {
                                 matches = true;
                             }
