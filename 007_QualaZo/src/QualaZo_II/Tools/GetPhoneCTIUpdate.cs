@@ -203,7 +203,7 @@ namespace QualaZo.QualaZo_II.Tools
                 process.StartInfo.ErrorDialog = true;
                 OperatingSystem os = Environment.OSVersion;
 
-                if (os.Version.Major >= 6 && os.Version.Minor >= 2)
+                if (os.Version.Major > 6 || (os.Version.Major == 6 && os.Version.Minor >= 2))
                 {
                     process.StartInfo.Verb = "runas";
                 }
