@@ -32,8 +32,8 @@ namespace QualaZo.QualaZo_II.Tools
                 : values[1] as EAppHistoryClirType?;
 
             // A third value is parsed only when its text names a CallStates member; otherwise the
-            // state is treated as absent. A null third value throws here.
-            CallStates? enCallStatus = values.Count() < 3 || !Enum.IsDefined(typeof(CallStates), values[2].ToString()) ? (CallStates?)null 
+            // state is treated as absent. A null third value is treated as absent too.
+            CallStates? enCallStatus = values.Count() < 3 || values[2] == null || !Enum.IsDefined(typeof(CallStates), values[2].ToString()) ? (CallStates?)null 
                 : (CallStates)Enum.Parse(typeof(CallStates), values[2].ToString());
 
             /* return parsed string and CLIR type */
