@@ -33,7 +33,7 @@ namespace QualaZo.QualaZo_II.Tools
                 : values[1] == null ? (EAppHistoryClirType?)null
                 : values[1] as EAppHistoryClirType?;
 
-            CallStates? enCallStatus = values.Count() < 3 || !Enum.IsDefined(typeof(CallStates), values[2].ToString()) ? (CallStates?)null
+            CallStates? enCallStatus = values.Count() < 3 || values[2] == null || !Enum.IsDefined(typeof(CallStates), values[2].ToString()) ? (CallStates?)null
                 : (CallStates)Enum.Parse(typeof(CallStates), values[2].ToString());
 
             /* return parsed string and CLIR type */
