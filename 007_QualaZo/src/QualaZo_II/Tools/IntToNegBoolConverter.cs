@@ -22,12 +22,12 @@ namespace QualaZo.QualaZo_II.Tools
 
             if (value != null)
             {
-                // A non-null value that is not an int throws on the cast. Every path returns
-                // false.
+                // A non-null value that is not an int throws on the cast. Values below arg
+                // yield true.
                 int tmp = (int)value;
                 if (tmp < arg)
                 {
-                    res = false;
+                    res = true;
                 }
             }
             return res;
