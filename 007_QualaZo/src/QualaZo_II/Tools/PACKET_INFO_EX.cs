@@ -33,7 +33,7 @@ namespace QualaZo.QualaZo_II.Tools
         public ushort uWidth;
 
         public ushort uHeight;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 6)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
         public ushort[] Reserved;
     }
 
