@@ -49,7 +49,7 @@ namespace QualaZo.QualaZo_II.Tools
                                 {
                                     isVisible = Visibility.Collapsed;
                                 }
-                                else if (route.State.Value != ECallState.NEW_CALL && route.State.Value != ECallState.NEW_OC && route.State.Value != ECallState.PARK_ST)
+                                else if (parameter != null && route.State.Value != ECallState.NEW_CALL && route.State.Value != ECallState.NEW_OC && route.State.Value != ECallState.PARK_ST)
                                 {
                                     isVisible = Visibility.Collapsed;
                                 }
