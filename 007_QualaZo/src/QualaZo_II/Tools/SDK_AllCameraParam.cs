@@ -7,7 +7,7 @@ namespace QualaZo.QualaZo_II.Tools
     /// </summary>
     public struct SDK_AllCameraParam
     {
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
         public SDK_CameraParam[] vCameraParamAll;
     }
 }
