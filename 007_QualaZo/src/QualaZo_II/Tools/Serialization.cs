@@ -71,6 +71,15 @@ namespace QualaZo.QualaZo_II.Tools
                             {
                                 case SerializationFormatter.Binary:
                                     {
+                                        StringBuilder sb = new StringBuilder();
+                                        using (StringWriter sw = new StringWriter(sb))
+                                        using (JsonWriter writer = new JsonTextWriter(sw))
+                                        {
+                                            GetSerializer(true).Serialize(writer, e);
+                                        }
+                                        SimplerAES aes = new SimplerAES();
+                                        string encrypted = aes.Encrypt(sb.ToString());
+
                                         try
                                         {
                                             if (File.Exists(fileName))
@@ -80,14 +89,7 @@ namespace QualaZo.QualaZo_II.Tools
                                         {
                                         }
 
-                                        StringBuilder sb = new StringBuilder();
-                                        using (StringWriter sw = new StringWriter(sb))
-                                        using (JsonWriter writer = new JsonTextWriter(sw))
-                                        {
-                                            GetSerializer(true).Serialize(writer, e);
-                                        }
-                                        SimplerAES aes = new SimplerAES();
-                                        File.WriteAllText(fileName, aes.Encrypt(sb.ToString()));
+                                        File.WriteAllText(fileName, encrypted);
                                         break;
                                     }
                                 case SerializationFormatter.Xml:
@@ -195,6 +197,8 @@ namespace QualaZo.QualaZo_II.Tools
         {
             if (!QualaZo.Main.App.DBSAVE_OFF)
             {
+                if (SerializeThread != null && SerializeThread.IsAlive && this.fileName != fileName)
+                    SerializeThread.Join();
                 this.fileName = fileName;
                 Serialize(obj, isAsync);
             }
