@@ -252,7 +252,8 @@ namespace QualaZo.QualaZo_II.Tools
                             List<SmsLogItem> items =
                                 appUser.MessagesHistory.Where(s => s.ConfId == confID && (s.Number != appUser.Number || !s.IsIncomming || s.IsLastMessageSystem)).ToList();
 
-                            items.ToList().Sort(CompareItemsByDate);
+                            // Oldest first, as in a contact's log, so Last() below is the newest.
+                            items.Sort((x, y) => CompareItemsByDate(y, x));
                             smsLogItems = new ObservableCollection<SmsLogItem>(items);
 
                             try
