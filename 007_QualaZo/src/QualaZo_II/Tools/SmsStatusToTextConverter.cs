@@ -19,7 +19,7 @@ namespace QualaZo.QualaZo_II.Tools
             string str = "";
                 // When forcontact is true, only Deleted gives a caption, "Read". Every other
                 // status gives an empty string.
-                switch (status.Value)
+                switch (status)
                 {
                     case (SmsStatus.Sending):
                         if (!forcontact)
