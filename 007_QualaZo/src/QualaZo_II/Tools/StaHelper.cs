@@ -38,10 +38,9 @@ namespace QualaZo.QualaZo_II.Tools
             }
             catch
             {
-                // With retry turned off the exception escapes the thread's start method and is
-                // left unhandled.
+                // With retry turned off the failure is dropped without a second attempt.
                 if (DontRetryWorkOnFailed)
-                    throw;
+                    return;
 
                 try
                 {
