@@ -13,7 +13,7 @@ namespace QualaZo.QualaZo_II.Tools
         /// SDK_VIDEOCOLOR entries are stored here, so this struct's layout depends on the layout of
         /// that struct.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 2)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
         public SDK_VIDEOCOLOR[] dstVideoColor;
     }
 
