@@ -190,10 +190,11 @@ namespace QualaZo.QualaZo_II.Tools.UI
                 }
                 else
                 {
-                    // With no sort yet, an entry is added and the method calls itself, so the
-                    // branch above then clears it and places the arrow.
-                    view.SortDescriptions.Add(new SortDescription(propertyName, direction));
+                    // With no sort yet, a descending entry is added and the method calls itself, so
+                    // the branch above then flips it to ascending, clears it and places the arrow.
+                    view.SortDescriptions.Add(new SortDescription(propertyName, ListSortDirection.Descending));
                     ApplySort(view, propertyName);
+                    return;
                 }
                     if (!string.IsNullOrEmpty(propertyName))
                 {                  
