@@ -26,7 +26,7 @@ namespace QualaZo.QualaZo_II.Tools.Validators
                 // "8080" passes, "0" fails, "-1" and "abc" fail.
                 if (uint.TryParse(str, out port))
                 {
-                    if (port == 0)
+                    if (port == 0 || port > 65535)
                     {
                         result = new ValidationResult(false, I18N._("Incorrect port number"));
                     }
