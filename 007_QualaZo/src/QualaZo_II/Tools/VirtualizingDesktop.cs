@@ -285,8 +285,11 @@ namespace QualaZo.QualaZo_II.Tools
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Replace:
                 case NotifyCollectionChangedAction.Move:
-                    // Only the realized containers in the affected range are removed here.
+                    // The realized containers in the affected range are removed; a Remove also
+                    // frees the removed item's cell and tracking entry and renumbers the rest.
                     RemoveInternalChildRange(args.Position.Index, args.ItemUICount);
+                    if (args.Action == NotifyCollectionChangedAction.Remove)
+                        PruneRemovedItems(ic.Items);
                     break;
                 case NotifyCollectionChangedAction.Add:
                     {
@@ -330,6 +333,18 @@ namespace QualaZo.QualaZo_II.Tools
                     break;
 
             }
+        }
+        private void PruneRemovedItems(IList items)
+        {
+            List<int> hashes = items.Cast<object>().Select(o => o.GetHashCode()).ToList();
+            foreach (MatrixData md in MatrixDataList.Where(p => !hashes.Contains(p.hash)).ToList())
+            {
+                if (md.y < _matrix.GetLength(0) && md.x < _matrix.GetLength(1))
+                    _matrix[md.y, md.x] = null;
+                MatrixDataList.Remove(md);
+            }
+            foreach (MatrixData md in MatrixDataList)
+                md.indeks = hashes.IndexOf(md.hash);
         }
         void v_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -706,8 +721,8 @@ namespace QualaZo.QualaZo_II.Tools
 
         public void LineUp()
         {
-            // Line and wheel steps move 10 device-independent units. Horizontal scrolling throws,
-            // since this panel scrolls vertically only.
+            // Line and wheel steps move 10 device-independent units. Horizontal scrolling does
+            // nothing, since this panel scrolls vertically only.
             SetVerticalOffset(VerticalOffset - 10);
         }
 
@@ -738,12 +753,10 @@ namespace QualaZo.QualaZo_II.Tools
 
         public void LineLeft()
         {
-            throw new InvalidOperationException();
         }
 
         public void LineRight()
         {
-            throw new InvalidOperationException();
         }
 
         public Rect MakeVisible(Visual visual, Rect rectangle)
@@ -753,26 +766,21 @@ namespace QualaZo.QualaZo_II.Tools
 
         public void MouseWheelLeft()
         {
-            throw new InvalidOperationException();
         }
 
         public void MouseWheelRight()
         {
-            throw new InvalidOperationException();
         }
 
         public void PageLeft()
         {
-            throw new InvalidOperationException();
         }
         public void PageRight()
         {
-            throw new InvalidOperationException();
         }
 
         public void SetHorizontalOffset(double offset)
         {
-            throw new InvalidOperationException();
         }
 
         public void SetVerticalOffset(double offset)
