@@ -78,14 +78,15 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.Dialogs
             PrepareDialog(text);
             windowControl.Topmost = false;
             windowControl.Owner = System.Windows.Application.Current.MainWindow;
+            windowControl.Show();
         }
 
         public bool ShowModal(string text, string link)
         {
         
             PrepareDialog(text);
-            windowControl.ShowDialog();
             windowControl.Owner = System.Windows.Application.Current.MainWindow;
+            windowControl.ShowDialog();
             return true;
         }
 
