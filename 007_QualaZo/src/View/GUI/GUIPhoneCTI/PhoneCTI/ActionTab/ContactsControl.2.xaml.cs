@@ -603,7 +603,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             if (context != null && fatherPopup != null && contact != null)
             {
                 if (execute == "sms")
-                    SendSMS(contact, phoneItem);
+                    SendSMS(contact, phone != null ? (Object)phone : phoneItem);
                 else if (execute == "call")
                     CallNumber(contactComment, phoneNumber);
 
@@ -726,20 +726,20 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                     // becomes 800 - 29 = 771, and 771 / 257 = 3 columns.
                     numbOfColumns = (int)(e.NewSize.Width - e.NewSize.Width % 257) / MIN_ITEM_WIDTH;
                     if (numbOfColumns > grid.ColumnDefinitions.Count)
-                        for (int j = 0; j <= numbOfColumns - grid.ColumnDefinitions.Count; j++)
+                        for (int j = grid.ColumnDefinitions.Count; j < numbOfColumns; j++)
                             grid.ColumnDefinitions.Add(new ColumnDefinition());
                 }
                 if (e.NewSize.Width < e.PreviousSize.Width)
                 {
                     numbOfColumns = (int)(e.NewSize.Width - e.NewSize.Width % 257) / MIN_ITEM_WIDTH;
                     if (numbOfColumns < grid.ColumnDefinitions.Count)
-                        for (int j = 0; j <= grid.ColumnDefinitions.Count-numbOfColumns; j++)
+                        for (int j = grid.ColumnDefinitions.Count; j > numbOfColumns; j--)
                         grid.ColumnDefinitions.RemoveAt(grid.ColumnDefinitions.Count - 1);
                 }
                 // Rows are topped up to 50, each fixed at 40 pixels, so tiles always have a
                 // uniform row grid to drop into.
                 if(grid.RowDefinitions.Count < 50)
-                        for (int j = 0; j < 50 - grid.RowDefinitions.Count; j++)
+                        for (int j = grid.RowDefinitions.Count; j < 50; j++)
                             grid.RowDefinitions.Add(new RowDefinition()
                             {
                                 Height = new GridLength(40),
