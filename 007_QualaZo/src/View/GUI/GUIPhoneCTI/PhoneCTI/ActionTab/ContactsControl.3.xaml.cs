@@ -45,11 +45,10 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             DependencyProperty.Register("CommentWidth", typeof(double), typeof(ContactsControl), new PropertyMetadata(0.0));
 
         /// <summary>
-        /// The default is null while the registered type is Boolean, so the effective default is
-        /// not false as it is for IsConference below.
+        /// The default is false, as it is for IsConference below.
         /// </summary>
         public static readonly DependencyProperty IsAwizoStyleProperty =
-            DependencyProperty.Register("IsAwizoStyle", typeof(Boolean), typeof(ContactsControl), new PropertyMetadata(null));
+            DependencyProperty.Register("IsAwizoStyle", typeof(Boolean), typeof(ContactsControl), new PropertyMetadata((Boolean)false));
 
         public static readonly DependencyProperty IsConferenceProperty =
             DependencyProperty.Register("IsConference", typeof(Boolean), typeof(ContactsControl), new PropertyMetadata((Boolean)false));
