@@ -78,7 +78,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
         /// <summary>
         ///  Identifier for the 'RefreshListEnabled" dependency property
         /// </summary>
-        public DependencyProperty RefreshListEnabledProperty =
+        public static DependencyProperty RefreshListEnabledProperty =
             DependencyProperty.Register("RefreshListEnabled", typeof(bool),
             typeof(FavoriteGroupsDialog), new PropertyMetadata(true));
 
