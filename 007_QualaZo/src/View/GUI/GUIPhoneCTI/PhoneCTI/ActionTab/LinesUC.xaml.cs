@@ -48,6 +48,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             }
             // The prompt label and the add button raise the same OnAddNewLine, so the host handles
             // both the same way.
+            PART_AddNewLineLabel.MouseLeftButtonUp -= PART_AddNewLineLabel_MouseLeftButtonUp;
             PART_AddNewLineLabel.MouseLeftButtonUp += PART_AddNewLineLabel_MouseLeftButtonUp;
         }
 
@@ -133,7 +134,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
 
         public void LockState(bool block)
         {
-            IsEnabled = block;
+            IsEnabled = !block;
         }
 
         /// <summary>
