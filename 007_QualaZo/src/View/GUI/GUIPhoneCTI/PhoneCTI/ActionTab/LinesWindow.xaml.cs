@@ -98,7 +98,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
 
         public void LockState(bool block)
         {
-            IsEnabled = block;
+            IsEnabled = !block;
         }
 
         public void ShowWindow()
