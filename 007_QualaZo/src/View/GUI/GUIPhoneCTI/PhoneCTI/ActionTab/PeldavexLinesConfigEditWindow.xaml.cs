@@ -107,6 +107,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                 PART_ListCheckBox.IsEnabled = true;
                 PART_ListCheckBox.IsChecked = true;
             }
+            else
+                PART_ListCheckBox.IsChecked = false;
 
             PeldavexLineDisplayType = (EPeldavexLineDisplayType)NewPeldavexLine.PeldavexLineDisplayType;
 
@@ -185,7 +187,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                     PeldavexLine.PeldavexLineDisplayType = (int)EPeldavexLineDisplayType.ListUser;
                 }
             }
-            else PeldavexLine.PeldavexLineDisplayType = (int)EPeldavexLineDisplayType.ListUser;
+            else PeldavexLine.PeldavexLineDisplayType = (int)EPeldavexLineDisplayType.All;
 
             if (OnResult != null)
                 OnResult(this, new DataEventArgs<PeldavexLine>(PeldavexLine));
