@@ -186,7 +186,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             if (OnPeldavexLineAdd != null)
             {
                 PeldavexLine peldavexLineToBeAdded = new PeldavexLine();
-                OnPeldavexLineEdit(this, new DataEventArgs<PeldavexLine>(peldavexLineToBeAdded));
+                OnPeldavexLineAdd(this, new DataEventArgs<PeldavexLine>(peldavexLineToBeAdded));
             }
         }
 
