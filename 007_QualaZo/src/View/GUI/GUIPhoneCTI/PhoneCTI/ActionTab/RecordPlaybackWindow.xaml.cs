@@ -375,7 +375,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                             }
                         }
 
-                    if (WaveFile.DataLength / (ActiveAudioCodec is GSM ? 5 : 1) - (int)PART_TrackSlider.Value / (ActiveAudioCodec is GSM ? 5 : 1) < FrameSize)
+                    if (WaveFile == null || WaveFile.DataLength / (ActiveAudioCodec is GSM ? 5 : 1) - (int)PART_TrackSlider.Value / (ActiveAudioCodec is GSM ? 5 : 1) < FrameSize)
                         {
                         OnStatusEnded();
                         }
