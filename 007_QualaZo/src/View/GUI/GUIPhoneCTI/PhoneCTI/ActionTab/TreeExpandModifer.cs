@@ -125,6 +125,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
         private static RoutedEventHandler Item_UnloadedHandler =
             new RoutedEventHandler(Item_Unloaded);
 
+        private static RoutedEventHandler Item_LoadedHandler =
+            new RoutedEventHandler(Item_Loaded);
+
         private static RoutedEventHandler Item_ExpandedHandler =
             new RoutedEventHandler(Item_Expanded);
 
@@ -200,6 +203,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                 lInOneExpOnlyMode.Add(item);
                 item.Expanded += Item_ExpandedHandler;
                 item.Collapsed += Item_CollapsedHandler;
+                item.Unloaded += Item_UnloadedHandler;
             }
         }
 
@@ -209,6 +213,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             {
                 item.Collapsed -= Item_CollapsedHandler;
                 item.Expanded -= Item_ExpandedHandler;
+                item.Unloaded -= Item_UnloadedHandler;
                 lInOneExpOnlyMode.Remove(item);
             }
         }
@@ -219,6 +224,19 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
             if (origin != null)
             {
                 RemoveFromOneExpOnlyMode(origin);
+                origin.Loaded -= Item_LoadedHandler;
+                origin.Loaded += Item_LoadedHandler;
+            }
+        }
+
+        private static void Item_Loaded(object sender, RoutedEventArgs e)
+        {
+            TreeViewItem origin = sender as TreeViewItem;
+            if (origin != null)
+            {
+                origin.Loaded -= Item_LoadedHandler;
+                if (GetEnableOneExpOnle(origin))
+                    AddToOneExpOnlyMode(origin);
             }
         }
 
