@@ -242,6 +242,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                             // The last entry is the custom "other" type, so this relies on the
                             // order of the entries added in the constructor.
                             CBServer.SelectedValue = xmppAccountsType.Last();
+                            copyXMPPAccount.Server = Konto.Server;
+                            copyXMPPAccount.Port = Konto.Port;
                             EXAdvancedSettings.IsExpanded = true;
                         }
                     }
@@ -261,6 +263,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                     CBServer.SelectedValue = xmppAccountsType.First();
                     copyXMPPAccount.Server = xmppAccountsType.First().server;
                     copyXMPPAccount.Port = xmppAccountsType.First().port ?? 5222;
+                    PART_Port.Text = copyXMPPAccount.Port.ToString();
                 }
             }
             catch { }
