@@ -109,7 +109,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty IsAnyNodeExpandedProperty = DependencyProperty.Register("IsAnyNodeExpanded", typeof(Boolean), typeof(ActionTabControl), new PropertyMetadata(true));
+        public static DependencyProperty IsAnyNodeExpandedProperty = DependencyProperty.Register("IsAnyNodeExpanded", typeof(Boolean), typeof(ActionTabControl), new PropertyMetadata(true));
         public bool IsAnyNodeExpanded
         {
             get { return (bool)GetValue(IsAnyNodeExpandedProperty); }
@@ -129,7 +129,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 }
             }
         }
-        public DependencyProperty AppUserProperty = DependencyProperty.Register("AppUser", typeof(AppUser), typeof(ActionTabControl), new PropertyMetadata(null));
+        public static DependencyProperty AppUserProperty = DependencyProperty.Register("AppUser", typeof(AppUser), typeof(ActionTabControl), new PropertyMetadata(null));
         public AppUser AppUser
         {
             get 
@@ -1050,7 +1050,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         public void SetIsAnyNodeExpanded(bool value)
         {
-            IsAnyNodeExpanded = true;
+            IsAnyNodeExpanded = value;
         }
 
         public QualaZo.QualaZo_II.Tools.SpecialComboBox GetSearchBox()
