@@ -160,10 +160,17 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 {
                     if (dialogMode)
                     {
-                        ShowDialog();
+                        // Queued so it runs inside the dialog's message loop, while this window is shown
+                        Dispatcher.BeginInvoke
+                        (
+                            (Action)delegate()
+                            {
+                                if (PART_wbo != null)
+                                    PART_wbo.Show();
+                            }
+                        );
 
-                        if (PART_wbo != null)
-                            PART_wbo.ShowDialog();
+                        ShowDialog();
                     }
                     else
                     {
