@@ -538,10 +538,12 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                             SelectedCallWindowItem.ReqType == EMsgWndRequestType.Message)
                         {
                             SendSMS(SelectedCallWindowItem);
+                            e.Handled = true;
                         }
                         else if (AppUser.SMSAccess != ESMSAccess.None)
                         {
                             SendSMS(SelectedCallWindowItem);
+                            e.Handled = true;
                         }
                 }
             }
@@ -656,7 +658,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                                      // integer parts. With "5.30" or "6.10", numbers shorter than
                                      // 7 characters are blocked; with "6.21" they are not.
                                      var version = ProtocolCtip2.PBXSerialNumber.Split('.');
-                                     if (version != null && (Convert.ToInt32(version[0]) < 6 || Convert.ToInt32(version[1]) < 21) &&
+                                     if (version != null && (Convert.ToInt32(version[0]) < 6 || (Convert.ToInt32(version[0]) == 6 && Convert.ToInt32(version[1]) < 21)) &&
                                          SelectedCallWindowItem.SelectedSmsPhone != null && SelectedCallWindowItem.SelectedSmsPhone.Number.Length < 7)
                                      {
                                          PART_crtfsms.IsEnabled = false;
@@ -849,8 +851,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                                         if (reqType == EMsgWndRequestType.Message)
                                                     PART_CustomRTF.SelectionStart = PART_CustomRTF.Text.Length - 1;
                                     }
-                                            if (reqType == EMsgWndRequestType.Sms)
-                                                PART_CustomRTF.SelectionStart = PART_CustomRTFSMS.Text.Length - 1;
+                                            if (reqType == EMsgWndRequestType.Sms && PART_CustomRTFSMS != null)
+                                                PART_CustomRTFSMS.SelectionStart = PART_CustomRTFSMS.Text.Length - 1;
                                         if (reqType == EMsgWndRequestType.Message)
                                     {
                                                 if(PART_CustomRTFSMS != null)
@@ -1006,10 +1008,11 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 													// The tab that is currently selected for the same
 													// formatted number and ID is skipped, so its content
 													// is not replaced while it is in use.
-													if (o.ContactNumber.FormatPhone(true, true) ==
+													if (SelectedCallWindowItem != null &&
+														string.IsNullOrEmpty(SelectedCallWindowItem.ContactNumber) == false &&
+														o.ContactNumber.FormatPhone(true, true) ==
 														SelectedCallWindowItem.ContactNumber.FormatPhone(true, true) &&
-														win.ID == SelectedCallWindowItem.ID &&
-														string.IsNullOrEmpty(SelectedCallWindowItem.ContactNumber) == false)
+														win.ID == SelectedCallWindowItem.ID)
 													{
 														continue;
 													}
