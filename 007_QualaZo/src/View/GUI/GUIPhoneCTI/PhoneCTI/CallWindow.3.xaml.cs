@@ -291,7 +291,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                     // or a close request aborts if it is still alive.
                     ClickThread = new System.Threading.Thread(delegate()
                     {
-                                       PART_InformationPopup.IsOpen = true;                                     
+                                       Dispatcher.BeginInvoke((Action)(() => PART_InformationPopup.IsOpen = true));
                     });
 
                     ClickThread.Start();
