@@ -80,7 +80,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                                 if( phone is PhoneItem && obj is Contact )
                                 {
                                     //using contact number
-                                    newItem.SelectedSmsPhone = ( obj as Contact ).Phones.First( p => p.Number == ( phone as PhoneItem ).Number );
+                                    newItem.SelectedSmsPhone = ( obj as Contact ).Phones.FirstOrDefault( p => p.Number == ( phone as PhoneItem ).Number );
                                 }
                                 else if( phone is Phone )
                                 {
