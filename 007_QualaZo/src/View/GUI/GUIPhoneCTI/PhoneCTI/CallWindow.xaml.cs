@@ -108,8 +108,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         }
 
         #region DP
-        public DependencyProperty RefreshNumbersListEnabledProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty refreshNumbersListEnabledProperty = DependencyProperty.Register(
             "RefreshNumListEnabled", typeof(bool), typeof(CallWindow), new PropertyMetadata(true));
+        public DependencyProperty RefreshNumbersListEnabledProperty = refreshNumbersListEnabledProperty;
 
         public bool RefreshNumListEnabled
         {
@@ -123,8 +124,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty MessageContentProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty messageContentProperty = DependencyProperty.Register(
             "MessageContent", typeof(string), typeof(CallWindow), new PropertyMetadata(string.Empty));
+        public DependencyProperty MessageContentProperty = messageContentProperty;
 
         public string MessageContent
         {
@@ -138,8 +140,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty GridHeightProperty = DependencyProperty.Register(
-            "GridHeight", typeof(GridLength), typeof(CallWindow), new PropertyMetadata(null));
+        private static readonly DependencyProperty gridHeightProperty = DependencyProperty.Register(
+            "GridHeight", typeof(GridLength), typeof(CallWindow), new PropertyMetadata(GridLength.Auto));
+        public DependencyProperty GridHeightProperty = gridHeightProperty;
 
         public GridLength GridHeight
         {
@@ -153,8 +156,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty SMSContentProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty smsContentProperty = DependencyProperty.Register(
             "SMSContent", typeof(string), typeof(CallWindow), new PropertyMetadata(string.Empty));
+        public DependencyProperty SMSContentProperty = smsContentProperty;
 
         public string SMSContent
         {
@@ -190,8 +194,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty RefreshListEnabledProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty refreshListEnabledProperty = DependencyProperty.Register(
             "RefreshListEnabled", typeof(bool), typeof(CallWindow), new PropertyMetadata(true));
+        public DependencyProperty RefreshListEnabledProperty = refreshListEnabledProperty;
 
         public bool RefreshListEnabled
         {
@@ -205,8 +210,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty IsConferenceCompletedProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty isConferenceCompletedProperty = DependencyProperty.Register(
             "IsConferenceCompleted", typeof(bool), typeof(CallWindow), new PropertyMetadata(false));
+        public DependencyProperty IsConferenceCompletedProperty = isConferenceCompletedProperty;
 
         public bool IsConferenceCompleted
         {
@@ -271,8 +277,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty IsUpringVisibleEnabledProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty isUpringVisibleEnabledProperty = DependencyProperty.Register(
             "IsUpringVisible", typeof(Visibility), typeof(CallWindow), new PropertyMetadata(Visibility.Collapsed));
+        public DependencyProperty IsUpringVisibleEnabledProperty = isUpringVisibleEnabledProperty;
 
         public Visibility IsUpringVisible
         {
@@ -286,8 +293,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty SplitterMaxSizeProperty = DependencyProperty.Register(
+        private static readonly DependencyProperty splitterMaxSizeProperty = DependencyProperty.Register(
             "SplitterMaxSize", typeof(double), typeof(CallWindow), new PropertyMetadata(170.0d));
+        public DependencyProperty SplitterMaxSizeProperty = splitterMaxSizeProperty;
 
         public double SplitterMaxSize
         {
@@ -513,7 +521,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                     // No per-contact dates exist, so for conferences the log is searched by
                     // conference id. Next takes the first log with any entry from the following
                     // day on. Previous takes the last log with any entry up to the day before.
-                    // Each returns that log's first entry time, not the matching entry's time.
+                    // Next returns the earliest matching entry time. Previous returns that log's
+                    // first entry time, not the matching entry's time.
                     if (SelectedCallWindowItem.IsConference && AppUser != null)
                     {
                         var smss = AppUser.MessagesHistory.Where(sms => sms.ConfId == SelectedCallWindowItem.ConferenceID).ToArray();
@@ -526,7 +535,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                                              select c);
                                 if (logsF != null && logsF.Any())
                                 {
-                                    result = logsF.First().ContentList.First().Time;
+                                    result = logsF.SelectMany(c => c.ContentList)
+                                        .Where(s => s.Time >= SelectedCallWindowItem.DateFilter.Value.Date.AddDays(1))
+                                        .Min(s => s.Time);
                                 }
                             }
                             else
