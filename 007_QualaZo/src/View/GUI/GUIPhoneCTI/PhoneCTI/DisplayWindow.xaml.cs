@@ -61,8 +61,6 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 // subtracted on its side to place the window just beside it. ActualWidth and
                 // ActualHeight are 0 before the first layout, which would put the window at the
                 // screen edge.
-                System.Windows.Forms.Screen currentScreen = System.Windows.Forms.Screen.PrimaryScreen;
-
                 double x = 0;
                 double y = 0;
 
@@ -71,21 +69,21 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                     case TaskbarPosition.Left:
                         x = PhoneCTITrayNotificationController.TaskBarSize.Width;
                         // For example, a 1080-high screen and a 200-high window give y 880.
-                        y = currentScreen.Bounds.Height - ActualHeight;
+                        y = SystemParameters.PrimaryScreenHeight - ActualHeight;
                         break;
                     case TaskbarPosition.Top:
-                        x = currentScreen.Bounds.Width - ActualWidth;
+                        x = SystemParameters.PrimaryScreenWidth - ActualWidth;
                         y = PhoneCTITrayNotificationController.TaskBarSize.Height;
                         break;
                     case TaskbarPosition.Right:
-                        x = currentScreen.Bounds.Width - ActualWidth - PhoneCTITrayNotificationController.TaskBarSize.Width;
-                        y = currentScreen.Bounds.Height - ActualHeight;
+                        x = SystemParameters.PrimaryScreenWidth - ActualWidth - PhoneCTITrayNotificationController.TaskBarSize.Width;
+                        y = SystemParameters.PrimaryScreenHeight - ActualHeight;
                         break;
                     case TaskbarPosition.Bottom:
-                        x = currentScreen.Bounds.Width - ActualWidth;
+                        x = SystemParameters.PrimaryScreenWidth - ActualWidth;
                         // For example, 1920x1080 with a 300x200 window and a 40-high bottom
                         // taskbar gives (1620, 840).
-                        y = currentScreen.Bounds.Height - ActualHeight - PhoneCTITrayNotificationController.TaskBarSize.Height;
+                        y = SystemParameters.PrimaryScreenHeight - ActualHeight - PhoneCTITrayNotificationController.TaskBarSize.Height;
                         break;
                     default:
                         break;
@@ -111,15 +109,15 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                         y = SystemParameters.VirtualScreenHeight - ActualHeight;
                         break;
                     case TaskbarPosition.Top:
-                        x = SystemParameters.VirtualScreenWidth - ActualWidth;
+                        x = SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - ActualWidth;
                         y = PhoneCTITrayNotificationController.TaskBarSize.Height;
                         break;
                     case TaskbarPosition.Right:
-                        x = SystemParameters.VirtualScreenWidth - ActualWidth - PhoneCTITrayNotificationController.TaskBarSize.Width;
+                        x = SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - ActualWidth - PhoneCTITrayNotificationController.TaskBarSize.Width;
                         y = SystemParameters.VirtualScreenHeight - ActualHeight;
                         break;
                     case TaskbarPosition.Bottom:
-                        x = SystemParameters.VirtualScreenWidth - ActualWidth;
+                        x = SystemParameters.VirtualScreenLeft + SystemParameters.VirtualScreenWidth - ActualWidth;
                         y = SystemParameters.VirtualScreenHeight - ActualHeight - PhoneCTITrayNotificationController.TaskBarSize.Height;
                         break;
                     default:
@@ -184,7 +182,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
             // Off the right snaps to the default corner; off the left clamps to VirtualScreenLeft,
             // which can be negative when a monitor lies left of the primary one.
-            if (Left + ActualWidth > virtualScreenWidth) //wyszedł poza prawy boką ekranu
+            if (Left + ActualWidth > SystemParameters.VirtualScreenLeft + virtualScreenWidth) //wyszedł poza prawy boką ekranu
                 Left = DefFullWndPosition.X;
 
             else if (Left < SystemParameters.VirtualScreenLeft) //wyszedł poza lewy bok ekranu
