@@ -85,7 +85,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty IsAnyNodeExpandedProperty =
+        public static DependencyProperty IsAnyNodeExpandedProperty =
             DependencyProperty.Register("IsAnyNodeExpanded", typeof(bool), typeof(ActionTabControl),
             new PropertyMetadata(true));
 
@@ -115,7 +115,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty AppUserProperty =
+        public static DependencyProperty AppUserProperty =
             DependencyProperty.Register("AppUser", typeof(AppUser), typeof(PeldavexActionTabControl), new PropertyMetadata(null));
 
         public AppUser AppUser
@@ -440,6 +440,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 fwdBtn_CheckedChange(sender, e);
             }
 
+            BindServiceButtons();
+
             if (GalroliaSettings.Default.FilterTab >= 0)
             {
                 PART_FilterBox.SelectedIndex = GalroliaSettings.Default.FilterTab;
@@ -473,6 +475,22 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         void PART_FilterBox_DropDownOpenedClosed(object sender, EventArgs e)
         {
+        }
+
+        private void BindServiceButtons()
+        {
+            if (this.AppUser != null && dndBtn != null && fwdBtn != null)
+            {
+                Binding b = new Binding("Dnd");
+                b.Source = this.AppUser;
+                b.Mode = BindingMode.TwoWay;
+                dndBtn.SetBinding(ToggleButton.IsCheckedProperty, b);
+
+                b = new Binding("Fwd.IsOn");
+                b.Source = this.AppUser;
+                b.Mode = BindingMode.TwoWay;
+                fwdBtn.SetBinding(ToggleButton.IsCheckedProperty, b);
+            }
         }
 
 
