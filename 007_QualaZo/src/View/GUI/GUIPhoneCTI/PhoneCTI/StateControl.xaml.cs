@@ -107,11 +107,15 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         DispatcherTimer CommentsRefreshTimer = new DispatcherTimer();
 
-        public DependencyProperty CTIP2ConnectedProperty =
+        private static readonly DependencyProperty RegisteredCTIP2ConnectedProperty =
             DependencyProperty.Register("CTIP2Connected", typeof(int), typeof(StateControl), new PropertyMetadata(0));
 
-        public DependencyProperty ConnectedProperty =
+        private static readonly DependencyProperty RegisteredConnectedProperty =
            DependencyProperty.Register("Connected", typeof(bool), typeof(StateControl), new PropertyMetadata(false));
+
+        public DependencyProperty CTIP2ConnectedProperty = RegisteredCTIP2ConnectedProperty;
+
+        public DependencyProperty ConnectedProperty = RegisteredConnectedProperty;
 
         public StateControl()
         {
