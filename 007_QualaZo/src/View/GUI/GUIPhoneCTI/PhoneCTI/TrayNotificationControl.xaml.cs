@@ -391,7 +391,10 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         private void StopRotating()
         {
-            RotationTimer.Stop();
+            if (RotationTimer != null)
+            {
+                RotationTimer.Stop();
+            }
             RotateState.Angle = 0;
         }
 
@@ -435,12 +438,18 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         private void StartBlinking()
         {
-            BlinkTimer.Start();
+            if (BlinkTimer != null)
+            {
+                BlinkTimer.Start();
+            }
         }
 
         private void StopBlinking()
         {
-            BlinkTimer.Stop();
+            if (BlinkTimer != null)
+            {
+                BlinkTimer.Stop();
+            }
             BlinkOrder = false;
             PART_stateImage2.Visibility = Visibility.Visible;
             PART_stateImage3.Visibility = Visibility.Hidden;
@@ -1030,7 +1039,13 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 SetValue(AppUserProperty, value);
                 if (value != null)
                 {
-                    AddDNDIcon();
+                    try
+                    {
+                        AddDNDIcon();
+                    }
+                    catch
+                    {
+                    }
                     AddAppStateIcon();
                     CreateUserStateIcon();
                     // This is not called from Loaded, where CreateUserStateIcon also runs. If
