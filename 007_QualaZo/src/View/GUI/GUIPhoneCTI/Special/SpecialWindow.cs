@@ -56,6 +56,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.Special
       // This is a static system event, so the window stays referenced until the handler is
       // removed.
       Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+      Closed += (s, e) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
       InitCommandsHook();
       // The starting screen size is stored here so that the first display change can scale the
       // position against it.
