@@ -137,8 +137,8 @@ namespace QualaZo.View.GUI.Graphic.Draw
 				rBackgroundOne.Y = 0;
 				rBackgroundOne.Width = button.Width;
 				// Double division keeps the fraction: a 30 px button at 40 percent gives a 12 px
-				// band. Unlike the form variants, there is no clamp to 1.
-				rBackgroundOne.Height = (int)((button.Height / 100d) * percent);
+				// band. As in the form variants, a zero or negative result is raised to 1.
+				rBackgroundOne.Height = ((int)((button.Height / 100d) * percent) > 0)?(int)((button.Height / 100d) * percent):1;
 				
 				rBackgroundTwo = rBackgroundOne;
 				rBackgroundTwo.Y = rBackgroundOne.Height;
