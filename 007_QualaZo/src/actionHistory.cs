@@ -20,8 +20,12 @@ namespace QualaZo
         /// <param name="e">keyEvent</param>
         public void FormClosing(FormClosingEventArgs e)
         {
-            // Closing only hides the form and cancels the close. The form stays alive and can be
-            // shown again with its state.
+            // Closing only hides the form and cancels the close, except on Windows shutdown or
+            // application exit. The form stays alive and can be shown again with its state.
+            if (e.CloseReason == CloseReason.WindowsShutDown || e.CloseReason == CloseReason.ApplicationExitCall)
+            {
+                return;
+            }
             formHandle.Hide();
             e.Cancel = true;
         }
