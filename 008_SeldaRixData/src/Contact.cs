@@ -1077,7 +1077,7 @@ namespace SeldaRix.Data
         {
             DateTime startTime = DateTime.Now;
             TimeSpan duration = new TimeSpan();
-            foreach (var sms in this.smsLog)
+            foreach (var sms in this.SmsLog)
             {
                 GenerateMessagesCalendar(sms);
             }
