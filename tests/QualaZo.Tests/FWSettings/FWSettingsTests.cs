@@ -45,14 +45,14 @@ namespace QualaZo.Tests.FWSettings
         }
 
         [Fact]
-        public void FirewallEntryIsFoundByName_SoAnotherNameLeavesItOnUninstall()
+        public void FirewallEntryIsFoundByName_SoUninstallRemovesIt()
         {
-            // The entry is written as "Galrolia PhoneCTI" but looked up by the name= value.
+            // The entry is written and looked up under the name= value.
             Run("install name=PhoneCTI path=/opt/q/QualaZo.exe");
             Run("install name=PhoneCTI path=/opt/q/QualaZo.exe");
             Run("uninstall name=PhoneCTI path=/opt/q/QualaZo.exe");
 
-            Assert.Equal(1, Firewall.Split('\n').Count(l => l.Contains("QualaZo.exe")));
+            Assert.Equal(0, Firewall.Split('\n').Count(l => l.Contains("QualaZo.exe")));
             Assert.False(Directory.Exists(Key("LocalMachine/software/phonecti")));
         }
 
