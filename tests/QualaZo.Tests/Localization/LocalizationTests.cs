@@ -82,6 +82,23 @@ namespace QualaZo.Tests.Localization
             }
         }
 
+        [Fact]
+        public void LocalizableFormWithABoundListTranslatesItsOtherControls()
+        {
+            using (var form = new LocalizableForm { Text = "Localization test form" })
+            {
+                var combo = new ComboBox { DataSource = new[] { "Localization test cancel" } };
+                var button = new Button { Text = "Localization test save" };
+                form.Controls.AddRange(new Control[] { combo, button });
+
+                form.Show();
+
+                Assert.Equal("Zapisz", button.Text);
+                Assert.Equal(new object[] { "Localization test cancel" }, combo.Items.Cast<object>());
+                form.Close();
+            }
+        }
+
         /// <summary>Runs in its own application domain, where I18N has no catalogue yet.</summary>
         public class PolishClient : MarshalByRefObject
         {
