@@ -110,6 +110,19 @@ namespace QualaZo.Tests.SIPhone
         }
 
         [Fact]
+        public void MakeCall_StaysRefusedWhileAnotherRings()
+        {
+            var a = Register("1311");
+            var b = Register("1312");
+            b.OnIncomingCall += (s, e) => b.AnswerCall(e.Data.CallObject.getId().Value, (pjsip_status_code)180);
+
+            Assert.NotNull(a.MakeCall("sip:1312@pbx.test"));
+            Assert.Null(a.MakeCall("sip:1312@pbx.test"));
+            Assert.Equal(pjsip_inv_state.PJSIP_INV_STATE_EARLY, a.State);
+            Assert.Null(a.MakeCall("sip:1312@pbx.test"));
+        }
+
+        [Fact]
         public void IncomingCall_IsReportedAndAnswered()
         {
             var a = Register("1401");
