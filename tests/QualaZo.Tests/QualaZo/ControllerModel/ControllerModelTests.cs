@@ -20,6 +20,7 @@ using QualaZo.Controller.Model;
 using QualaZo.Controller.Model.Ctip2ControllerCommands;
 using QualaZo.Controller.Model.Ctip2ControllerCommands.Calls;
 using QualaZo.Controller.Model.BookCollectorControllerCommands;
+using QualaZo.Controller.Model.Conferences;
 using QualaZo.Controller.Model.PhoneCTI;
 using QualaZo.Controller.Model.Redirector;
 using QualaZo.Controller.ViewController.Common;
@@ -281,6 +282,47 @@ namespace QualaZo.Tests.QualaZoControllerModel
             Private(Controller(new Fake<IProtocolCtip2>().Object), "protocolCtip2_OnStartRegisterLamps", null, EventArgs.Empty);
             Assert.Null(((RegisterParam)exchange.Args("StartObservation")[0]).Id);
             Assert.True(PhoneCTIDatabaseController.IsLampEnabled);
+        }
+
+        [Fact]
+        public void NumberLookups_AreSentOneAfterAnother_UntilTheQueueIsEmpty()
+        {
+            var exchange = new Fake<ICtip2Controller>((name, args) => name == "get_IsLogedIn" ? (object)true : null);
+            facade.Controller = exchange.Object;
+            var queueType = typeof(PhoneCTIDatabaseController).GetNestedType("FindCmdQueue", BindingFlags.NonPublic);
+            var queue = queueType.GetMethod("Instance").Invoke(null, null);
+            Private(queue, "Clear");
+            bool ended = false;
+            queueType.GetField("DoOnResult").SetValue(queue, (EventHandler<DataEventArgs<ICmdResult>>)((s, e) => ended = true));
+            var first = commands.GetFindSubCmd();
+            var second = commands.GetFindSubCmd();
+            queueType.GetMethod("Add").Invoke(queue, new object[] { first });
+            queueType.GetMethod("Add").Invoke(queue, new object[] { second });
+
+            Assert.Single(exchange.Calls, c => c.Name == "PerformDBCmd");
+            first.Result(new CmdPositiveResult(first.CId.Value));
+            Assert.Equal(2, exchange.Calls.Count(c => c.Name == "PerformDBCmd"));
+            second.Result(new CmdPositiveResult(second.CId.Value));
+            Assert.True(ended);
+        }
+
+        [Fact]
+        public void DiallingALocalConferenceWithoutParts_DialsItOnceTheExchangeReportsIt()
+        {
+            var exchange = new Fake<ICtip2Controller>();
+            facade.Controller = exchange.Object;
+            var conferences = new ConferencesController(commandFactory);
+            conferences.DoOnReadyForCooperation(null, null);
+            int added = 0;
+            conferences.OnNewConference += (s, e) => added++;
+
+            conferences.Dial(new Conference { Number = "300" }, null);
+            conferences.CreateConference(new Conference { ConfId = new ConferenceId("9") });
+            Assert.Equal(new[] { "BEGIN", "DIAL" }, exchange.Calls.Where(c => c.Name == "PerformConfCmd").Select(c => c.Args[1].ToString()));
+            Assert.Equal("9", ((ConfDialParam)exchange.Calls.Last(c => c.Name == "PerformConfCmd").Args[0]).ConfId);
+
+            conferences.CreateConference(new Conference { ConfId = new ConferenceId("10") });
+            Assert.Equal(1, added);
         }
     }
 
