@@ -26,15 +26,23 @@ using QualaZo.Controller.Model.Redirector;
 using QualaZo.Controller.ViewController.Common;
 using QualaZo.Controller.Model.SIP;
 using QualaZo.Controller.Model.TerminalTypeController;
+using QualaZo.Controller.Model.PhoneStateController;
+using QualaZo.Controller.ViewController.Commands;
+using QualaZo.Controller.ViewController;
 using QualaZo.Model.Actions;
 using QualaZo.Model.Communication.Protocols.Ctip2;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params;
 using QualaZo.Model.Communication.Protocols.Ctip2.Params.CallInnerParams;
+using QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams;
 using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
+using QualaZo.Model.ModelApi;
 using QualaZo.Model.ModelApi.Communication;
 using QualaZo.Model.ModelApi.Communication.Ctip2;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
+using QualaZo.Model.ModelApi.DisplayableData;
 using QualaZo.QualaZo_II.Tools;
+using QualaZo.View.ViewApi;
+using Galrolia.Localization;
 using SIPhone.Wrapper.Elements;
 using Xunit;
 using Phone = SIPhone.SIPhone;
@@ -323,6 +331,50 @@ namespace QualaZo.Tests.QualaZoControllerModel
 
             conferences.CreateConference(new Conference { ConfId = new ConferenceId("10") });
             Assert.Equal(1, added);
+        }
+
+        class ServicesObserver : IServicesObserver
+        {
+            public IServicesCollection Received;
+            public ServicesObserver(string id) { ObservedObjectId = new ProtocolObjectId(id); }
+            public IProtocolObjectId ObservedObjectId { get; }
+            public void DoOnServices(object sender, DataEventArgs<IServicesCollection> e) => Received = e.Data;
+        }
+
+        /// <summary>A sent GET reports success, and a further observer of an observed line gets that line's services.</summary>
+        [Fact]
+        public void Services_GetIsReportedSent_AndAnObserverGetsTheServicesOfItsOwnLine()
+        {
+            facade.Controller = new Fake<ICtip2Controller>().Object;
+            var services = new ServicesController(commandFactory);
+            var first = new ServicesObserver("100");
+            Assert.True(services.AddServicesObserver(first));
+            Assert.True(services.AddServicesObserver(new ServicesObserver("200")));
+            Assert.True(services.GetServices(first));
+
+            var second = new ServicesObserver("200");
+            Assert.True(services.AddServicesObserver(second));
+            Assert.Equal(new ProtocolObjectId("200"), second.Received.Id);
+        }
+
+        /// <summary>A speaker request the exchange refuses asks the user to move the handset himself.</summary>
+        [Fact]
+        public void RefusedSpeakerRequest_AsksTheUserToMoveTheHandset()
+        {
+            var shown = new List<IDisplayData>();
+            var view = new Fake<IAppContentFacade>((name, args) =>
+            {
+                if (name == "ServeStateController") shown.Add(((PutOnDisplayCmd)args[0]).Data);
+                return null;
+            });
+            commandFactory.AppCommandFactory = new AppCommandFactory(view.Object, new Fake<IGUIDialog>().Object);
+            var phone = FormatterServices.GetUninitializedObject(typeof(PhoneStateController));
+            typeof(PhoneStateController).GetField("cFactory", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(phone, commandFactory);
+            var speaker = commands.GetSpeakerReqCmd();
+            speaker.Param.OnOff = EOnOff.On;
+
+            Private(phone, "cmdPick_OnResult", null, new DataEventMultiArgs<ISpeakerReqCmd, ICmdResult>(speaker, new CmdNegativeResult(NACode.ERROR)));
+            Assert.Equal(I18N._("Pick the handset down"), Assert.Single(shown).SupportInfo);
         }
     }
 
