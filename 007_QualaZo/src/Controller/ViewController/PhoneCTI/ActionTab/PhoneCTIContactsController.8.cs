@@ -183,7 +183,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
             {
                 ISyncReqResult result = e.Data;
 
-                if (result != null && result.Row.Last().SyncType == ETypeOfSync.HistoryCall)
+                if (result != null && result.Row.LastOrDefault() != null && result.Row.Last().SyncType == ETypeOfSync.HistoryCall)
                 {
                     foreach (Row row in result.Row)
                     {
