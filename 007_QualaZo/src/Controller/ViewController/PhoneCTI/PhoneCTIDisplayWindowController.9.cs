@@ -106,17 +106,15 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 				};
 				transferCmd.Service = serviceTransfer;
 				RouteStateServiceSelectedCmd setRouteTransferCmd = routeStateTransferParkCmd;
-				// ActualCR is parsed as a signed 16-bit value and then reinterpreted as unsigned,
-				// so "-1" becomes 65535 and "-32768" becomes 32768. Text above 32767 throws an
-				// OverflowException here, before any command runs. A missing channel Index becomes
-				// channel 0.
-				RouteState rs = new RouteState() { CallRef = (uint)(ushort)Convert.ToInt16(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
+				// A missing or empty ActualCR becomes call reference 0, and a missing channel Index
+				// becomes channel 0.
+				RouteState rs = new RouteState() { CallRef = string.IsNullOrEmpty(channel.ActualCR) ? 0u : Convert.ToUInt32(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
 				setRouteTransferCmd.Route = rs;
 
 
 				//CONFIRMED_SERVICE, posting event to PhoneStateController | RouteStateTransferAssistedCmd
 				RoutStateSelectedCmd routConfirmed = factory.PhoneStateCtrlCmdsFactory.GetRoutStateSelectedCmd();
-				RouteState rsConfirm = new RouteState() { CallRef = (uint)(ushort)Convert.ToInt16(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
+				RouteState rsConfirm = new RouteState() { CallRef = string.IsNullOrEmpty(channel.ActualCR) ? 0u : Convert.ToUInt32(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
 				routConfirmed.Selected = rsConfirm;
 				routConfirmed.Execute();
 
@@ -231,9 +229,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 					ContactService serviceReject = new ContactReject() { IsOn = true };
 					rejectCmd.Service = serviceReject;
 					RouteStateServiceSelectedCmd setRouteRejectCmd = routeStateRejectCmd;
-					// This call reference conversion follows the same rule as for transfer, so
-					// "-1" becomes 65535 and values above 32767 throw.
-					RouteState route = new RouteState() { CallRef = (uint)(ushort)Convert.ToInt16(channel.ActualCR), Channel = (uint?)(channel.Index.HasValue ? channel.Index : 0) };
+					RouteState route = new RouteState() { CallRef = Convert.ToUInt32(channel.ActualCR), Channel = (uint?)(channel.Index.HasValue ? channel.Index : 0) };
 					setRouteRejectCmd.Route = route;
 
 					// An unparsable CallsState leaves the route state null, and the reject is
@@ -259,8 +255,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 					RouteStateServiceSelectedCmd rejectCmd = RejectCmd;
 					ContactService serviceReject = new ContactReject() { IsOn = true };
 					rejectCmd.Service = serviceReject;
-					// Text above 32767 throws here before the reject is executed.
-					RouteState route = new RouteState() { CallRef = (uint)(ushort)Convert.ToInt16(e.Data.ToString())};
+					RouteState route = new RouteState() { CallRef = Convert.ToUInt32(e.Data.ToString())};
 					RejectCmd.Route = route;
 
 					//Start handing over confirmed service
