@@ -558,12 +558,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                                             if (c != null)
                                                             {
 
-                                                                // The membership check compares against the whole
-                                                                // action.Number string, not the single number w. So
-                                                                // with several numbers, a name already present is
-                                                                // not skipped.
                                                                 var leczglos = (wnd.First().Item as ObservableCollection<ContactsListItem>).Any(
-                                                                        w0 => w0.ItemType == ContactsListItemType.CONTACT && w0.Contact.HasNumber && w0.Contact.Number == action.Number);
+                                                                        w0 => w0.ItemType == ContactsListItemType.CONTACT && w0.Contact.HasNumber && w0.Contact.Number == w);
 
                                                                 if (!leczglos)
                                                                 {
@@ -969,7 +965,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                                                     if (c != null)
                                                                     {
                                                                         if (!members.Any(
-                                                                                 w0 => w0.ItemType == ContactsListItemType.CONTACT && w0.Contact.HasNumber && w0.Contact.Number == action.Number))
+                                                                                 w0 => w0.ItemType == ContactsListItemType.CONTACT && w0.Contact.HasNumber && w0.Contact.Number == w))
                                                                         {
                                                                             members.Add(new ContactsListItem { Contact = c });
                                                                         }
