@@ -382,6 +382,7 @@ namespace QualaZo.Controller.ViewController.RoutesCollectionFilters
 
             if (permament)
             {
+                r.PropertyChanged -= routeState_PropertyChanged;
                 if (r.CallRef != null)
                     ignoreCR.Remove(r.CallRef.Value);
             }
