@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using QualaZo.Controller;
 using QualaZo.Controller.Commands;
 using QualaZo.Controller.Model;
@@ -35,6 +37,21 @@ namespace QualaZo.Tests.QualaZoViewController
             foreach (var state in new[] { ECallState.MAKE_CALL, ECallState.RELEASE, ECallState.END_CALL })
                 Assert.False(filter.FilterItem(new RouteState("100", 1) { State = state }));
             Assert.False(filter.FilterItem("not a route"));
+        }
+
+        /// <summary>With more rows shown than the queue holds and every slot ringing, one more ringing call joins at the end.</summary>
+        [Fact]
+        public void ConnectionQueue_ShowingMoreRowsThanItHolds_TakesOneMoreRingingCall()
+        {
+            var queue = new QueueConnectionController();
+            queue.SetVisibleItemCount(25);
+            // Placing a new call; the public way in first asks GalroliaSettings, which cannot load under Mono.
+            var place = typeof(QueueConnectionController).GetMethod("InsertMoveOther", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            for (uint cr = 1; cr <= 21; cr++)
+                place.Invoke(queue, new object[] { queue.SeparatedField.Value, new RouteState("100", cr) { State = ECallState.NEW_CALL, RingType = ERingingType.RING } });
+
+            Assert.Equal(Enumerable.Range(1, 21).Select(cr => (uint?)cr), queue.List.Select(r => r.CallRef));
         }
 
         [Fact]
