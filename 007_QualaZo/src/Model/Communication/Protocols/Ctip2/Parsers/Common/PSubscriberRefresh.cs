@@ -76,6 +76,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Common
                         }
                     }
 
+                    // An empty facility element has no end tag for its helper to stop at.
+                    else if (xmlReader.IsEmptyElement)
+                        continue;
+
                     else if (xmlReader.Name == "Dnd")
                         ReadDnd(xmlReader, subS);
 
