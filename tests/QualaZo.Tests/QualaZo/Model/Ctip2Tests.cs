@@ -17,6 +17,7 @@ using QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results;
 using Xunit;
 using RecordsParser = QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SyncReq.PResult;
 using StatusParser = QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Status.Status;
+using DBResultParser = QualaZo.Model.Communication.Protocols.Ctip2.Parsers.DataBase.PResult;
 
 namespace QualaZo.Tests.QualaZoModel
 {
@@ -209,6 +210,39 @@ namespace QualaZo.Tests.QualaZoModel
             var deleted = pipeline.Single<IProtocolObjectId>("<XCTIP><Status><IdDeleted><Id>12</Id></IdDeleted></Status></XCTIP>\r\n");
             Assert.Equal(subscriber.Id, deleted);
             Assert.Equal(subscriber.Id.GetHashCode(), deleted.GetHashCode());
+        }
+
+        [Fact]
+        public void StatusEvents_AnEmptyFacilityElement_LeavesTheNextNoticeToBeRead()
+        {
+            var pipeline = new Pipeline(new StatusParser(), new PSubscriberRefresh("Status"), new PSubscriberEvent("Status"));
+
+            pipeline.Connection.Receive("<XCTIP><Status><Change_EV><Id>12</Id><Dnd/><State>BUSY</State></Change_EV>" +
+                "<Change_EV><Id>13</Id><State>RING</State></Change_EV></Status></XCTIP>\r\n");
+            var changed = pipeline.Results.Select(r => (ISubscriber)r.Data).ToList();
+            Assert.Equal(new[] { "12", "13" }, changed.Select(s => s.Id.Id));
+            Assert.Equal(new ESubscriberState?[] { ESubscriberState.BUSY, ESubscriberState.RING }, changed.Select(s => s.State));
+
+            pipeline.Results.Clear();
+            pipeline.Connection.Receive("<XCTIP><Status><Refresh_EV><Id>12</Id><Lock/><State>BUSY</State></Refresh_EV>" +
+                "<Refresh_EV><Id>13</Id><State>RING</State></Refresh_EV></Status></XCTIP>\r\n");
+            var refreshed = pipeline.Results.Select(r => (ISubscriber)r.Data).ToList();
+            Assert.Equal(new[] { "12", "13" }, refreshed.Select(s => s.Id.Id));
+            Assert.Equal(new ESubscriberState?[] { ESubscriberState.BUSY, ESubscriberState.RING }, refreshed.Select(s => s.State));
+        }
+
+        [Fact]
+        public void DBResult_WithoutARowBook_KeepsNoRowFromTheResultBefore()
+        {
+            var pipeline = new Pipeline(new PDB(), new DBResultParser());
+
+            var first = pipeline.Single<IDBResult>("<XCTIP><DB><Result><Index>1</Index><RowBook><Id>4</Id><Number>204</Number></RowBook></Result></DB></XCTIP>\r\n");
+            Assert.Equal(1, first.Position);
+            Assert.Equal("204", first.RowBook.PhoneNumber);
+
+            pipeline.Results.Clear();
+            pipeline.Connection.Receive("<XCTIP><DB><Result><Index>2</Index></Result></DB></XCTIP>\r\n");
+            Assert.Empty(pipeline.Results);
         }
 
         [Fact]
