@@ -16,6 +16,7 @@ using QualaZo.Controller.ViewController.RoutesCollectionFilters;
 using QualaZo.Model.CallsState;
 using QualaZo.Model.ModelApi.CallsState;
 using QualaZo.Model.ModelApi.Communication.Ctip2.Calls;
+using QualaZo.QUALAVIK.Control;
 using QualaZo.QualaZo_II.Tools;
 using QualaZo.Tests.QualaZoControllerModel;
 using QualaZo.View.ViewApi;
@@ -161,6 +162,15 @@ namespace QualaZo.Tests.QualaZoViewController
             service.Pass = "1234";
             Assert.False(new ConfigLockCmd(facade.Object) { Contact = service }.Execute());
             Assert.Equal("1234", service.Pass);
+        }
+
+        /// <summary>The settings' "find server": an exchange's v1 reply whose address carries no port.</summary>
+        [Fact]
+        public void FoundServer_AddressWithoutPort_KeepsTheAddress()
+        {
+            var server = new USRv1(Service.XML, "192.168.1.10");
+            Assert.Equal("192.168.1.10", server.IPAddress);
+            Assert.Equal("", server.Port);
         }
     }
 }
