@@ -192,11 +192,11 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         }
 
         /// <summary>
-        /// IsEnabled takes the argument as is: true enables the window, false disables it.
+        /// True locks (disables) the window, false enables it.
         /// </summary>
         public void LockState(bool block)
         {
-            IsEnabled = block;
+            IsEnabled = !block;
         }
         #endregion
 
