@@ -793,7 +793,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         public void SetIsAnyNodeExpanded(bool value)
         {
-            this.IsAnyNodeExpanded = true;
+            this.IsAnyNodeExpanded = value;
         }
 
         public SpecialComboBox GetSearchBox()
