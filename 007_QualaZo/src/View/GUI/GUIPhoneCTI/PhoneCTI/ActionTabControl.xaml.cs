@@ -647,6 +647,13 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
                 this.fwdBtn.Visibility = System.Windows.Visibility.Hidden;
             }
 
+            // The toggles exist only from here on: a user set before that is set again to bind them.
+            if (this.AppUser != null)
+            {
+                this.AppUser.PropertyChanged -= AppUser_PropertyChanged;
+                this.AppUser = this.AppUser;
+            }
+
             this.PART_PhoneConferenceMenuItem.Visibility = System.Windows.Visibility.Hidden;
 
             if (Properties.GalroliaSettings.Default.FilterTab >= 0)
