@@ -26,23 +26,23 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
         /// These properties are bound from XAML through DataContext = this, which is set before
         /// InitializeComponent so the bindings resolve against this window.
         /// </summary>
-        public DependencyProperty
+        public static DependencyProperty
            RefreshListEnabledProperty = DependencyProperty.Register(
            "RefreshListEnabled", typeof(Boolean), typeof(FavoriteContactsDialog),
             new PropertyMetadata(true));
 
-        public DependencyProperty RefreshContactsListEnabledProperty = DependencyProperty.Register(
+        public static DependencyProperty RefreshContactsListEnabledProperty = DependencyProperty.Register(
            "RefreshContactsListEnabled", typeof(Boolean), typeof(FavoriteContactsDialog),
             new PropertyMetadata(true));
 
-        public DependencyProperty SearchBoxTextProperty = DependencyProperty.Register(
+        public static DependencyProperty SearchBoxTextProperty = DependencyProperty.Register(
             "SearchBoxText", typeof(String), typeof(FavoriteContactsDialog),
             new PropertyMetadata(""));
 
         public static DependencyProperty AppUserProperty = DependencyProperty.Register(
             "AppUser", typeof(AppUser), typeof(FavoriteContactsDialog), new UIPropertyMetadata(null));
 
-        public DependencyProperty ModeProperty = DependencyProperty.Register(
+        public static DependencyProperty ModeProperty = DependencyProperty.Register(
             "Mode", typeof(AddContactsFromBookCmd.Mode), typeof(FavoriteContactsDialog),
             new PropertyMetadata(AddContactsFromBookCmd.Mode.AddToFavourites));
 
