@@ -118,17 +118,17 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         }
 
 
-        public DependencyProperty OptionalEmailProperty = DependencyProperty.Register("OptionalEmail", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
+        public static DependencyProperty OptionalEmailProperty = DependencyProperty.Register("OptionalEmail", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
 
-        public DependencyProperty GeneralInfoProperty = DependencyProperty.Register("GeneralInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
+        public static DependencyProperty GeneralInfoProperty = DependencyProperty.Register("GeneralInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
 
-        public DependencyProperty CallStackInfoProperty = DependencyProperty.Register("CallStackInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
+        public static DependencyProperty CallStackInfoProperty = DependencyProperty.Register("CallStackInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
 
-        public DependencyProperty ProcessesInfoProperty = DependencyProperty.Register("ProcessesInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
+        public static DependencyProperty ProcessesInfoProperty = DependencyProperty.Register("ProcessesInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
 
-        public DependencyProperty Ctip2LogInfoProperty = DependencyProperty.Register("Ctip2LogInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
+        public static DependencyProperty Ctip2LogInfoProperty = DependencyProperty.Register("Ctip2LogInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
 
-        public DependencyProperty AppLogInfoProperty = DependencyProperty.Register("AppLogInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
+        public static DependencyProperty AppLogInfoProperty = DependencyProperty.Register("AppLogInfo", typeof(string), typeof(CrashWindow), new PropertyMetadata(""));
 
         #endregion
 
