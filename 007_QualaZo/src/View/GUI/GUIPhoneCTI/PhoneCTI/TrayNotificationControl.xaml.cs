@@ -1014,7 +1014,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             get { return (int)GetValue(CTIP2ConnectedProperty); }
             set { SetValue(CTIP2ConnectedProperty, value); }
         }
-        public DependencyProperty CTIP2ConnectedProperty =
+        public static DependencyProperty CTIP2ConnectedProperty =
             DependencyProperty.Register("CTIP2Connected", typeof(int),
               typeof(TrayNotificationControl), new PropertyMetadata(0));
 
@@ -1023,7 +1023,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             get { return GetValue(SmsLogItemProperty) as SmsLogItem; }
             set { SetValue(SmsLogItemProperty, value); ;}
         }
-        public DependencyProperty SmsLogItemProperty =
+        public static DependencyProperty SmsLogItemProperty =
             DependencyProperty.Register("SmsLogItem", typeof(SmsLogItem), typeof(TrayNotificationControl));
 
         /// <summary>
@@ -1056,7 +1056,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        public DependencyProperty AppUserProperty =
+        public static DependencyProperty AppUserProperty =
             DependencyProperty.Register("AppUser", typeof(AppUser), typeof(TrayNotificationControl));
 
         /// <summary>
@@ -1111,7 +1111,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             get { return (bool)GetValue(IsDialogModeProperty); }
             set { SetValue(IsDialogModeProperty, value); }
         }
-        public DependencyProperty IsDialogModeProperty =
+        public static DependencyProperty IsDialogModeProperty =
             DependencyProperty.Register("IsDialogMode", typeof(bool),
               typeof(TrayNotificationControl), new PropertyMetadata(false));
 
@@ -1120,7 +1120,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             get { return (bool)GetValue(IsConnectedProperty); }
             set { SetValue(IsConnectedProperty, value); }
         }
-        public DependencyProperty IsConnectedProperty =
+        public static DependencyProperty IsConnectedProperty =
             DependencyProperty.Register("IsConnected", typeof(bool),
               typeof(TrayNotificationControl), new PropertyMetadata(false));
 
@@ -1129,7 +1129,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             get { return (string)GetValue(StatusProperty); }
             set { SetValue(StatusProperty, value); ;}
         }
-        public DependencyProperty StatusProperty =
+        public static DependencyProperty StatusProperty =
             DependencyProperty.Register("Status", typeof(string), typeof(TrayNotificationControl), new PropertyMetadata(""));
         private bool visible;
         private ETrayNotificationType notificationType;
