@@ -10,6 +10,8 @@ namespace mshtml
     [ComImport, TypeIdentifier, Guid("332C4425-26CB-11D0-B483-00C04FD90119")]
     public interface IHTMLDocument2 : IHTMLDocument
     {
+        void _VtblGap1_14();
+
         IHTMLSelectionObject selection
         {
             [DispId(0x3f9)]
