@@ -20,7 +20,11 @@ namespace QualaZo
         // event OnFormClosing
         public void FormClosing(FormClosingEventArgs e)
         {
-            // if close form -> just hide it
+            // if close form -> just hide it, except on Windows shutdown or application exit
+            if (e.CloseReason == CloseReason.WindowsShutDown || e.CloseReason == CloseReason.ApplicationExitCall)
+            {
+                return;
+            }
             formHandle.Hide();
             e.Cancel = true;
         }
