@@ -22,6 +22,10 @@ namespace QualaZo
 		/// </summary>
 		public void FormClosing(FormClosingEventArgs e)
 		{			
+			if (e.CloseReason == CloseReason.WindowsShutDown || e.CloseReason == CloseReason.ApplicationExitCall)
+			{
+				return;
+			}
 			formHandle.Hide();
 			e.Cancel = true;
 		}
