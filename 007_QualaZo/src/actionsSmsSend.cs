@@ -21,6 +21,10 @@ namespace QualaZo
         public void FormClosing(
             System.Windows.Forms.FormClosingEventArgs e)
         {
+            if (e.CloseReason == System.Windows.Forms.CloseReason.WindowsShutDown || e.CloseReason == System.Windows.Forms.CloseReason.ApplicationExitCall)
+            {
+                return;
+            }
             formHandle.Hide();           
             e.Cancel = true;
         }
