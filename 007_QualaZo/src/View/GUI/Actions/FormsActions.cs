@@ -11,6 +11,10 @@ namespace QualaZo.View.GUI.Actions
         /// </summary>
         public void FormClosing(Form form, FormClosingEventArgs e)
         {
+            if (e.CloseReason == CloseReason.WindowsShutDown || e.CloseReason == CloseReason.ApplicationExitCall)
+            {
+                return;
+            }
             form.Hide();
             e.Cancel = true;
         }
