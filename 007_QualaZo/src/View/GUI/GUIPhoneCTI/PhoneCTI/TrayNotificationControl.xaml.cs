@@ -1068,26 +1068,25 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         {
             get
             {
-                var screen = System.Windows.Forms.Screen.PrimaryScreen;
                 double x = 0;
                 double y = 0;
                 switch (PhoneCTITrayNotificationController.TaskBarLocation)
                 {
                     case TaskbarPosition.Left:
                         x = PhoneCTITrayNotificationController.TaskBarSize.Width;
-                        y = screen.Bounds.Height - ActualHeight;
+                        y = SystemParameters.PrimaryScreenHeight - ActualHeight;
                         break;
                     case TaskbarPosition.Top:
-                        x = screen.Bounds.Width - ActualWidth;
+                        x = SystemParameters.PrimaryScreenWidth - ActualWidth;
                         y = PhoneCTITrayNotificationController.TaskBarSize.Height;
                         break;
                     case TaskbarPosition.Right:
-                        x = screen.Bounds.Width - ActualWidth - PhoneCTITrayNotificationController.TaskBarSize.Width;
-                        y = screen.Bounds.Height - ActualHeight;
+                        x = SystemParameters.PrimaryScreenWidth - ActualWidth - PhoneCTITrayNotificationController.TaskBarSize.Width;
+                        y = SystemParameters.PrimaryScreenHeight - ActualHeight;
                         break;
                     case TaskbarPosition.Bottom:
-                        x = screen.Bounds.Width - ActualWidth;
-                        y = screen.Bounds.Height - ActualHeight - PhoneCTITrayNotificationController.TaskBarSize.Height;
+                        x = SystemParameters.PrimaryScreenWidth - ActualWidth;
+                        y = SystemParameters.PrimaryScreenHeight - ActualHeight - PhoneCTITrayNotificationController.TaskBarSize.Height;
                         break;
                 }
                 return new System.Windows.Point(x, y);
