@@ -84,7 +84,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             // The saved position is applied only while the window sits in the upper half of the
             // primary screen; a window placed lower keeps its place. For example, on a 1080-pixel
             // screen a Top below 540 takes SmallCallWndPosX and SmallCallWndPosY.
-            if (Top < System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height / 2)
+            if (Top < SystemParameters.PrimaryScreenHeight / 2)
             {
                 Left = GalroliaSettings.Default.SmallCallWndPosX;
                 Top = GalroliaSettings.Default.SmallCallWndPosY;
