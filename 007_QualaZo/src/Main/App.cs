@@ -5,7 +5,7 @@ namespace QualaZo.Main
 {
     /// <summary>
     /// The client's WPF application. These static members hold what the start read from the
-    /// command line and what the parts share for the whole run; Main and the start are in App.2.cs.
+    /// command line and what the parts share for the whole run; Main and the start are in App.Main.cs.
     /// </summary>
     internal partial class App : Application
     {
