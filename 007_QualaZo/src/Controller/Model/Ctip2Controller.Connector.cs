@@ -154,7 +154,7 @@ namespace QualaZo.Controller.Model
 
 
         #region Events
-        private EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> cnb, cnc, cnd, cne, cnf;
+        private EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> OnGroupAddMemberREQResultEvent, OnGroupDelMemberREQResultEvent, OnGroupFreeREQResultEvent, OnGroupDialREQResultEvent, OnGroupConfAcousticsREQResultEvent;
 
         /// <summary>
         /// These accessors add and remove handlers with a compare-exchange loop instead of a lock.
@@ -165,25 +165,25 @@ namespace QualaZo.Controller.Model
         {
             add
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnb;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupAddMemberREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnb, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupAddMemberREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
             remove
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnb;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupAddMemberREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnb, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupAddMemberREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -203,25 +203,25 @@ namespace QualaZo.Controller.Model
         {
             add
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnc;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupDelMemberREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnc, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupDelMemberREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
             remove
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnc;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupDelMemberREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnc, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupDelMemberREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -237,25 +237,25 @@ namespace QualaZo.Controller.Model
         {
             add
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnd;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupFreeREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnd, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupFreeREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
             remove
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnd;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupFreeREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnd, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupFreeREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -271,25 +271,25 @@ namespace QualaZo.Controller.Model
         {
             add
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cne;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupDialREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cne, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupDialREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
             remove
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cne;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupDialREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cne, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupDialREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
@@ -305,25 +305,25 @@ namespace QualaZo.Controller.Model
         {
             add
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnf;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupConfAcousticsREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnf, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupConfAcousticsREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }
             remove
             {
-                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.cnf;
+                EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler = this.OnGroupConfAcousticsREQResultEvent;
                 EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> eventHandler2;
                 do
                 {
                     eventHandler2 = eventHandler;
                     EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>> value2 = (EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.cnf, value2, eventHandler2);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<QualaZo_II.Tools.DataEventArgs<ICmdResult>>>(ref this.OnGroupConfAcousticsREQResultEvent, value2, eventHandler2);
                 }
                 while (eventHandler != eventHandler2);
             }

@@ -118,40 +118,40 @@ namespace QualaZo.Controller.Model
     /// </summary>
     private void protocolCtip2_OnGroupConfAcousticsReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (cnf != null)
-        cnf(sender, e);
+      if (OnGroupConfAcousticsREQResultEvent != null)
+        OnGroupConfAcousticsREQResultEvent(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupDialReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (cne != null)
-        cne(sender, e);
+      if (OnGroupDialREQResultEvent != null)
+        OnGroupDialREQResultEvent(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupFreeReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (cnd != null)
-        cnd(sender, e);
+      if (OnGroupFreeREQResultEvent != null)
+        OnGroupFreeREQResultEvent(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupDelMemberReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (cnc != null)
-        cnc(sender, e);
+      if (OnGroupDelMemberREQResultEvent != null)
+        OnGroupDelMemberREQResultEvent(sender, e);
 
       DoOnResult(e);
     }
 
     private void protocolCtip2_OnGroupAddMemberReqResult(object sender, DataEventArgs<ICmdResult> e)
     {
-      if (cnb != null)
-        cnb(sender, e);
+      if (OnGroupAddMemberREQResultEvent != null)
+        OnGroupAddMemberREQResultEvent(sender, e);
 
       DoOnResult(e);
     }

@@ -34,15 +34,15 @@ namespace QualaZo.Controller.Model {
         }
 
         private void protocolCtip2_OnSyncReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.clo != null) {
-                this.clo(this, e);
+            if (this.OnSyncReqResultEvent != null) {
+                this.OnSyncReqResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSyncReqRecordsFeedback(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.Ctip2.ISyncReqResult> e) {
-            if (this.clp != null) {
-                this.clp(this, e);
+            if (this.OnSyncReqRecordsFeedbackEvent != null) {
+                this.OnSyncReqRecordsFeedbackEvent(this, e);
             }
             // A phone-book batch ending in RowEnd closes the contact sync.
             if (e.Data.SyncType == QualaZo.Model.Communication.Protocols.Ctip2.Params.ETypeOfSync.Book && e.Data.ExecutionRes.Code == QualaZo.Model.ModelApi.Communication.NACode.NO_ERROR && this.OnContactSyncEnded != null) {
@@ -99,16 +99,16 @@ namespace QualaZo.Controller.Model {
 
         private void protocolCtip2_OnAutoChangeReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            if (this.clq != null)
+            if (this.OnAutoChangeReqResultEvent != null)
             {
-                this.clq(this, e);
+                this.OnAutoChangeReqResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnGetWebTokenResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.cls != null) {
-                this.cls(this, e);
+            if (this.OnGetWebTokenResultEvent != null) {
+                this.OnGetWebTokenResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
@@ -123,47 +123,47 @@ namespace QualaZo.Controller.Model {
 		}
 
 		private void protocolCtip2_OnChangePassResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.clu != null) {
-                this.clu(this, e);
+            if (this.OnChangePassResultEvent != null) {
+                this.OnChangePassResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
 		private void protocolCtip2_OnPerformSetVOIPModeReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.clv != null) {
-                this.clv(this, e);
+            if (this.OnPerformSetVOIPModeReqResultEvent != null) {
+                this.OnPerformSetVOIPModeReqResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnChangeLangResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            if (this.clw != null)
+            if (this.OnChangeLangResultEvent != null)
             {
-                this.clw(this, e);
+                this.OnChangeLangResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSReceiveAckReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.clx != null) {
-                this.clx(this, e);
+            if (this.OnSMSReceiveAckReqResultEvent != null) {
+                this.OnSMSReceiveAckReqResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSAcknowledgeAckReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e) {
-            if (this.cly != null) {
-                this.cly(this, e);
+            if (this.OnSMSAcknowledgeAckReqResultEvent != null) {
+                this.OnSMSAcknowledgeAckReqResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
 
         private void protocolCtip2_OnSMSRegisterReqResult(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<QualaZo.Model.ModelApi.Communication.ICmdResult> e)
         {
-            if (this.clz != null)
+            if (this.OnSMSRegisterReqCmdResultEvent != null)
             {
-                this.clz(this, e);
+                this.OnSMSRegisterReqCmdResultEvent(this, e);
             }
             this.DoOnResult(e);
         }
@@ -237,23 +237,23 @@ namespace QualaZo.Controller.Model {
         }
 
         private void protocolCtip2_OnMarkerRecord(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<Object> e) {
-            if (this.clr != null) {
-                this.clr(this, e);
+            if (this.OnAutoChangeReqMarkerEvent != null) {
+                this.OnAutoChangeReqMarkerEvent(this, e);
             }
             // One-shot event. All subscribers are dropped after the first record, so anyone who
             // wants the next record has to subscribe again.
-            this.clr = null;
+            this.OnAutoChangeReqMarkerEvent = null;
         }
 
         private void protocolCtip2_OnTokenFeedback(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e)
         {
-            if (this.clt != null)
+            if (this.OnGetWebTokenFeedbackEvent != null)
             {
-                this.clt(this, e);
+                this.OnGetWebTokenFeedbackEvent(this, e);
             }
             // One-shot, like OnAutoChangeReqMarker. Subscribers are cleared after the first token
             // feedback.
-            this.clt = null;
+            this.OnGetWebTokenFeedbackEvent = null;
         }
 
 		private void protocolCtip2_OnSaltFeedback(object sender, QualaZo.QualaZo_II.Tools.DataEventArgs<object> e)

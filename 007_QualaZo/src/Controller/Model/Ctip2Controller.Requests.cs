@@ -14,9 +14,9 @@ namespace QualaZo.Controller.Model
     /// </summary>
     internal partial class Ctip2Controller : ICtip2ControllerTimeout, ICtip2ControllerTimeoutElement, ICtip2Controller, ICtip2ControllerElement, IDisposable, ITimeoutResponder, ITimeoutResponderElement
     {
-        private EventHandler<DataEventArgs<ICmdResult>> clo, clq, cls, clu, clv, clw, clx, cly, clz;
-        private EventHandler<DataEventArgs<ISyncReqResult>> clp;
-        private EventHandler<DataEventArgs<object>> clr, clt;
+        private EventHandler<DataEventArgs<ICmdResult>> OnSyncReqResultEvent, OnAutoChangeReqResultEvent, OnGetWebTokenResultEvent, OnChangePassResultEvent, OnPerformSetVOIPModeReqResultEvent, OnChangeLangResultEvent, OnSMSReceiveAckReqResultEvent, OnSMSAcknowledgeAckReqResultEvent, OnSMSRegisterReqCmdResultEvent;
+        private EventHandler<DataEventArgs<ISyncReqResult>> OnSyncReqRecordsFeedbackEvent;
+        private EventHandler<DataEventArgs<object>> OnAutoChangeReqMarkerEvent, OnGetWebTokenFeedbackEvent;
 
         #region Public Methods
 
@@ -28,8 +28,8 @@ namespace QualaZo.Controller.Model
         {
             // The public events are thin wrappers over private delegate fields. Adding or removing
             // a handler here changes which handlers that field will invoke.
-            add { clo += value; }
-            remove { clo -= value; }
+            add { OnSyncReqResultEvent += value; }
+            remove { OnSyncReqResultEvent -= value; }
         }
 
         /// <summary>
@@ -38,8 +38,8 @@ namespace QualaZo.Controller.Model
         /// </summary>
         public event EventHandler<DataEventArgs<ISyncReqResult>> OnSyncReqRecordsFeedback
         {
-            add { clp += value; }
-            remove { clp -= value; }
+            add { OnSyncReqRecordsFeedbackEvent += value; }
+            remove { OnSyncReqRecordsFeedbackEvent -= value; }
         }
         #endregion
 
@@ -72,8 +72,8 @@ namespace QualaZo.Controller.Model
 
         public event EventHandler<DataEventArgs<ICmdResult>> OnAutoChangeReqResult
         {
-            add { clq += value; }
-            remove { clq -= value; }
+            add { OnAutoChangeReqResultEvent += value; }
+            remove { OnAutoChangeReqResultEvent -= value; }
         }
         #endregion
 
@@ -84,8 +84,8 @@ namespace QualaZo.Controller.Model
         /// </summary>
         public event EventHandler<DataEventArgs<object>> OnAutoChangeReqMarker
         {
-            add { clr += value; }
-            remove { clr -= value; }
+            add { OnAutoChangeReqMarkerEvent += value; }
+            remove { OnAutoChangeReqMarkerEvent -= value; }
         }
         #endregion
 
@@ -104,13 +104,13 @@ namespace QualaZo.Controller.Model
 
         public event EventHandler<DataEventArgs<ICmdResult>> OnGetWebTokenResult
         {
-            add { cls += value; }
-            remove { cls -= value; }
+            add { OnGetWebTokenResultEvent += value; }
+            remove { OnGetWebTokenResultEvent -= value; }
         }
         public event EventHandler<DataEventArgs<object>> OnGetWebTokenFeedback
         {
-            add { clt += value; }
-            remove { clt -= value; }
+            add { OnGetWebTokenFeedbackEvent += value; }
+            remove { OnGetWebTokenFeedbackEvent -= value; }
         }
         #endregion
 
@@ -125,8 +125,8 @@ namespace QualaZo.Controller.Model
 
         public event EventHandler<DataEventArgs<ICmdResult>> OnChangePassResult
         {
-            add { clu += value; }
-            remove { clu -= value; }
+            add { OnChangePassResultEvent += value; }
+            remove { OnChangePassResultEvent -= value; }
         }
         #endregion
 
@@ -141,8 +141,8 @@ namespace QualaZo.Controller.Model
 
         public event EventHandler<DataEventArgs<ICmdResult>> OnPerformSetVOIPModeReqResult
         {
-            add { clv += value; }
-            remove { clv -= value; }
+            add { OnPerformSetVOIPModeReqResultEvent += value; }
+            remove { OnPerformSetVOIPModeReqResultEvent -= value; }
         }
         #endregion
 
@@ -157,8 +157,8 @@ namespace QualaZo.Controller.Model
 
         public event EventHandler<DataEventArgs<ICmdResult>> OnChangeLangResult
         {
-            add { clw += value; }
-            remove { clw -= value; }
+            add { OnChangeLangResultEvent += value; }
+            remove { OnChangeLangResultEvent -= value; }
         }
         #endregion
 
@@ -176,8 +176,8 @@ namespace QualaZo.Controller.Model
         }
         public event EventHandler<DataEventArgs<ICmdResult>> OnSMSReceiveAckReqResult
         {
-            add { clx += value; }
-            remove { clx -= value; }
+            add { OnSMSReceiveAckReqResultEvent += value; }
+            remove { OnSMSReceiveAckReqResultEvent -= value; }
         }
         #endregion
 
@@ -191,8 +191,8 @@ namespace QualaZo.Controller.Model
         }
         public event EventHandler<DataEventArgs<ICmdResult>> OnSMSAcknowledgeAckReqResult
         {
-            add { cly += value; }
-            remove { cly -= value; }
+            add { OnSMSAcknowledgeAckReqResultEvent += value; }
+            remove { OnSMSAcknowledgeAckReqResultEvent -= value; }
         }
         #endregion
 
@@ -205,8 +205,8 @@ namespace QualaZo.Controller.Model
         }
         public event EventHandler<DataEventArgs<ICmdResult>> OnSMSRegisterReqCmdResult
         {
-            add { clz += value; }
-            remove { clz -= value; }
+            add { OnSMSRegisterReqCmdResultEvent += value; }
+            remove { OnSMSRegisterReqCmdResultEvent -= value; }
         }
 
         #region SMSUnregisteRequest
