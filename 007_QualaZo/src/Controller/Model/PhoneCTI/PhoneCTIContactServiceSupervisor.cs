@@ -17,7 +17,7 @@ namespace QualaZo.Controller.Model.PhoneCTI
     /// </summary>
     class PhoneCTIContactServiceSupervisor : IContactServiceSupervisor, QualaZo.Model.ModelApi.IServicesObserver, ICBAddAndRemoveObserver
     {
-        private IProtocolObjectId ceo;
+        private IProtocolObjectId observedObjectId;
         private CommandFactory cFactory = null;
         private IServicesCollection subscriberServicesState = null;
         private List<Contact> lContactServics = null;
@@ -112,8 +112,8 @@ namespace QualaZo.Controller.Model.PhoneCTI
 
         public IProtocolObjectId ObservedObjectId
         {
-            get { return ceo; }
-            private set { ceo = value; }
+            get { return observedObjectId; }
+            private set { observedObjectId = value; }
         }
         /// <summary>
         /// Only the services observer is detached here; the button observer added in
