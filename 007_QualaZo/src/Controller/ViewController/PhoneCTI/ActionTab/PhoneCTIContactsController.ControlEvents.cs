@@ -35,8 +35,8 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 	{
 		#region Events
 
-		private EventHandler<DataEventArgs<Object>> cit;
-		private EventHandler ciu;
+		private EventHandler<DataEventArgs<Object>> showStatePopup;
+		private EventHandler showMainWindow;
 
 		/// <summary>
 		/// Lock-free subscribe: the combined delegate is stored only if the field still holds the
@@ -47,26 +47,26 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 		{
 			add
 			{
-				EventHandler<DataEventArgs<Object>> a = this.cit;
+				EventHandler<DataEventArgs<Object>> a = this.showStatePopup;
 				EventHandler<DataEventArgs<Object>> b;
 				do
 				{
 					b = a;
 					EventHandler<DataEventArgs<Object>> c = (EventHandler<DataEventArgs<Object>>)Delegate.Combine(b, value);
-					a = System.Threading.Interlocked.CompareExchange(ref this.cit, c, b)
+					a = System.Threading.Interlocked.CompareExchange(ref this.showStatePopup, c, b)
 ;				} while ((object)a != (object)b);
 			}
 			// Same compare-and-swap retry as add, using Delegate.Remove; removing a handler that
 			// was never added leaves the field unchanged.
 			remove
 			{
-				EventHandler<DataEventArgs<Object>> a = this.cit;
+				EventHandler<DataEventArgs<Object>> a = this.showStatePopup;
 				EventHandler<DataEventArgs<Object>> b;
 				do
 				{
 					b = a;
 					EventHandler<DataEventArgs<Object>> c = (EventHandler<DataEventArgs<Object>>)Delegate.Remove(b, value);
-					a = System.Threading.Interlocked.CompareExchange(ref this.cit, c, b)
+					a = System.Threading.Interlocked.CompareExchange(ref this.showStatePopup, c, b)
 ;				} while ((object)a != (object)b);
 			}
 		}
@@ -79,24 +79,24 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 		{
 			add
 			{
-				EventHandler a = this.ciu;
+				EventHandler a = this.showMainWindow;
 				EventHandler b;
 				do
 				{
 					b = a;
 					EventHandler c = (EventHandler)Delegate.Combine(b, value);
-					a = System.Threading.Interlocked.CompareExchange(ref this.ciu, c, b)
+					a = System.Threading.Interlocked.CompareExchange(ref this.showMainWindow, c, b)
 ;				} while ((object)a != (object)b);
 			}
 			remove
 			{
-				EventHandler a = this.ciu;
+				EventHandler a = this.showMainWindow;
 				EventHandler b;
 				do
 				{
 					b = a;
 					EventHandler c = (EventHandler)Delegate.Remove(b, value);
-					a = System.Threading.Interlocked.CompareExchange(ref this.ciu, c, b)
+					a = System.Threading.Interlocked.CompareExchange(ref this.showMainWindow, c, b)
 ;				} while ((object)a != (object)b);
 			}
 		}
@@ -198,14 +198,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         /// </summary>
         void control_OnStateChangeClick(object sender, DataEventArgs<object> e)
         {
-            if (cit != null) cit(sender, e);
+            if (showStatePopup != null) showStatePopup(sender, e);
         }
 
         #region PhoneCTI
 
         void control_ShowMainWindow(object sender, EventArgs e)
         {
-            if (ciu != null) ciu(this, EventArgs.Empty);
+            if (showMainWindow != null) showMainWindow(this, EventArgs.Empty);
         }
         
         private void PhoneCTIContactsController_AddingToConferenceEvent(object sender, EventArgs e)
