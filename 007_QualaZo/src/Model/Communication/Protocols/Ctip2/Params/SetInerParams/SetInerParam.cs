@@ -9,7 +9,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Params.SetInerParams
         /// <summary>
         /// Stays null until assigned; null means no on/off value chosen.
         /// </summary>
-        EOnOff? sv = null;
-        public EOnOff? OnOff { get => sv; set => sv = value; }
+        EOnOff? onOff = null;
+        public EOnOff? OnOff { get => onOff; set => onOff = value; }
     }
 }
