@@ -25,38 +25,38 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
     {
         #region Event fields
 
-        private EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> cti;
-        private EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> ctj;
-        private EventHandler<DataEventArgs<CallWindowItem>> ctk;
-        private EventHandler<DataEventMultiArgs<Contact, Group, ObservableCollection<Group>>> ctl;
-        private EventHandler<DataEventMultiArgs<DoubleClickAction?, Contact>> ctm;
-        private EventHandler<DataEventArgs<CallWindowItem>> ctn;
-        private EventHandler<DataEventArgs<ContactsListItem>> cto;
-        private EventHandler<DataEventArgs<string>> ctp;
-        private ObservableCollection<CallWindowItem> ctr;
-        private CallWindowItem cts;
-        private EventHandler<DataEventArgs<bool>> ctg;
-        private EventHandler cth;
+        private EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> onCreateGroup;
+        private EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> onUpringConference;
+        private EventHandler<DataEventArgs<CallWindowItem>> onAddToConference;
+        private EventHandler<DataEventMultiArgs<Contact, Group, ObservableCollection<Group>>> onEditContactEvent;
+        private EventHandler<DataEventMultiArgs<DoubleClickAction?, Contact>> onContactClicking;
+        private EventHandler<DataEventArgs<CallWindowItem>> onNewConferenceName;
+        private EventHandler<DataEventArgs<ContactsListItem>> onContactRemoveFromConference;
+        private EventHandler<DataEventArgs<string>> onConferenceChangeName;
+        private ObservableCollection<CallWindowItem> objectsCollectionValue;
+        private CallWindowItem addedItemValue;
+        private EventHandler<DataEventArgs<bool>> onSetVisibility;
+        private EventHandler onCallWindowClose;
 
         // The handlers raise these events under the names below.
-        private EventHandler<DataEventMultiArgs<DoubleClickAction?, Contact>> _onContactClick { get { return ctm; } }
+        private EventHandler<DataEventMultiArgs<DoubleClickAction?, Contact>> _onContactClick { get { return onContactClicking; } }
         private EventHandler<DataEventArgs<Contact>> _onEditContact { get { return OnEditContact; } }
-        private EventHandler<DataEventArgs<ContactsListItem>> _onAbandonContact { get { return cto; } }
-        private EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> _onSaveGroup { get { return cti; } }
-        private EventHandler<DataEventArgs<CallWindowItem>> _onAddToConf { get { return ctk; } }
+        private EventHandler<DataEventArgs<ContactsListItem>> _onAbandonContact { get { return onContactRemoveFromConference; } }
+        private EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> _onSaveGroup { get { return onCreateGroup; } }
+        private EventHandler<DataEventArgs<CallWindowItem>> _onAddToConf { get { return onAddToConference; } }
         private EventHandler<DataEventArgs<CallWindowItem>> _onItemAdd { get { return OnAddCallWindowItem; } }
         private EventHandler<DataEventArgs<CallWindowItem>> OnItemAdded { get { return OnAddCallWindowItem; } }
-        private EventHandler<DataEventArgs<CallWindowItem>> OnConferenceTabAdded { get { return ctn; } }
-        private EventHandler<DataEventArgs<bool>> _onWindowClosing { get { return ctg; } }
-        private EventHandler _onWindowClosed { get { return cth; } }
+        private EventHandler<DataEventArgs<CallWindowItem>> OnConferenceTabAdded { get { return onNewConferenceName; } }
+        private EventHandler<DataEventArgs<bool>> _onWindowClosing { get { return onSetVisibility; } }
+        private EventHandler _onWindowClosed { get { return onCallWindowClose; } }
         private EventHandler<DataEventMultiArgs<CallWindowItem, bool>> OnSendReadNotify { get { return OnSendChatNotify; } }
 
         /// <summary>
         /// The closures that build the message editor keep the window and the placement grid.
         /// </summary>
-        private sealed partial class je
+        private sealed partial class MessageBoxBuilder
         {
-            public CallWindow edg;
+            public CallWindow owner;
 
             public object sender;
         }
@@ -70,14 +70,14 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         /// </summary>
         public event EventHandler<DataEventArgs<bool>> OnSetVisibility
         {
-            add { ctg += value; }
-            remove { ctg -= value; }
+            add { onSetVisibility += value; }
+            remove { onSetVisibility -= value; }
         }
 
         public event EventHandler OnCallWindowClose
         {
-            add { cth += value; }
-            remove { cth -= value; }
+            add { onCallWindowClose += value; }
+            remove { onCallWindowClose -= value; }
         }
 
         public event EventHandler<DataEventArgs<Contact>> OnAddContact;
@@ -353,7 +353,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         private void PART_CustomRTFPlacementTarget_Loaded(object sender, RoutedEventArgs e)
         {
-            je builder = new je { edg = this, sender = sender };
+            MessageBoxBuilder builder = new MessageBoxBuilder { owner = this, sender = sender };
             Dispatcher.BeginInvoke(new Action(builder.GenerateMessageBox), DispatcherPriority.Loaded);
         }
 

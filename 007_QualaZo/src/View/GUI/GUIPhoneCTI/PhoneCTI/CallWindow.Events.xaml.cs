@@ -20,20 +20,20 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 		/// </summary>
 		public event EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> OnCreateGroup
 		{
-			add { cti += value; }
-			remove { cti -= value; }
+			add { onCreateGroup += value; }
+			remove { onCreateGroup -= value; }
 		}
 
 		public event EventHandler<DataEventArgs<ObservableCollection<ContactsListItem>>> OnUpringConference
 		{
-			add { ctj += value; }
-			remove { ctj -= value; }
+			add { onUpringConference += value; }
+			remove { onUpringConference -= value; }
 		}
 
 		public event EventHandler<DataEventArgs<CallWindowItem>> OnAddToConference
 		{
-			add { ctk += value; }
-			remove { ctk -= value; }
+			add { onAddToConference += value; }
+			remove { onAddToConference -= value; }
 		}
 
 		/// <summary>
@@ -44,42 +44,42 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 		{
 			get
 			{
-				return cts;
+				return addedItemValue;
 			}
 			set
 			{
-				cts = value;
+				addedItemValue = value;
 			}
 		}
 
 		public event EventHandler<DataEventMultiArgs<Contact, Group, ObservableCollection<Group>>> OnEditContactEvent
 		{
-			add { ctl += value; }
-			remove { ctl -= value; }
+			add { onEditContactEvent += value; }
+			remove { onEditContactEvent -= value; }
 		}
 
 		public event EventHandler<DataEventMultiArgs<DoubleClickAction?, Contact>> OnContactClicking
 		{
-			add { ctm += value; }
-			remove { ctm -= value; }
+			add { onContactClicking += value; }
+			remove { onContactClicking -= value; }
 		}
 
 		public event EventHandler<DataEventArgs<CallWindowItem>> NewConferenceName
 		{
-			add { ctn += value; }
-			remove { ctn -= value; }
+			add { onNewConferenceName += value; }
+			remove { onNewConferenceName -= value; }
 		}
 
 		public event EventHandler<DataEventArgs<ContactsListItem>> OnContactRemoveFromConference
 		{
-			add { cto += value; }
-			remove { cto -= value; }
+			add { onContactRemoveFromConference += value; }
+			remove { onContactRemoveFromConference -= value; }
 		}
 
 		public event EventHandler<DataEventArgs<string>> OnConferenceChangeName
 		{
-			add { ctp += value; }
-			remove { ctp -= value; }
+			add { onConferenceChangeName += value; }
+			remove { onConferenceChangeName -= value; }
 		}
 	}
 }

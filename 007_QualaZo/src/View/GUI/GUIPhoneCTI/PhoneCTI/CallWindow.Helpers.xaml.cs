@@ -35,7 +35,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 			public int dwFlags;
 		}
 
-		private sealed partial class je
+		private sealed partial class MessageBoxBuilder
 		{
 			/// <summary>
 			/// Rebuilds the message box on each call: the old overlay is closed and a new one is
@@ -47,31 +47,31 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 				try
 				{
 					DateTime now = DateTime.Now;
-					this.edg.PART_CustomRTFPlacementTarget = (this.sender as Grid);
-					if (this.edg.PART_CustomRTFPlacementTarget != null)
+					this.owner.PART_CustomRTFPlacementTarget = (this.sender as Grid);
+					if (this.owner.PART_CustomRTFPlacementTarget != null)
 					{
 						// Unhook the old box before its overlay closes, so it raises no more
 						// events into the window and a rebuild does not leave handlers attached
 						// twice.
-						if (this.edg.PART_CustomRTF != null)
+						if (this.owner.PART_CustomRTF != null)
 						{
-							this.edg.PART_CustomRTF.TextChanged -= new EventHandler(this.edg.PART_CustomRTF_TextChanged);
-							this.edg.PART_CustomRTF.GotFocus -= new EventHandler(this.edg.PART_CustomRTF_GotFocus);
-							this.edg.PART_CustomRTF.KeyDown -= new System.Windows.Forms.KeyEventHandler(this.edg.PART_CustomRTF_KeyDown);
+							this.owner.PART_CustomRTF.TextChanged -= new EventHandler(this.owner.PART_CustomRTF_TextChanged);
+							this.owner.PART_CustomRTF.GotFocus -= new EventHandler(this.owner.PART_CustomRTF_GotFocus);
+							this.owner.PART_CustomRTF.KeyDown -= new System.Windows.Forms.KeyEventHandler(this.owner.PART_CustomRTF_KeyDown);
 						}
-						if (this.edg.PART_crtf != null)
+						if (this.owner.PART_crtf != null)
 						{
-							this.edg.PART_crtf.Close();
-							this.edg.PART_crtf = null;
+							this.owner.PART_crtf.Close();
+							this.owner.PART_crtf = null;
 						}
-						this.edg.PART_crtf = new CustomRTFOverlay(this.edg.PART_CustomRTFPlacementTarget);
-						this.edg.PART_CustomRTF = this.edg.PART_crtf.CustomRTFChild;
+						this.owner.PART_crtf = new CustomRTFOverlay(this.owner.PART_CustomRTFPlacementTarget);
+						this.owner.PART_CustomRTF = this.owner.PART_crtf.CustomRTFChild;
 						// The message and SMS boxes use the same three handlers, so the Tag is the
 						// only thing that tells them apart.
-						this.edg.PART_CustomRTF.Tag = "Message";
-						this.edg.PART_CustomRTF.TextChanged += new EventHandler(this.edg.PART_CustomRTF_TextChanged);
-						this.edg.PART_CustomRTF.GotFocus += new EventHandler(this.edg.PART_CustomRTF_GotFocus);
-						this.edg.PART_CustomRTF.KeyDown += new System.Windows.Forms.KeyEventHandler(this.edg.PART_CustomRTF_KeyDown);
+						this.owner.PART_CustomRTF.Tag = "Message";
+						this.owner.PART_CustomRTF.TextChanged += new EventHandler(this.owner.PART_CustomRTF_TextChanged);
+						this.owner.PART_CustomRTF.GotFocus += new EventHandler(this.owner.PART_CustomRTF_GotFocus);
+						this.owner.PART_CustomRTF.KeyDown += new System.Windows.Forms.KeyEventHandler(this.owner.PART_CustomRTF_KeyDown);
 					}
 					TimeSpan timeSpan = DateTime.Now - now;
 					Debug.WriteLine(string.Format("Generate Message Box: {0} ms", timeSpan.TotalMilliseconds));

@@ -107,8 +107,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             {
                 if (dialogMode)
                 {
-                    // ShowDialog blocks inside the queued callback, so Activate and the ctg
-                    // notification run only after the dialog closes.
+                    // ShowDialog blocks inside the queued callback, so Activate and the
+                    // OnSetVisibility notification run only after the dialog closes.
                     this.ShowDialog();
                 }
                 else
@@ -157,8 +157,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
                 this.Activate();
 
-                if (ctg != null)
-                    ctg(this, new DataEventArgs<bool>(true));
+                if (onSetVisibility != null)
+                    onSetVisibility(this, new DataEventArgs<bool>(true));
             }));
         }
 
@@ -340,11 +340,11 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
             // Listeners get false here, matching the true that Show sends, and are notified before
             // the handlers below are detached.
-            if (this.ctg != null)
-                this.ctg(this, new DataEventArgs<bool>(false));
+            if (this.onSetVisibility != null)
+                this.onSetVisibility(this, new DataEventArgs<bool>(false));
 
-            if (this.cth != null)
-                this.cth(this, EventArgs.Empty);
+            if (this.onCallWindowClose != null)
+                this.onCallWindowClose(this, EventArgs.Empty);
 
             this.KeyDown -= this.CallWindow_KeyDown;
             this.PART_MainTabControl.MouseDown -= this.PART_MainTabControl_MouseDown;

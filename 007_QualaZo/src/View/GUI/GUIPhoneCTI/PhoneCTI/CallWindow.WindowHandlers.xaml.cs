@@ -604,8 +604,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         public ObservableCollection<CallWindowItem> ObjectsCollection
         {
-            get { return ctr; }
-            private set { ctr = value; }
+            get { return objectsCollectionValue; }
+            private set { objectsCollectionValue = value; }
         }
         #region ICallControl Members
 
