@@ -64,9 +64,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 if (GalroliaSettings.Default.JabraHIDDevice != 0)
                     jabraDeviceID = JabraHIDController.GetDeviceID(GalroliaSettings.Default.JabraHIDDevice);
                 // Listeners hear of every request, errors included, before it is handled.
-                if (bhk != null)
+                if (onCallRequestChangeEvent != null)
                 {
-                    bhk(this, new DataEventArgs<CallRequest?>(callRequest));
+                    onCallRequestChangeEvent(this, new DataEventArgs<CallRequest?>(callRequest));
                 }
 
                 // An error text replaces the request: the window then shows the error for the

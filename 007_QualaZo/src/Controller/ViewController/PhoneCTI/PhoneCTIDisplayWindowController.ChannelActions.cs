@@ -31,50 +31,50 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
     partial class PhoneCTIDisplayWindowController : WpfGuiController,IDisplayWindowController, QualaZo.Controller.ViewController.Commands.IKeyPressObserver {
 
 		#region IController: outside events recognizer
-		private EventHandler<DataEventMultiArgs<CallState, IRouteState>> bhj;
-		private EventHandler<DataEventArgs<CallRequest?>> bhk;
-		private EventHandler<DataEventArgs<bool>> bhl;
-		private EventHandler bhm;
-		private EventHandler bhn;
-		private EventHandler bho;
-		private EventHandler<DataEventArgs<string>> bhh;
+		private EventHandler<DataEventMultiArgs<CallState, IRouteState>> onCallStateChangeEvent;
+		private EventHandler<DataEventArgs<CallRequest?>> onCallRequestChangeEvent;
+		private EventHandler<DataEventArgs<bool>> onDisplayWindowVisibilityChanged;
+		private EventHandler onDisplayWindowClose;
+		private EventHandler onEndCollectingConference;
+		private EventHandler onSendConference;
+		private EventHandler<DataEventArgs<string>> onJabraKeyEvent;
 
 		//raised when user press call button
 		public event EventHandler<DataEventMultiArgs<CallState, IRouteState>> OnCallStateChangeEvent {
 			// The public events only wrap the private handler fields. Raising them happens through
 			// those fields.
-			add { bhj += value; }
-			remove { bhj -= value; }
+			add { onCallStateChangeEvent += value; }
+			remove { onCallStateChangeEvent -= value; }
 		}
 
 		//raised when incoming call is active
 		public event EventHandler<DataEventArgs<CallRequest?>> OnCallRequestChangeEvent {
-			add { bhk += value; }
-			remove { bhk -= value; }
+			add { onCallRequestChangeEvent += value; }
+			remove { onCallRequestChangeEvent -= value; }
 		}
 
 		//raised when call window state is changed
 		public event EventHandler<DataEventArgs<bool>> OnDisplayWindowVisibilityChanged {
-			add { bhl += value; }
-			remove { bhl -= value; }
+			add { onDisplayWindowVisibilityChanged += value; }
+			remove { onDisplayWindowVisibilityChanged -= value; }
 		}
 
 		//occure when user wants to close window
 		public event EventHandler OnDisplayWindowClose {
-			add { bhm += value; }
-			remove { bhm -= value; }
+			add { onDisplayWindowClose += value; }
+			remove { onDisplayWindowClose -= value; }
 		}
 
 		//------------------------------------------------KONFERENCIJA-----------------------------------//
 		//informs controller that it can end collecting members for conference call
 		public event EventHandler OnEndCollectingConference {
-			add { bhn += value; }
-			remove { bhn -= value; }
+			add { onEndCollectingConference += value; }
+			remove { onEndCollectingConference -= value; }
 		}
 
 		public event EventHandler OnSendConference {
-			add { bho += value; }
-			remove { bho -= value; }
+			add { onSendConference += value; }
+			remove { onSendConference -= value; }
 		}
 		//------------------------------------------------KONFERENCIJA-----------------------------------//	
 

@@ -50,9 +50,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         {
             if (AppUser != null)
             {
-                if (bhn != null)
+                if (onEndCollectingConference != null)
                 {
-                    bhn(this, EventArgs.Empty);
+                    onEndCollectingConference(this, EventArgs.Empty);
                 }
 
                 GroupCreateREQCmd cmd = factory.Ctip2ControllerCommandsFactory.GetGroupCreateREQCmd();
@@ -162,9 +162,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 {
                     if (control.ConferenceData != null && !string.IsNullOrEmpty(control.ConferenceData.Group_Id))
                     {
-                        if (bho != null)
+                        if (onSendConference != null)
                         {
-                            bho(this, EventArgs.Empty);
+                            onSendConference(this, EventArgs.Empty);
                         }
 
 
@@ -535,9 +535,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         void PhoneCTIDisplayWindowController_OnDisplayWindowClose(object sender, EventArgs e)
         {
-            if (bhm != null)
+            if (onDisplayWindowClose != null)
             {
-                bhm(this, EventArgs.Empty);
+                onDisplayWindowClose(this, EventArgs.Empty);
             }
         }
 
@@ -560,9 +560,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         void control_OnSetVisibility(object sender, QualaZo_II.Tools.DataEventArgs<bool> e)
         {
-            if (bhl != null)
+            if (onDisplayWindowVisibilityChanged != null)
             {
-                bhl(this, new QualaZo_II.Tools.DataEventArgs<bool>(e.Data));
+                onDisplayWindowVisibilityChanged(this, new QualaZo_II.Tools.DataEventArgs<bool>(e.Data));
             }
         }
 
@@ -594,11 +594,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
         void CallState_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (bhj != null)
+            if (onCallStateChangeEvent != null)
             {
                 // Listeners get the new call and route state before the application state item is
                 // updated.
-                bhj(this, new QualaZo_II.Tools.DataEventMultiArgs<CallState, IRouteState>(CallState, control.RouteState));
+                onCallStateChangeEvent(this, new QualaZo_II.Tools.DataEventMultiArgs<CallState, IRouteState>(CallState, control.RouteState));
             }
             appStateItem.AppState = CallState.State;
             UpdateAppStateItem();

@@ -386,11 +386,11 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
     {
       add
       {
-        bhh += value;
+        onJabraKeyEvent += value;
       }
       remove
       {
-        bhh -= value;
+        onJabraKeyEvent -= value;
       }
     }
 
@@ -481,120 +481,120 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             case JabraHIDController.Jabra_HidInput.Key0:
               // Keypad presses are forwarded only when Data3 is true and someone is subscribed.
               // Digits, "*" and "#" are sent as one-character strings.
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("0"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("0"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key1:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("1"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("1"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key2:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("2"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("2"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key3:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("3"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("3"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key4:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("4"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("4"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key5:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("5"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("5"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key6:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("6"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("6"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key7:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("7"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("7"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key8:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("8"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("8"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.Key9:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("9"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("9"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.KeyStar:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("*"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("*"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.KeyPound:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
-                  bhh(this, new DataEventArgs<string>("#"));
+                  onJabraKeyEvent(this, new DataEventArgs<string>("#"));
                 }
               }
               break;
             case JabraHIDController.Jabra_HidInput.KeyClear:
-              if (bhh != null)
+              if (onJabraKeyEvent != null)
               {
                 if (e.Data3)
                 {
                   // Clear is forwarded as an empty string.
-                  bhh(this, new DataEventArgs<string>(String.Empty));
+                  onJabraKeyEvent(this, new DataEventArgs<string>(String.Empty));
                 }
               }
               break;
