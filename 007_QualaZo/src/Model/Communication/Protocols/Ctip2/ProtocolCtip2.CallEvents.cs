@@ -22,10 +22,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             // Each event forwards to a private delegate field; subscribers accumulate on that
             // field and are called in the order they were added.
-            add { anp += value; }
+            add { onSMSAcknowledge += value; }
             // Removing a handler that was never added leaves the field unchanged; removing the
             // last one sets the field to null, so raising code must check for null first.
-            remove { anp -= value; }
+            remove { onSMSAcknowledge -= value; }
         }
 
         /// <summary>
@@ -33,8 +33,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<object>> OnSMSReceive
         {
-            add { anq += value; }
-            remove { anq -= value; }
+            add { onSMSReceive += value; }
+            remove { onSMSReceive -= value; }
         }
 
         /// <summary>
@@ -42,8 +42,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<IRoute>> OnRouteData
         {
-            add { anr += value; }
-            remove { anr -= value; }
+            add { onRouteData += value; }
+            remove { onRouteData -= value; }
         }
 
         /// <summary>
@@ -53,8 +53,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             // The payload is a nullable EHookOff, so handlers must allow for an event with no
             // value.
-            add { ans += value; }
-            remove { ans -= value; }
+            add { onHookOff += value; }
+            remove { onHookOff -= value; }
         }
 
         /// <summary>
@@ -62,8 +62,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<IRegisterInfo>> OnRegisterInfoAnswer
         {
-            add { ant += value; }
-            remove { ant -= value; }
+            add { onRegisterInfoAnswer += value; }
+            remove { onRegisterInfoAnswer -= value; }
         }
 
         /// <summary>
@@ -71,8 +71,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<RecordEVResult>> OnRecordEvent
         {
-            add { anu += value; }
-            remove { anu -= value; }
+            add { onRecordEvent += value; }
+            remove { onRecordEvent -= value; }
         }
 
         /// <summary>
@@ -80,8 +80,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<ILineList>> OnGetLineListReqAns
         {
-            add { anv += value; }
-            remove { anv -= value; }
+            add { onGetLineListReqAns += value; }
+            remove { onGetLineListReqAns -= value; }
         }
 
         /// <summary>
@@ -102,8 +102,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             // OnCallResult and OnTermResult carry the same ICmdResult type but are stored in
             // separate fields, so a handler on one never sees results of the other.
-            add { anw += value; }
-            remove { anw -= value; }
+            add { onCallResult += value; }
+            remove { onCallResult -= value; }
         }
 
         /// <summary>
@@ -122,8 +122,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<ICmdResult>> OnTermResult
         {
-            add { anx += value; }
-            remove { anx -= value; }
+            add { onTermResult += value; }
+            remove { onTermResult -= value; }
         }
 
         /// <summary>
@@ -144,8 +144,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             // Conference add and begin results likewise have separate fields; subscribe to both to
             // follow a whole conference setup.
-            add { any += value; }
-            remove { any -= value; }
+            add { onConfAddResult += value; }
+            remove { onConfAddResult -= value; }
         }
 
         /// <summary>
@@ -153,8 +153,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<ICmdResult>> OnConfBeginResult
         {
-            add { anz += value; }
-            remove { anz -= value; }
+            add { onConfBeginResult += value; }
+            remove { onConfBeginResult -= value; }
         }
     }
 }

@@ -125,14 +125,14 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         private void smsObserver_OnSMSReceive(object sender, DataEventArgs<object> e)
         {
-            if (anq != null)
-                anq(this, e);
+            if (onSMSReceive != null)
+                onSMSReceive(this, e);
         }
 
         private void smsObserver_OnSMSAcknowledge(object sender, DataEventArgs<object> e)
         {
-            if (anp != null)
-                anp(this, e);
+            if (onSMSAcknowledge != null)
+                onSMSAcknowledge(this, e);
         }
 
         private void smsObserver_OnError(object sender, DataEventArgs<IError> e)
@@ -156,8 +156,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         private void DoOnTermAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (anx != null)
-                anx(this, e);
+            if (onTermResult != null)
+                onTermResult(this, e);
         }
 
         void term_OnError(object sender, DataEventArgs<IError> e)
@@ -208,14 +208,14 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         private void conferences_OnBeginAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (anz != null)
-                anz(this, e);
+            if (onConfBeginResult != null)
+                onConfBeginResult(this, e);
         }
 
         private void conferences_OnAddAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (any != null)
-                any(this, e);
+            if (onConfAddResult != null)
+                onConfAddResult(this, e);
         }
 
         private void conferences_OnError(object sender, DataEventArgs<IError> e)

@@ -13,18 +13,18 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
     /// </summary>
     internal partial class ProtocolCtip2
     {
-        private EventHandler<DataEventArgs<ISyncReqResult>> als;
-        private EventHandler alt, alu, alv;
-        private static EventHandler<DataEventArgs<ISyncReqResult>> alw;
-        private static EventHandler<DataEventArgs<bool>> alx, aly;
-        private EventHandler<DataEventArgs<ICmdResult>> alz, ama, amc, amd, ame;
-        private EventHandler<DataEventArgs<object>> amb, anp, anq;
-        private EventHandler<DataEventArgs<IRoute>> anr;
-        private EventHandler<DataEventArgs<EHookOff?>> ans;
-        private EventHandler<DataEventArgs<IRegisterInfo>> ant;
-        private EventHandler<DataEventArgs<RecordEVResult>> anu;
-        private EventHandler<DataEventArgs<ILineList>> anv;
-        private EventHandler<DataEventArgs<ICmdResult>> anw, anx, any, anz;
+        private EventHandler<DataEventArgs<ISyncReqResult>> onSyncReqRecordsFeedback;
+        private EventHandler onStartRegisterSMS, onStartRegisterLamps, onRegisterLampsObserver;
+        private static EventHandler<DataEventArgs<ISyncReqResult>> onSyncRecordsBook;
+        private static EventHandler<DataEventArgs<bool>> onSynchronizing, onFullSynchronizing;
+        private EventHandler<DataEventArgs<ICmdResult>> onAutoChangeReqResult, onGroupCreateReqResult, onGroupAddMemberReqResult, onGroupDelMemberReqResult, onGroupFreeReqResult;
+        private EventHandler<DataEventArgs<object>> onGroupEventFeedback, onSMSAcknowledge, onSMSReceive;
+        private EventHandler<DataEventArgs<IRoute>> onRouteData;
+        private EventHandler<DataEventArgs<EHookOff?>> onHookOff;
+        private EventHandler<DataEventArgs<IRegisterInfo>> onRegisterInfoAnswer;
+        private EventHandler<DataEventArgs<RecordEVResult>> onRecordEvent;
+        private EventHandler<DataEventArgs<ILineList>> onGetLineListReqAns;
+        private EventHandler<DataEventArgs<ICmdResult>> onCallResult, onTermResult, onConfAddResult, onConfBeginResult;
 
         private event EventHandler IsSyncInDelAllMode;
         private event EventHandler OnSyncChanged;

@@ -108,23 +108,23 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         {
             // Forwarded with the inner component as sender and a new args wrapper, unlike the
             // handlers that pass this.
-            if (anu != null)
-                anu(sender, new DataEventArgs<RecordEVResult>(e.Data));
+            if (onRecordEvent != null)
+                onRecordEvent(sender, new DataEventArgs<RecordEVResult>(e.Data));
         }
 
         void call_OnGetLineListReqAns(object sender, DataEventArgs<ILineList> e)
         {
-            if (anv != null)
+            if (onGetLineListReqAns != null)
             {
-                anv(sender, new DataEventArgs<ILineList>(e.Data));
+                onGetLineListReqAns(sender, new DataEventArgs<ILineList>(e.Data));
             }
         }
 
         void call_OnRegisterInfoAnswer(object sender, DataEventArgs<IRegisterInfo> e)
         {
-            if (ant != null)
+            if (onRegisterInfoAnswer != null)
             {
-                ant(sender, new DataEventArgs<IRegisterInfo>(e.Data));
+                onRegisterInfoAnswer(sender, new DataEventArgs<IRegisterInfo>(e.Data));
             }
         }
 
@@ -134,16 +134,16 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void call_OnHookOff(object sender, DataEventArgs<EHookOff?> e)
         {
-            if (ans != null)
+            if (onHookOff != null)
             {
-                ans(sender, new DataEventArgs<EHookOff?>(e.Data));
+                onHookOff(sender, new DataEventArgs<EHookOff?>(e.Data));
             }
         }
 
         void call_OnRouteData(object sender, DataEventArgs<IRoute> e)
         {
-            if (anr != null)
-                anr(this, e);
+            if (onRouteData != null)
+                onRouteData(this, e);
 
         }
 
@@ -154,8 +154,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void call_OnCallAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (anw != null)
-                anw(this, e);
+            if (onCallResult != null)
+                onCallResult(this, e);
         }
 
         void InitDB()
@@ -204,7 +204,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                 // still processed and forwarded below.
                 try
                 {
-                    if (aly != null) aly(this, new DataEventArgs<bool>(true));
+                    if (onFullSynchronizing != null) onFullSynchronizing(this, new DataEventArgs<bool>(true));
                 }
                 catch
                 {
@@ -238,10 +238,10 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                 // batches follow.
                 if (e.Data.Row != null && e.Data.Row.Last().RowType == ETypeOfRow.RowEnd)
                 {
-                    if (alx != null) alx(this, new DataEventArgs<bool>(false));
+                    if (onSynchronizing != null) onSynchronizing(this, new DataEventArgs<bool>(false));
                     if (FullSync)
                     {
-                        if (aly != null) aly(this, new DataEventArgs<bool>(false));
+                        if (onFullSynchronizing != null) onFullSynchronizing(this, new DataEventArgs<bool>(false));
                     }
                     // Cleared before the deferred changes are replayed below, so the replay is
                     // handled as outside a sync.
@@ -257,9 +257,9 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                     //if busy state change occurred while syns is on then change req ilex. if it was change book then by rule from specification we need to send HistoryCall book reload
                     if (OnSyncChanged != null) OnSyncChanged(this, EventArgs.Empty);
                     // The book is loaded: SMS and lamp registration may start now.
-                    if (alt != null) alt(this, EventArgs.Empty);
-                    if (alu != null) alu(this, EventArgs.Empty);
-                    if (alv != null) alv(this, EventArgs.Empty);
+                    if (onStartRegisterSMS != null) onStartRegisterSMS(this, EventArgs.Empty);
+                    if (onStartRegisterLamps != null) onStartRegisterLamps(this, EventArgs.Empty);
+                    if (onRegisterLampsObserver != null) onRegisterLampsObserver(this, EventArgs.Empty);
 
                     GC.Collect();
                     // Changes flagged while the book sync was being served are replayed once it
@@ -280,7 +280,7 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
                     // Every non-final book batch reasserts the reading state and clears
                     // ChangeOccured. Only changes flagged after the last non-final batch are
                     // replayed at RowEnd.
-                    if (alx != null) alx(this, new DataEventArgs<bool>(true));
+                    if (onSynchronizing != null) onSynchronizing(this, new DataEventArgs<bool>(true));
                     ServingSyncReq = true;
                     ChangeOccured = false;
                 }
@@ -288,11 +288,11 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             }
             // Records are forwarded only after the sync state above has been updated, so listeners
             // see the current flags.
-            if (als != null)
+            if (onSyncReqRecordsFeedback != null)
             {
-                als(this, e);
+                onSyncReqRecordsFeedback(this, e);
             }
-            if (alw != null) alw(this, e);
+            if (onSyncRecordsBook != null) onSyncRecordsBook(this, e);
         }
 
         void syncReq_OnError(object sender, DataEventArgs<IError> e)

@@ -56,8 +56,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         void autochangeReq_OnAutoChangeReqAnswer(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (alz != null)
-                alz(sender, e);
+            if (onAutoChangeReqResult != null)
+                onAutoChangeReqResult(sender, e);
         }
 
         /// <summary>
@@ -275,14 +275,14 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void createGroupReq_OnGroupeventFeedback(object sender, DataEventArgs<object> e)
         {
-            if (amb != null)
-                amb(sender, e);
+            if (onGroupEventFeedback != null)
+                onGroupEventFeedback(sender, e);
         }
 
         void createGroupReq_OnCreateGroupReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (ama != null)
-                ama(sender, e);
+            if (onGroupCreateReqResult != null)
+                onGroupCreateReqResult(sender, e);
         }
 
         void createGroupReq_OnError(object sender, DataEventArgs<IError> e)
@@ -299,8 +299,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void groupAddMemberReq_OnGroupAddMemberReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (amc != null)
-                amc(sender, e);
+            if (onGroupAddMemberReqResult != null)
+                onGroupAddMemberReqResult(sender, e);
         }
 
         void groupAddMemberReq_OnError(object sender, DataEventArgs<IError> e)
@@ -319,8 +319,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void groupDelMemberReq_OnGroupAddMemberReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (amd != null)
-                amd(sender, e);
+            if (onGroupDelMemberReqResult != null)
+                onGroupDelMemberReqResult(sender, e);
         }
 
         void groupDelMemberReq_OnError(object sender, DataEventArgs<IError> e)
@@ -337,8 +337,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         void groupFreeReq_OnGroupFreeReq(object sender, DataEventArgs<ICmdResult> e)
         {
-            if (ame != null)
-                ame(sender, e);
+            if (onGroupFreeReqResult != null)
+                onGroupFreeReqResult(sender, e);
         }
 
         void groupFreeReq_OnError(object sender, DataEventArgs<IError> e)

@@ -16,26 +16,26 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<ISyncReqResult>> OnSyncReqRecordsFeedback
         {
-            add => als += value;
-            remove => als -= value;
+            add => onSyncReqRecordsFeedback += value;
+            remove => onSyncReqRecordsFeedback -= value;
         }
 
         public event EventHandler OnStartRegisterSMS
         {
-            add => alt += value;
-            remove => alt -= value;
+            add => onStartRegisterSMS += value;
+            remove => onStartRegisterSMS -= value;
         }
 
         public event EventHandler OnStartRegisterLamps
         {
-            add => alu += value;
-            remove => alu -= value;
+            add => onStartRegisterLamps += value;
+            remove => onStartRegisterLamps -= value;
         }
 
         public event EventHandler OnRegisterLampsObserver
         {
-            add => alv += value;
-            remove => alv -= value;
+            add => onRegisterLampsObserver += value;
+            remove => onRegisterLampsObserver -= value;
         }
 
         /// <summary>
@@ -44,8 +44,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public static event EventHandler<DataEventArgs<ISyncReqResult>> OnSyncRecordsBook
         {
-            add => alw += value;
-            remove => alw -= value;
+            add => onSyncRecordsBook += value;
+            remove => onSyncRecordsBook -= value;
         }
 
         /// <summary>
@@ -54,14 +54,14 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public static event EventHandler<DataEventArgs<bool>> OnSynchronizing
         {
-            add => alx += value;
-            remove => alx -= value;
+            add => onSynchronizing += value;
+            remove => onSynchronizing -= value;
         }
 
         public static event EventHandler<DataEventArgs<bool>> OnFullSynchronizing
         {
-            add => aly += value;
-            remove => aly -= value;
+            add => onFullSynchronizing += value;
+            remove => onFullSynchronizing -= value;
         }
         #endregion Sync Events
 
@@ -73,8 +73,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         public void PerformAutoChangeReqCmd(IParam param) => autochangeReq.PerformCmd(param);
         public event EventHandler<DataEventArgs<ICmdResult>> OnAutoChangeReqResult
         {
-            add => alz += value;
-            remove => alz -= value;
+            add => onAutoChangeReqResult += value;
+            remove => onAutoChangeReqResult -= value;
         }
         #endregion AutoChangeEvents
 
@@ -83,8 +83,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
 
         public event EventHandler<DataEventArgs<ICmdResult>> OnGroupCreateReqResult
         {
-            add => ama += value;
-            remove => ama -= value;
+            add => onGroupCreateReqResult += value;
+            remove => onGroupCreateReqResult -= value;
         }
 
         /// <summary>
@@ -92,8 +92,8 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         /// </summary>
         public event EventHandler<DataEventArgs<object>> OnGroupEventFeedback
         {
-            add => amb += value;
-            remove => amb -= value;
+            add => onGroupEventFeedback += value;
+            remove => onGroupEventFeedback -= value;
         }
         #endregion CreateGroup
 
@@ -105,22 +105,22 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         void IProtocolGroupHandleReq.PerformGroupAddMemberREQCmd(IParam param) => groupAddMemberReq.PerformCmd(param);
         public event EventHandler<DataEventArgs<ICmdResult>> OnGroupAddMemberReqResult
         {
-            add => amc += value;
-            remove => amc -= value;
+            add => onGroupAddMemberReqResult += value;
+            remove => onGroupAddMemberReqResult -= value;
         }
 
         void IProtocolGroupHandleReq.PerformGroupDelMemberREQCmd(IParam param) => groupDelMemberReq.PerformCmd(param);
         public event EventHandler<DataEventArgs<ICmdResult>> OnGroupDelMemberReqResult
         {
-            add => amd += value;
-            remove => amd -= value;
+            add => onGroupDelMemberReqResult += value;
+            remove => onGroupDelMemberReqResult -= value;
         }
 
         void IProtocolGroupHandleReq.PerformGroupFreeREQCmd(IParam param) => groupFreeReq.PerformCmd(param);
         public event EventHandler<DataEventArgs<ICmdResult>> OnGroupFreeReqResult
         {
-            add => ame += value;
-            remove => ame -= value;
+            add => onGroupFreeReqResult += value;
+            remove => onGroupFreeReqResult -= value;
         }
 
         /// <summary>
