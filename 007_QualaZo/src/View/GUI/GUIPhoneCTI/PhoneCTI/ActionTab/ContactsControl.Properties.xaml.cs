@@ -210,7 +210,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
         private EventHandler<DataEventArgs<object>> ControlVoipModeChanged { get { return OnStateChangeClick; } }
         private EventHandler<DataEventArgs<object>> CommentChangeCommandInvoking { get { return OnCommentChangeClick; } }
         private EventHandler EnableConference { get { return AddingToConferenceEvent; } }
-        private EventHandler<DataEventArgs<bool>> btg { get { return OnChangeExpandEvent; } }
+        private EventHandler<DataEventArgs<bool>> DoOnChangeExpand { get { return OnChangeExpandEvent; } }
         private KeyEventHandler PART_SearchBox_PreviewKeyDown { get { return OnKeyPress; } }
 
         #endregion
@@ -278,9 +278,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                 }
             }
             IsAnyNodeExpanded = CheckIsAnyNodeExpanded();
-            if (btg != null)
+            if (DoOnChangeExpand != null)
             {
-                btg(this, new DataEventArgs<bool>(IsAnyNodeExpanded));
+                DoOnChangeExpand(this, new DataEventArgs<bool>(IsAnyNodeExpanded));
             }
             if (save && DoOnSaveExpandStatus != null)
             {

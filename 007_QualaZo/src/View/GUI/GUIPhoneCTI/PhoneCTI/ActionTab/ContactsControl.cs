@@ -115,8 +115,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                     // The expanded state is computed and passed on before the group selection
                     // changes and the list refreshes.
                     IsAnyNodeExpanded = CheckIsAnyNodeExpanded();
-                    if (btg != null)
-                        btg(this, new DataEventArgs<bool>(IsAnyNodeExpanded));
+                    if (DoOnChangeExpand != null)
+                        DoOnChangeExpand(this, new DataEventArgs<bool>(IsAnyNodeExpanded));
 
                     // The saved filter index is restored only when it is below the combo's item
                     // count and the user has at least one group; otherwise the first entry is
