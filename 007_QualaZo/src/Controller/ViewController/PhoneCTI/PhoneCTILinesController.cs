@@ -248,15 +248,15 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         /// </summary>
         void LineListWindow_OnLineAdd(object sender, DataEventMultiArgs<LineParam, string> e)
         {
-            RegisterCmd coo = cFactory.Ctip2ControllerCommandsFactory.GetCallRegisterCmd();
-            coo.Param = new RegisterParam() { Id = e.Data1.Id, Pass = e.Data2 };
+            RegisterCmd callRegisterCmd = cFactory.Ctip2ControllerCommandsFactory.GetCallRegisterCmd();
+            callRegisterCmd.Param = new RegisterParam() { Id = e.Data1.Id, Pass = e.Data2 };
             // A single field holds the password, so two adds in flight leave only the later
             // password for both answers.
             LastUsedPassword = e.Data2;
-            coo.OnTimeOut += new EventHandler<DataEventArgs<RegisterCmd>>(callRegisterCmd_OnTimeOut);
-            coo.OnResult += new EventHandler<DataEventMultiArgs<RegisterCmd, ICmdResult>>(callRegisterCmd_OnResult);
-            coo.OnRegisterInfoAnswer += new EventHandler<DataEventArgs<IRegisterInfo>>(callRegisterCmd_OnRegisterInfoAnswer);
-            coo.Execute();
+            callRegisterCmd.OnTimeOut += new EventHandler<DataEventArgs<RegisterCmd>>(callRegisterCmd_OnTimeOut);
+            callRegisterCmd.OnResult += new EventHandler<DataEventMultiArgs<RegisterCmd, ICmdResult>>(callRegisterCmd_OnResult);
+            callRegisterCmd.OnRegisterInfoAnswer += new EventHandler<DataEventArgs<IRegisterInfo>>(callRegisterCmd_OnRegisterInfoAnswer);
+            callRegisterCmd.Execute();
         }
 
         void callRegisterCmd_OnRegisterInfoAnswer(object sender, DataEventArgs<IRegisterInfo> e)
@@ -542,9 +542,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
             {
                 foreach (var ln in AppUser.Lines)
                 {
-                    RegisterCmd coo = cFactory.Ctip2ControllerCommandsFactory.GetCallRegisterCmd();
-                    coo.Param = new RegisterParam() { Id = ln.Id, Pass = ln.Password };
-                    coo.Execute();
+                    RegisterCmd callRegisterCmd = cFactory.Ctip2ControllerCommandsFactory.GetCallRegisterCmd();
+                    callRegisterCmd.Param = new RegisterParam() { Id = ln.Id, Pass = ln.Password };
+                    callRegisterCmd.Execute();
                 }
             }
         }
