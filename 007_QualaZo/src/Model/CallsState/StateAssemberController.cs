@@ -534,13 +534,13 @@ namespace QualaZo.Model.CallsState {
                                                         }
 
 
-                                                        bool fgn = true;
+                                                        bool isActive = true;
                                                         if (state != null && state.State != null && state.State != null && state.State.HasValue) {
-                                                                fgn = state.State.Value != ECallState.END_CALL;
+                                                                isActive = state.State.Value != ECallState.END_CALL;
                                                         }
-                                                        // fgn is computed here but not read anywhere
+                                                        // isActive is computed here but not read anywhere
                                                         // afterwards.
-                                                        fgn = fgn && IsActivePartOfRoute(LocalPhoneId, state);
+                                                        isActive = isActive && IsActivePartOfRoute(LocalPhoneId, state);
                                                         stateOnDisplayNotCalled = true;
 
                                                         if (state != null && state.State != null && state.State != null && state.State.HasValue) {
@@ -681,20 +681,20 @@ namespace QualaZo.Model.CallsState {
                                                         var destination = predecesor.Destination;
 
                                                         /* correct, because only 'not first part of the route is concern' */
-                                                        var fgn = true;
+                                                        var updateInitiator = true;
                                                         if (politely) {
-                                                                fgn = fgn & (iRoute.Initiator == null);
+                                                                updateInitiator = updateInitiator & (iRoute.Initiator == null);
                                                         }
-                                                        var fgn1 = true;
+                                                        var updateDestination = true;
                                                         if (politely) {
-                                                                fgn1 = fgn1 & (iRoute.Destination == null);
+                                                                updateDestination = updateDestination & (iRoute.Destination == null);
                                                         }
 
-                                                        if (fgn) {
+                                                        if (updateInitiator) {
                                                                 iRoute.UpdateInitiator(initiator);
                                                         }
 
-                                                        if (fgn1) {
+                                                        if (updateDestination) {
                                                                 iRoute.UpdateDestinator(destination);
                                                         }
 
@@ -808,19 +808,20 @@ namespace QualaZo.Model.CallsState {
 
                 /// <summary>
                 /// For a null state nothing is assigned and no event is raised. For a non-null
-                /// state, the event fires only when the state is displayable. dut is computed but
-                /// does not change the outcome, because state is already non-null at that point.
+                /// state, the event fires only when the state is displayable. ownRouteHolded is
+                /// computed but does not change the outcome, because state is already non-null at
+                /// that point.
                 /// </summary>
                 void SpreadPhoneState(IRouteState state) {
                         var assigned = false;
                         if (state != null) {
-                                bool dut = false;
+                                bool ownRouteHolded = false;
                                 if (state != null) {
                                         if (state.State != null && (state.State.Value == ECallState.PARKON || state.State.Value == ECallState.HOLD_ON)) {
-                                                dut = IsOwnRouteHolded(state);
+                                                ownRouteHolded = IsOwnRouteHolded(state);
                                         }
                                 }
-                                if (state != null || dut) {
+                                if (state != null || ownRouteHolded) {
                                         if (IsStateOnDisplay(state)) {
                                                 this.latestCurrentState = state;
                                                 assigned = true;
