@@ -608,12 +608,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                         kontakt = AppUser.GetMatchingContactsForNumber(e.Data.Number);
                                         if (kontakt != null && kontakt.Any())
                                         {
-                                            List<Contact> drw = AppUser.GetMatchingContactsForNumber(action.Number);
-                                            if (drw != null && drw.Any())
+                                            List<Contact> removedContacts = AppUser.GetMatchingContactsForNumber(action.Number);
+                                            if (removedContacts != null && removedContacts.Any())
                                             {
                                                 ret = true;
                                                 ci.Content = I18N._("User") + " " + kontakt.First().Comment + " " + I18N._("removed") + " " +
-                                                            drw.First().Comment + " " + I18N._("from the conference");
+                                                            removedContacts.First().Comment + " " + I18N._("from the conference");
                                             }
                                         }
                                         if (!ret)
