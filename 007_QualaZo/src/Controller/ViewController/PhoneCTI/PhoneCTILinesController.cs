@@ -89,7 +89,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 if (e.Data is ChannelItem)
                 {
                     ChannelItem ch = (e.Data as ChannelItem);
-                    // #238 If a telephony channel is parked or free then the Park command should not be sent
+                    // If a telephony channel is parked or free then the Park command should not be sent
                     if (ch.CallsState != "PARKON" && ch.State != "FREE")
                     {
                         ParkChannel(ch);
@@ -118,10 +118,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 PickReqCmd pickreq = cFactory.Ctip2ControllerCommandsFactory.GetPickReqCmd();
                                 pickreq.Param = new PickParam() { CR = ch.ActualCR };
 
-                                // CTI2 Version: #228#19 This parameter specifies whether pick call should be made with speaker usage
+                                // CTI2 Version: This parameter specifies whether pick call should be made with speaker usage
                                 if (Double.Parse(ProtocolCtip2.PBXProtocolVersion, System.Globalization.CultureInfo.InvariantCulture) >= 3.2)
                                 {
-                                    // #429 in case of SIP/VOIP let's enable (do not disable) speaker due to audio issue
+                                    // In case of SIP/VOIP let's enable (do not disable) speaker due to audio issue
                                     pickreq.Param.SpkAuto = AppUser.TerminalType.ToLower().Contains("CTS".ToLower()) && !Properties.GalroliaSettings.Default.IsUsingVOIP;
                                     // Only one of the two speaker flags is set at a time; the
                                     // other is left null, which keeps it out of the request for
@@ -130,7 +130,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 }
                                 else
                                 {
-                                    // #429 in case of SIP/VOIP let's enable (do not disable) speaker due to audio issue
+                                    // In case of SIP/VOIP let's enable (do not disable) speaker due to audio issue
                                     pickreq.Param.SpkOn = AppUser.TerminalType.ToLower().Contains("CTS".ToLower()) && !Properties.GalroliaSettings.Default.IsUsingVOIP;
                                     // Speaker is switched on only for a terminal type containing
                                     // "cts" (case-insensitive) when VOIP is not in use.
@@ -186,7 +186,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     if ((e.Data is LineItem && (e.Data as LineItem).Selected) ||
                         (e.Data is ChannelItem && (e.Data as ChannelItem).Selected))
                     {
-                        // CTI2 Version: #228#15 send info on unreserve when an already selected item is clicked
+                        // CTI2 Version: send info on unreserve when an already selected item is clicked
                         if (selCh != null)
                         {
                             UnReserveReqCmd unresercmd = cFactory.Ctip2ControllerCommandsFactory.GetUnReserveReqCmd();

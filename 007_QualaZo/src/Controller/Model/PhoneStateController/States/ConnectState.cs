@@ -217,7 +217,7 @@ namespace QualaZo.Controller.Model.PhoneStateController.States
                             // The record order is cleared even when no command is sent.
                             ResetActualService();
                         }
-                        else if (CanTransfer(phoneStateChange, selectedService) && HoldedRouteState != null) // #10
+                        else if (CanTransfer(phoneStateChange, selectedService) && HoldedRouteState != null)
                         {
                             // The transfer joins the active call to the held one.
                             phoneStateChange.Transfer(RouteState.CallRef.Value.ToString(), HoldedRouteState.CallRef.Value.ToString(), null, DoOnCallOrderResult);
