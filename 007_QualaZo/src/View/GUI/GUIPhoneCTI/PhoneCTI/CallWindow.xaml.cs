@@ -108,9 +108,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         }
 
         #region DP
-        private static readonly DependencyProperty refreshNumbersListEnabledProperty = DependencyProperty.Register(
+        public static DependencyProperty RefreshNumbersListEnabledProperty = DependencyProperty.Register(
             "RefreshNumListEnabled", typeof(bool), typeof(CallWindow), new PropertyMetadata(true));
-        public DependencyProperty RefreshNumbersListEnabledProperty = refreshNumbersListEnabledProperty;
 
         public bool RefreshNumListEnabled
         {
@@ -124,9 +123,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty messageContentProperty = DependencyProperty.Register(
+        public static DependencyProperty MessageContentProperty = DependencyProperty.Register(
             "MessageContent", typeof(string), typeof(CallWindow), new PropertyMetadata(string.Empty));
-        public DependencyProperty MessageContentProperty = messageContentProperty;
 
         public string MessageContent
         {
@@ -140,9 +138,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty gridHeightProperty = DependencyProperty.Register(
+        public static DependencyProperty GridHeightProperty = DependencyProperty.Register(
             "GridHeight", typeof(GridLength), typeof(CallWindow), new PropertyMetadata(GridLength.Auto));
-        public DependencyProperty GridHeightProperty = gridHeightProperty;
 
         public GridLength GridHeight
         {
@@ -156,9 +153,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty smsContentProperty = DependencyProperty.Register(
+        public static DependencyProperty SMSContentProperty = DependencyProperty.Register(
             "SMSContent", typeof(string), typeof(CallWindow), new PropertyMetadata(string.Empty));
-        public DependencyProperty SMSContentProperty = smsContentProperty;
 
         public string SMSContent
         {
@@ -194,9 +190,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty refreshListEnabledProperty = DependencyProperty.Register(
+        public static DependencyProperty RefreshListEnabledProperty = DependencyProperty.Register(
             "RefreshListEnabled", typeof(bool), typeof(CallWindow), new PropertyMetadata(true));
-        public DependencyProperty RefreshListEnabledProperty = refreshListEnabledProperty;
 
         public bool RefreshListEnabled
         {
@@ -210,9 +205,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty isConferenceCompletedProperty = DependencyProperty.Register(
+        public static DependencyProperty IsConferenceCompletedProperty = DependencyProperty.Register(
             "IsConferenceCompleted", typeof(bool), typeof(CallWindow), new PropertyMetadata(false));
-        public DependencyProperty IsConferenceCompletedProperty = isConferenceCompletedProperty;
 
         public bool IsConferenceCompleted
         {
@@ -277,9 +271,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty isUpringVisibleEnabledProperty = DependencyProperty.Register(
+        public static DependencyProperty IsUpringVisibleEnabledProperty = DependencyProperty.Register(
             "IsUpringVisible", typeof(Visibility), typeof(CallWindow), new PropertyMetadata(Visibility.Collapsed));
-        public DependencyProperty IsUpringVisibleEnabledProperty = isUpringVisibleEnabledProperty;
 
         public Visibility IsUpringVisible
         {
@@ -293,9 +286,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             }
         }
 
-        private static readonly DependencyProperty splitterMaxSizeProperty = DependencyProperty.Register(
+        public static DependencyProperty SplitterMaxSizeProperty = DependencyProperty.Register(
             "SplitterMaxSize", typeof(double), typeof(CallWindow), new PropertyMetadata(170.0d));
-        public DependencyProperty SplitterMaxSizeProperty = splitterMaxSizeProperty;
 
         public double SplitterMaxSize
         {

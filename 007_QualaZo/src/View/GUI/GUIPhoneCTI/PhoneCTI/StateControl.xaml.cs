@@ -107,15 +107,11 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         DispatcherTimer CommentsRefreshTimer = new DispatcherTimer();
 
-        private static readonly DependencyProperty RegisteredCTIP2ConnectedProperty =
+        public static DependencyProperty CTIP2ConnectedProperty =
             DependencyProperty.Register("CTIP2Connected", typeof(int), typeof(StateControl), new PropertyMetadata(0));
 
-        private static readonly DependencyProperty RegisteredConnectedProperty =
+        public static DependencyProperty ConnectedProperty =
            DependencyProperty.Register("Connected", typeof(bool), typeof(StateControl), new PropertyMetadata(false));
-
-        public DependencyProperty CTIP2ConnectedProperty = RegisteredCTIP2ConnectedProperty;
-
-        public DependencyProperty ConnectedProperty = RegisteredConnectedProperty;
 
         public StateControl()
         {
