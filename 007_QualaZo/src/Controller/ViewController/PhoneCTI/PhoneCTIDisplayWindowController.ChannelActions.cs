@@ -106,15 +106,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 				};
 				transferCmd.Service = serviceTransfer;
 				RouteStateServiceSelectedCmd setRouteTransferCmd = routeStateTransferParkCmd;
-				// A missing or empty ActualCR becomes call reference 0, and a missing channel Index
-				// becomes channel 0.
-				RouteState rs = new RouteState() { CallRef = string.IsNullOrEmpty(channel.ActualCR) ? 0u : Convert.ToUInt32(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
+				// A missing channel Index becomes channel 0.
+				RouteState rs = new RouteState() { CallRef = CallRefOf(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
 				setRouteTransferCmd.Route = rs;
 
 
 				//CONFIRMED_SERVICE, posting event to PhoneStateController | RouteStateTransferAssistedCmd
 				RoutStateSelectedCmd routConfirmed = factory.PhoneStateCtrlCmdsFactory.GetRoutStateSelectedCmd();
-				RouteState rsConfirm = new RouteState() { CallRef = string.IsNullOrEmpty(channel.ActualCR) ? 0u : Convert.ToUInt32(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
+				RouteState rsConfirm = new RouteState() { CallRef = CallRefOf(channel.ActualCR), Channel = (uint)(channel.Index.HasValue ? channel.Index : 0) };
 				routConfirmed.Selected = rsConfirm;
 				routConfirmed.Execute();
 
@@ -428,5 +427,12 @@ namespace QualaZo.Controller.ViewController.PhoneCTI {
 		}
 
 		#endregion
+
+		/// <summary>
+		/// A missing or empty ActualCR becomes call reference 0.
+		/// </summary>
+		private static uint CallRefOf(string actualCR) {
+			return string.IsNullOrEmpty(actualCR) ? 0u : Convert.ToUInt32(actualCR);
+		}
 	}
 }

@@ -575,7 +575,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 cmd.Service = new ContactHold() { IsOn = true };
                 cmd.Route = new QualaZo.Model.CallsState.RouteState()
                 {
-                    CallRef = (UInt32?)(string.IsNullOrEmpty(CI.ActualCR) ? 0u : Convert.ToUInt32(CI.ActualCR)),
+                    CallRef = CallRefOf(CI.ActualCR),
                     Channel = (UInt32?)(UInt16)(CI.Index != null ? CI.Index.Value : 0)
                 };
                 cmd.Execute();
@@ -601,7 +601,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 };
                 cmd.Route = new QualaZo.Model.CallsState.RouteState()
                 {
-                    CallRef = (UInt32?)(string.IsNullOrEmpty(CI.ActualCR) ? 0u : Convert.ToUInt32(CI.ActualCR)),
+                    CallRef = CallRefOf(CI.ActualCR),
                     Channel = (UInt32?)(UInt16)(CI.Index != null ? CI.Index.Value : 0)
                 };
                 try
