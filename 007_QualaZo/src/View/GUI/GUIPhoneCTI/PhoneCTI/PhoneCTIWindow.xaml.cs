@@ -720,8 +720,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
             {
                 Process process = new Process();
                 string IpAddress = Properties.GalroliaSettings.Default.IpAddress;
-                string Login = Properties.GalroliaSettings.Default.PhoneNumber;
-                string Password = Properties.GalroliaSettings.Default.Pin;
+                string Login = Uri.EscapeDataString(Properties.GalroliaSettings.Default.PhoneNumber ?? string.Empty);
+                string Password = Uri.EscapeDataString(Properties.GalroliaSettings.Default.Pin ?? string.Empty);
                 string Port = Properties.GalroliaSettings.Default.WebPort.ToString();
                 process.StartInfo.FileName = "http://" + IpAddress + ":" + Port + "/webcti/settings_conf.php?auth_login=" + Login + "&auth_pass=" + Password;
                 process.StartInfo.UseShellExecute = true;
@@ -743,8 +743,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         {
             Process process = new Process();
             string IpAddress = Properties.GalroliaSettings.Default.IpAddress;
-            string Login = Properties.GalroliaSettings.Default.PhoneNumber;
-            string Password = Properties.GalroliaSettings.Default.Pin;
+            string Login = Uri.EscapeDataString(Properties.GalroliaSettings.Default.PhoneNumber ?? string.Empty);
+            string Password = Uri.EscapeDataString(Properties.GalroliaSettings.Default.Pin ?? string.Empty);
             string Port = Properties.GalroliaSettings.Default.WebPort.ToString();
             process.StartInfo.FileName = "http://" + IpAddress + ":" + Port + "/webcti/costs.php?auth_login=" + Login + "&auth_pass=" + Password;
             process.StartInfo.UseShellExecute = true;
