@@ -2476,5 +2476,24 @@ namespace QualaZo.Properties
             get { return ((PrivateSetting)(this["LastGroupPublicSetting"])); }
             set { this["LastGroupPublicSetting"] = value; }
         }
+
+        /// <summary>
+        /// Account sent with call recordings played or saved over FTP.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("ftp-user")]
+        public string FtpLogin
+        {
+            get { return ((string)(this["FtpLogin"])); }
+            set { this["FtpLogin"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("ftp-password")]
+        public string FtpPassword
+        {
+            get { return ((string)(this["FtpPassword"])); }
+            set { this["FtpPassword"] = value; }
+        }
     }
 }

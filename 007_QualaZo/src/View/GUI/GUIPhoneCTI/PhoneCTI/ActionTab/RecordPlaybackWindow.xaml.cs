@@ -550,7 +550,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                         }
                     else
                         {
-                        p.StartInfo.FileName = rec.Filepath.Replace("ftp://", "ftp://ftp-user:ftp-password@");
+                        p.StartInfo.FileName = rec.Filepath.Replace("ftp://", "ftp://" + Uri.EscapeDataString(GalroliaSettings.Default.FtpLogin) + ":" + Uri.EscapeDataString(GalroliaSettings.Default.FtpPassword) + "@");
                         }
                     p.StartInfo.UseShellExecute = true;
 
@@ -1028,7 +1028,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
                 webRequest.Method = WebRequestMethods.Ftp.DownloadFile;
                 webRequest.ContentOffset = range;
                 webRequest.KeepAlive = false;
-                webRequest.Credentials = new NetworkCredential("ftp-user", "ftp-password");
+                webRequest.Credentials = new NetworkCredential(GalroliaSettings.Default.FtpLogin, GalroliaSettings.Default.FtpPassword);
 
                 RequestState myRequestState = new RequestState();
                 myRequestState.Request = webRequest;
