@@ -196,6 +196,18 @@ namespace QualaZo.Tests.QualaZoModel
         }
 
         [Fact]
+        public void LineListAnswer_KeepsALineThatHasText_AsWellAsAnEmptyOne()
+        {
+            var pipeline = new Pipeline(new PCalls(), new QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Calls.PLineListAns());
+
+            var list = pipeline.Single<QualaZo.Model.CallsState.LineList>("<XCTIP><Calls><LineList_ANS>" +
+                "<Line Id=\"1\" Comment=\"Office\"/><Line Id=\"2\" Comment=\"Shop\">Shop</Line><Line Id=\"3\" Comment=\"Desk\"/>" +
+                "</LineList_ANS></Calls></XCTIP>\r\n");
+            Assert.Equal(new[] { "1", "2", "3" }, list.Lines.Select(l => l.Id));
+            Assert.Equal(new[] { "Office", "Shop", "Desk" }, list.Lines.Select(l => l.Comment));
+        }
+
+        [Fact]
         public void StatusEvents_GiveTheSubscriber_AndTheDeletedId()
         {
             var pipeline = new Pipeline(new StatusParser(), new PSubscriberRefresh("Status"),

@@ -30,8 +30,6 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Calls
                 {
                     if (xmlReader.NodeType == XmlNodeType.Element)
                     {
-                        string value = xmlReader.ReadString().Trim();
-
                         switch (xmlReader.Name)
                         {
                             case "Line":
@@ -71,6 +69,9 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.Calls
                                         data.AddLine(xmlReader.GetAttribute(0).Trim(), xmlReader.GetAttribute(1).Trim(), true);
                                     }
                                 }
+                                // Read past the line's text only once its attributes are taken,
+                                // since ReadString leaves the reader on the end tag.
+                                string value = xmlReader.ReadString().Trim();
                                 break;
                         }
                     }
