@@ -143,9 +143,6 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
         }
         private void DoOnRegisterResult(object sender, DataEventArgs<object> e)
         {
-			// Break runs for every answer, including negative ones and ones whose data is not an
-			// ICmdResult.
-			blocker.Break();
             ICmdResult cmdResult = e.Data as ICmdResult;
             // Only a positive result sets the flag. A negative result leaves the false value set
             // at the start of Register.
@@ -153,6 +150,9 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2
             {
                 bRegisterResult = true;
             }
+            // Break runs for every answer, including negative ones and ones whose data is not an
+            // ICmdResult. It comes after the flag, so the Register it releases reads this answer.
+            blocker.Break();
             if (OnRegisterAnswer != null && cmdResult != null)
             {
                 OnRegisterAnswer(this, new DataEventArgs<ICmdResult>(cmdResult));
