@@ -317,13 +317,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         }
 
         /// <summary>
-        /// Only MinorInfo reaches the window: data without it shows nothing, and PERMAMENT or null
-        /// data clears the whole queue instead of being queued.
+        /// Queues the data for the panel, and its MinorInfo, if any, also goes to the call window;
+        /// PERMAMENT or null data clears the whole queue instead of being queued.
         /// </summary>
         public void PutData( IDisplayData data )
         {
             if( data != null && data.EDataType != EDisplayDataType.PERMAMENT )
             {
+                msgQueue.Push( data );
                 ShowDisplayWindowCmd cmd = factory.AppCommandFactory.GetShowDisplayWindowCmd();
                 cmd.CallRequest = CallRequest.ShowCallWindow;
                 cmd.ErrorText = data.MinorInfo;
@@ -483,8 +484,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
         }
 
         /// <summary>
-        /// Routed through PutData, which queues nothing and shows this notice only if it has
-        /// MinorInfo.
+        /// Routed through PutData, which queues this notice until cooperation is ready again.
         /// </summary>
         public void DoOnNoLongerReadyForCooperation( object sender, EventArgs arg )
         {
