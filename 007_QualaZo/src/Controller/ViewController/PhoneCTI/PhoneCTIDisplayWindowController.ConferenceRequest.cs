@@ -63,7 +63,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                         // A contact without a positive Id has no identity to compare, so
                         // duplicates are found by the text of the first number. An entry only
                         // matches when both first numbers are non-empty and equal.
-                        var selectedCon = (control as DisplayWindow).ConferenceContacts.Where(ec => (ec.Contact.Phones.FirstOrDefault() != null && !string.IsNullOrEmpty(ec.Contact.Phones.FirstOrDefault().Number) && !string.IsNullOrEmpty(con.Contact.Phones.FirstOrDefault().Number) && ec.Contact.Phones.FirstOrDefault().Number == con.Contact.Phones.FirstOrDefault().Number));
+                        var selectedCon = (control as DisplayWindow).ConferenceContacts.Where(ec => (ec.Contact.Phones.FirstOrDefault() != null && !string.IsNullOrEmpty(ec.Contact.Phones.FirstOrDefault().Number) && !string.IsNullOrEmpty(con.Contact.Phones.FirstOrDefault()?.Number) && ec.Contact.Phones.FirstOrDefault().Number == con.Contact.Phones.FirstOrDefault().Number));
                         if (!selectedCon.Any())
                         {
                             (control as DisplayWindow).ConferenceContacts.Add(con);
