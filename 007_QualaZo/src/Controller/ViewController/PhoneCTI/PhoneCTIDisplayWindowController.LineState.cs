@@ -142,14 +142,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                                 // and is stored as RELEASE with no delayed cleanup.
                                 if (e.Data.State.Value == QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.RELEASE && e.Data.ReleaseCause != null)
                                 {
-                                        // Only the first RELEASE for a channel stores the route
-                                        // and marks it DISCONNECT. A repeated RELEASE still starts
-                                        // another timer but leaves the stored route unchanged.
-                                        if (channel.CallsState != QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString())
+                                        // Only the first RELEASE for a listed channel stores the
+                                        // route, marks it DISCONNECT and starts the cleanup timer. A
+                                        // repeated RELEASE, or one for a detached item, leaves the
+                                        // list as it is.
+                                        if (channel.CallsState != QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString() && AppUser.AllLineConnections.Contains(channel))
                                         {
                                             channel.CarriedObject = e.Data;
                                             channel.CallsState = QualaZo.Model.ModelApi.Communication.Ctip2.Calls.ECallState.DISCONNECT.ToString();
-                                        }
 
 										// The tick runs on the dispatcher thread 3000 ms after the
 										// release. Its callback captures this channel, so a later
@@ -193,6 +193,7 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 										});
 										dt.Interval = TimeSpan.FromMilliseconds(3000);
 										dt.Start();
+                                        }
                                 }
                                 else
                                 {
