@@ -683,8 +683,9 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                 // must be the model's RouteState type or the cast fails.
                 this.control.RouteState = (QualaZo.Model.CallsState.RouteState)routeState;
             }
-            catch
+            catch (Exception ex)
             {
+                QualaZo_II.log4net.CLogger.WriteLog(QualaZo_II.log4net.ELogLevel.ERROR, "Error in PhoneCTIDisplay Serve Call Request: " + ex.Message);
             }
 
         }
