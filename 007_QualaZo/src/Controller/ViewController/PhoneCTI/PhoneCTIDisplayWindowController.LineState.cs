@@ -30,10 +30,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
                     {
                         try
                         {
-                            // Finds the participant whose first phone containing the destination
-                            // number exists. A contact with no such phone, or no match at all,
+                            // Finds the first participant with a phone containing the destination
+                            // number; contacts without one are passed over. No match at all
                             // throws; the empty catch then leaves every ConfChannel unchanged.
-                            Contact contact = (control as DisplayWindow).ConferenceContacts.First(x => x.Contact.Phones.FirstOrDefault(c => c.Number.Contains(e.Data.Destination.Number)).Number != null).Contact;
+                            Contact contact = (control as DisplayWindow).ConferenceContacts.First(x => x.Contact.Phones.FirstOrDefault(c => c.Number.Contains(e.Data.Destination.Number))?.Number != null).Contact;
 
                             if (contact != null)
                             {
