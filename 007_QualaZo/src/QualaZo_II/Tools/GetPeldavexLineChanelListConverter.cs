@@ -14,12 +14,6 @@ namespace QualaZo.QualaZo_II.Tools
     /// </summary>
     internal class GetPeldavexLineChanelListConverter : IMultiValueConverter
     {
-        /// <summary>
-        /// This list is static, so every converter instance shares it and each call clears it. A
-        /// collection returned by an earlier call can therefore change later.
-        /// </summary>
-        static ICollection<ChannelItem> chanelList;
-
         #region IMultiValueConverter Members
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -32,14 +26,7 @@ namespace QualaZo.QualaZo_II.Tools
 
             var avoCallItem = values[2];
 
-            if (chanelList == null)
-            {
-                chanelList = new ObservableCollection<ChannelItem>();
-            }
-            else
-            {
-                chanelList.Clear();
-            }
+            ICollection<ChannelItem> chanelList = new ObservableCollection<ChannelItem>();
 
             if (peldavexLineItem != null && peldavexLineItem.LineList != null)
             {
@@ -178,8 +165,7 @@ namespace QualaZo.QualaZo_II.Tools
                             }
                         }
 
-                        // The shared static field is replaced by a plain List, so the next call
-                        // clears this list instead of the earlier observable collection.
+                        // The gathered busy channels are replaced by the laid-out slots.
                         chanelList = lstChanels;
 
                     }
@@ -366,8 +352,7 @@ namespace QualaZo.QualaZo_II.Tools
                                 }
                             }
 
-                            // A new list is returned here, so the shared static list is not what
-                            // this button receives.
+                            // The sorted copy is returned here, not the gathered list.
                             return lstChanSrt;
 
                         }
