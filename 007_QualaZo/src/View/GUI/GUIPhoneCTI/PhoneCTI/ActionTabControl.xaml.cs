@@ -785,7 +785,7 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
 
         void SearchStringCombo_DropDownClosed(object sender, EventArgs e)
         {
-            this.PART_SearchBox.Text = (sender as System.Windows.Controls.ComboBox).SelectedItem as string;
+            this.PART_SearchBox.Text = (sender as System.Windows.Controls.ComboBox).SelectedItem as string ?? this.PART_SearchBox.Text;
         }
 
         void ProtocolCtip2_OnSynchronizing(object sender, DataEventArgs<bool> e)

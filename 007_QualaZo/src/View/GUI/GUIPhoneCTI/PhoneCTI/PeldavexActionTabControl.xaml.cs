@@ -564,8 +564,8 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         void SearchStringCombo_DropDownClosed(object sender, EventArgs e)
         {
             // The chosen history entry replaces the search text; a non-string or missing selection
-            // sets the text to null.
-            this.PART_SearchBox.Text = (sender as ComboBox).SelectedItem as string;
+            // keeps the typed text.
+            this.PART_SearchBox.Text = (sender as ComboBox).SelectedItem as string ?? this.PART_SearchBox.Text;
 
 
         }

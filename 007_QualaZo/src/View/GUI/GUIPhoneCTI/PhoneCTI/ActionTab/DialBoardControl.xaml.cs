@@ -75,9 +75,9 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI.ActionTab
 
         private void SearchStringCombo_DropDownClosed(object sender, EventArgs e)
         {
-            // Choosing an item copies it into the number box; closing without a selection yields
-            // null.
-            PART_number.Text = (sender as ComboBox).SelectedItem as string;
+            // Choosing an item copies it into the number box; closing without a selection keeps
+            // the typed number.
+            PART_number.Text = (sender as ComboBox).SelectedItem as string ?? PART_number.Text;
         }
 
         private void AppUser_PropertyChanged(object sender, PropertyChangedEventArgs e)
