@@ -19,6 +19,7 @@ namespace QualaZo.View.GUI.GuiDefault
         private FormLogMonitor logMonitor = null;
         private FormLogMonitor logMonitorCtip2 = null;
         private IActionTabControl defActionTab = null;
+        private IActionTabControl defPeldavexActionTab = null;
         private IStateControl defStateControl = null;
         private FormAppSettings frmSettings = null;
 
@@ -63,8 +64,7 @@ namespace QualaZo.View.GUI.GuiDefault
 
         public IActionTabControl GetActionTab()
         {
-            // GetActionTab and GetPeldavexActionTab share defActionTab. Whichever is called first
-            // fixes the control type, and the other getter then returns that same instance.
+            // GetActionTab and GetPeldavexActionTab each cache their own control type.
             if(defActionTab == null)
             {
                 defActionTab = new GUIPhoneCTI.PhoneCTI.ActionTabControl();
@@ -74,13 +74,11 @@ namespace QualaZo.View.GUI.GuiDefault
 
         public IActionTabControl GetPeldavexActionTab()
         {
-            // If GetActionTab ran earlier, this returns the ActionTabControl already cached, not
-            // an PeldavexActionTabControl.
-            if (defActionTab == null)
+            if (defPeldavexActionTab == null)
             {
-                defActionTab = new GUIPhoneCTI.PhoneCTI.PeldavexActionTabControl();
+                defPeldavexActionTab = new GUIPhoneCTI.PhoneCTI.PeldavexActionTabControl();
             }
-            return defActionTab;
+            return defPeldavexActionTab;
         }
 
         public IStateControl GetStateControl()
