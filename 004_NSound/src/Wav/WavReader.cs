@@ -541,6 +541,10 @@ namespace NSound.Wav
         public void Close()
         {
             //zawsze można wywołać
+            if (mFileStream != null)
+            {
+                mFileStream.Close();
+            }
             mFileStream = null;
         }
         /// <summary>
@@ -717,8 +721,7 @@ namespace NSound.Wav
 
         protected virtual void Dispose(Boolean disposing)
         {
-            // Runs once. The FileStream is closed here, not by Close, which only drops the
-            // reference.
+            // Runs once.
             if (!this.disposed)
             {
                 if (mFileStream != null)

@@ -82,6 +82,27 @@ namespace QualaZo.Tests.NSound
         }
 
         [Fact]
+        public void CloseReleasesTheFile()
+        {
+            string dir = Programs.TempDir();
+            string file = Path.Combine(dir, "a.wav");
+            File.WriteAllBytes(file, Wav(8000, 1, 16, Samples16(1, 2)));
+            try
+            {
+                var reader = new WavReader();
+                Assert.True(reader.Open(file));
+                Assert.Equal(1, reader.GetNextSample_16bit());
+                reader.Close();
+                using (File.Open(file, FileMode.Open, FileAccess.Write)) { }
+                GC.KeepAlive(reader);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void OpenStreamReadsOnlyTheHeaderAndRewinds()
         {
             var stream = new MemoryStream(Wav(8000, 1, 16, Samples16(1, 2, 3)));
