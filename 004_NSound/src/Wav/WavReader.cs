@@ -499,17 +499,18 @@ namespace NSound.Wav
         {
             short result = 0;
             double dTemp = 0;
+            // 8-bit samples are unsigned with silence at 128: 129..255 maps onto 258..32767 and
+            // 0..127 onto -32768..-256, so 128 gives 0.
+            int iSigned = pByteVal - 128;
 
-            // Maps 0..255 linearly onto 0..32767, so the result is never negative. For example,
-            // 255 gives 32767 and the 8-bit silence value 128 gives 16447.
-            if (pByteVal > 0)
+            if (iSigned > 0)
             {
-                dTemp = ((double)pByteVal) / 255;
+                dTemp = ((double)iSigned) / 127;
                 result = (short)(short.MaxValue * dTemp);
             }
-            else if (pByteVal < 0)
+            else if (iSigned < 0)
             {
-                dTemp = ((double)pByteVal) / 0;
+                dTemp = ((double)iSigned) / -128;
                 result = (short)(short.MinValue * dTemp);
             }
 

@@ -64,15 +64,17 @@ namespace QualaZo.Tests.NSound
         {
             string dir = Programs.TempDir();
             string file = Path.Combine(dir, "a.wav");
-            File.WriteAllBytes(file, Wav(8000, 1, 8, new byte[] { 255, 128, 0 }));
+            File.WriteAllBytes(file, Wav(8000, 1, 8, new byte[] { 255, 128, 0, 129, 127 }));
             try
             {
                 using (var reader = new WavReader())
                 {
                     Assert.True(reader.Open(file));
                     Assert.False(reader.IsStereo);
-                    Assert.Equal(new short[] { 32767, 16447, 0 },
-                        new[] { reader.GetNextSampleAs16Bit(), reader.GetNextSampleAs16Bit(), reader.GetNextSampleAs16Bit() });
+                    // Unsigned 8-bit: 128 is silence, 0 the lowest and 255 the highest value.
+                    Assert.Equal(new short[] { 32767, 0, -32768, 258, -256 },
+                        new[] { reader.GetNextSampleAs16Bit(), reader.GetNextSampleAs16Bit(), reader.GetNextSampleAs16Bit(),
+                            reader.GetNextSampleAs16Bit(), reader.GetNextSampleAs16Bit() });
                 }
             }
             finally
