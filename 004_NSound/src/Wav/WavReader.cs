@@ -87,7 +87,7 @@ namespace NSound.Wav
             {
                 try
                 {
-                    FileStream fs = File.Open(pFilename, FileMode.Open);
+                    FileStream fs = File.Open(pFilename, FileMode.Open, FileAccess.Read);
                     // Bytes 0-3 must be "RIFF" and bytes 8-11 "WAVE". The middle read skips the
                     // RIFF size field. Each byte widens to one char, so the compare is on ASCII
                     // values.
@@ -226,7 +226,7 @@ namespace NSound.Wav
 
             try
             {
-                mFileStream = File.Open(fileName, FileMode.Open);
+                mFileStream = File.Open(fileName, FileMode.Open, FileAccess.Read);
                 mFileSizeBytes = mFileStream.Length;
 
                 // Reads the 44-byte header field by field. Offsets: 0 "RIFF", 4 RIFF size
