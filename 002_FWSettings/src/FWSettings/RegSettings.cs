@@ -77,6 +77,7 @@ namespace FWSettings
 				
 				RegistryKey software = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
 				software.DeleteSubKeyTree(appName);
+				Registry.ClassesRoot.DeleteSubKeyTree(@"PhoneCTI.slicanim");
 			}
 			catch (Exception e) {
 				Console.WriteLine(e.ToString());
@@ -132,7 +133,7 @@ namespace FWSettings
 				RegistryKey capabilities = app.OpenSubKey("Capabilities", true);
 				RegistryKey urlassoc = capabilities.CreateSubKey(@"UrlAssociations");
 				// DeleteValue throws when a value is missing, and the catch then skips deleting
-				// all three ProgID trees, slicanim included.
+				// both ProgID trees.
 				urlassoc.DeleteValue("callto");
 				urlassoc.DeleteValue("tel");
 				urlassoc.Close();
@@ -142,7 +143,6 @@ namespace FWSettings
 				
 				Registry.ClassesRoot.DeleteSubKeyTree(@"PhoneCTI.callto");
 				Registry.ClassesRoot.DeleteSubKeyTree(@"PhoneCTI.tel");
-				Registry.ClassesRoot.DeleteSubKeyTree(@"PhoneCTI.slicanim");
 			}
 			catch (Exception e) {
 			}

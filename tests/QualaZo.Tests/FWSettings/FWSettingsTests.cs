@@ -69,6 +69,15 @@ namespace QualaZo.Tests.FWSettings
             Assert.DoesNotContain("callto", Value("LocalMachine/software/phonecti/capabilities/urlassociations"));
         }
 
+        [Fact]
+        public void DelThenAddCalltoHandlersKeepsSlicanimHandler()
+        {
+            Run("addcalltohandlers name=PhoneCTI path=/opt/q/QualaZo.exe");
+            Run("delcalltohandlers name=PhoneCTI path=/opt/q/QualaZo.exe");
+            Run("addcalltohandlers name=PhoneCTI path=/opt/q/QualaZo.exe");
+            Assert.Contains("&quot;--slicanim&quot;", Value("ClassesRoot/phonecti.slicanim/shell/open/command"));
+        }
+
         [Theory]
         [InlineData("install path=/opt/q/QualaZo.exe")]
         [InlineData("install name=PhoneCTI")]
