@@ -138,14 +138,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI
 
     {
       RouteState route = null;
-      if ((call != null) && (call.AccountObject != null) && call.ID.HasValue)
+      if ((call != null) && (call.AccountObject != null))
       {
         if (!call.ID.HasValue)
         {
           call.ID = call.getId();
         }
 
-        CallElement call_elem = call.AccountObject.GetCall(call.ID.Value);
+        CallElement call_elem = call.ID.HasValue ? call.AccountObject.GetCall(call.ID.Value) : null;
 
         if (call_elem != null)
         {
