@@ -21,7 +21,7 @@ namespace QualaZo.QualaZo_II.Tools
             typeof(FrameworkElement), typeof(ContactControlDBCCommand), new UIPropertyMetadata(null, OnActivatorChanged));
 
         public static readonly DependencyProperty DefaultCommandProperty = DependencyProperty.RegisterAttached("DefaultCommand",
-            typeof(RoutedCommand), typeof(ContactControlDBCCommand), new UIPropertyMetadata(null));
+            typeof(ICommand), typeof(ContactControlDBCCommand), new UIPropertyMetadata(null));
 
         /// <summary>
         /// Turning this on makes the button need two clicks: the first shows the activator, and a
@@ -76,12 +76,12 @@ namespace QualaZo.QualaZo_II.Tools
             }
         }
 
-        public static RoutedCommand GetDefaultCommand(Button feItem)
+        public static ICommand GetDefaultCommand(Button feItem)
         {
-            return (RoutedCommand)feItem.GetValue(DefaultCommandProperty);
+            return (ICommand)feItem.GetValue(DefaultCommandProperty);
         }
 
-        public static void SetDefaultCommand(Button feItem, RoutedCommand value)
+        public static void SetDefaultCommand(Button feItem, ICommand value)
         {
             feItem.SetValue(DefaultCommandProperty, value);
         }
@@ -113,9 +113,7 @@ namespace QualaZo.QualaZo_II.Tools
                         if (button.Command != null)
                         {
                             // The command is moved aside so the first click no longer runs it.
-                            // Only a RoutedCommand is kept; any other command is cleared without
-                            // being stored.
-                            SetDefaultCommand(button, button.Command as RoutedCommand);
+                            SetDefaultCommand(button, button.Command);
                             button.Command = null;
                         }
                     }
@@ -125,7 +123,7 @@ namespace QualaZo.QualaZo_II.Tools
                         button.IsVisibleChanged -= IsVisibleChangedHandler;
                         // Turning off closes this button's popup and gives back the stored
                         // command.
-                        RoutedCommand oldCommand = GetDefaultCommand(button);
+                        ICommand oldCommand = GetDefaultCommand(button);
                         RemovePopup(button);
                         if (oldCommand != null)
                         {
@@ -212,10 +210,14 @@ namespace QualaZo.QualaZo_II.Tools
             if (item != null)
             {
 
-                RoutedCommand command = GetDefaultCommand(item);
-                if (command != null)
+                ICommand command = GetDefaultCommand(item);
+                if (command is RoutedCommand)
                 {
-                    command.Execute(null, item);
+                    ((RoutedCommand)command).Execute(null, item);
+                }
+                else if (command != null)
+                {
+                    command.Execute(null);
                 }
                 RemovePopup(item);
             }
