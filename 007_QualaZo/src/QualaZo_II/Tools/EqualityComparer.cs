@@ -24,12 +24,12 @@ namespace QualaZo.QualaZo_II.Tools
         }
 
         /// <summary>
-        /// Hash ignores case, so the delegate must treat values with the same lowercased text as
-        /// equal or lookups miss; null obj throws.
+        /// The delegate alone decides equality, so every value gets the same hash and the delegate
+        /// is asked for each pair.
         /// </summary>
         public int GetHashCode(T obj)
         {
-            return obj.ToString().ToLower().GetHashCode();
+            return 0;
         }
     }
 }

@@ -181,6 +181,14 @@ namespace QualaZo.Tests.QualaZoBasics
             Assert.NotEqual("a/1,5".GetHash(), "a/1,6".GetHash());
         }
 
+        [Fact]
+        public void EqualityComparer_ItemsEqualByTheDelegate_AreOneInDistinct()
+        {
+            var byName = new QualaZo.QualaZo_II.Tools.EqualityComparer<Tuple<string, int>>((x, y) => x.Item1 == y.Item1);
+            var items = new[] { Tuple.Create("ann", 1), Tuple.Create("ann", 2), Tuple.Create("bob", 1) };
+            Assert.Equal(2, System.Linq.Enumerable.Count(System.Linq.Enumerable.Distinct(items, byName)));
+        }
+
         /// <summary>
         /// Builds a small program into dir (Mono's C# compiler through CodeDom); returns its path.
         /// </summary>
