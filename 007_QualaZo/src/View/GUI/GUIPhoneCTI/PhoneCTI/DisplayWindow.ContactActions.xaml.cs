@@ -92,8 +92,10 @@ namespace QualaZo.View.GUI.GUIPhoneCTI.PhoneCTI
         {
             if (contact != null)
             {
-                // The phone argument is not passed on. The request carries only the contact, with
-                // a null route state.
+                // The chosen phone travels as the contact's selected number, which the controller
+                // turns into an SMS to that phone, or a message to the contact for its own number.
+                // A string (the own number or the IM address) asks for a message to the contact.
+                contact.SelectedNumber = phone is Phone ? (phone as Phone).Number : phone is PhoneItem ? (phone as PhoneItem).Number : contact.Number;
                 OnCallRequest(this, new DataEventMultiArgs<CallRequest?, object, IRouteState>(
                     CallRequest.SendMessage, contact, null));
                 if (PART_InformationPopup.IsOpen)
