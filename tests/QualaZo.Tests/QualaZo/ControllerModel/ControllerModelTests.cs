@@ -248,6 +248,37 @@ namespace QualaZo.Tests.QualaZoControllerModel
         }
 
         [Fact]
+        public void SyncCommands_EachForwardTheOneBatchOfTheirOwnSyncType()
+        {
+            var handlers = new List<EventHandler<DataEventArgs<ISyncReqResult>>>();
+            var exchange = new Fake<ICtip2Controller>((name, args) =>
+            {
+                if (name == "add_OnSyncReqRecordsFeedback") handlers.Add((EventHandler<DataEventArgs<ISyncReqResult>>)args[0]);
+                if (name == "remove_OnSyncReqRecordsFeedback") handlers.Remove((EventHandler<DataEventArgs<ISyncReqResult>>)args[0]);
+                return name == "get_IsLogedIn" ? (object)true : null;
+            });
+            facade.Controller = exchange.Object;
+            var book = commands.GetSyncReqCmd("m", 2);
+            var history = commands.GetSyncReqCmd("h", 2);
+            history.Param.SyncType = ETypeOfSync.HistoryCall;
+            var got = new List<string>();
+            book.OnRecordsFeedback += (s, e) => got.Add("book " + e.Data.Row[0].Marker);
+            history.OnRecordsFeedback += (s, e) => got.Add("history " + e.Data.Row[0].Marker);
+            book.Execute();
+            history.Execute();
+            void Batch(ETypeOfSync sync, string marker)
+            {
+                foreach (var handler in handlers.ToList())
+                    handler(exchange.Object, new DataEventArgs<ISyncReqResult>(new SyncReqResult(new List<Row> { new Row { SyncType = sync, Marker = marker } })));
+            }
+
+            Batch(ETypeOfSync.HistoryCall, "h1");
+            Batch(ETypeOfSync.Book, "b1");
+            Batch(ETypeOfSync.Book, "b2");
+            Assert.Equal(new[] { "history h1", "book b1" }, got);
+        }
+
+        [Fact]
         public void BookSearch_FillsThePagedList_OfTheBookCollector()
         {
             facade.Controller = new Fake<ICtip2Controller>().Object;

@@ -102,11 +102,14 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
 		}
 
         /// <summary>
-        /// Forwards every records feedback raised by the controller, without checking that it
-        /// belongs to this command's CId.
+        /// Records carry no CId, so a batch is taken as this command's when it has this command's
+        /// sync type; the request gets one batch, after which the handler is removed.
         /// </summary>
         void controller_OnSyncReqRecordsFeedback(object sender, DataEventArgs<ISyncReqResult> e)
         {
+            if (e.Data.SyncType != this.Param.SyncType)
+                return;
+            ((ICtip2Controller)sender).OnSyncReqRecordsFeedback -= controller_OnSyncReqRecordsFeedback;
             if (this.OnRecordsFeedback != null)
                 this.OnRecordsFeedback(this, e);
         }
