@@ -111,6 +111,9 @@ namespace QualaZo.Controller.Model
 
         void cmd_OnResult( object sender, DataEventMultiArgs<GetServiceCmd, ICmdResult> e )
         {
+            IProtocolObjectId pId = ( ( IServicesObserver )e.Data1.Chest ).ObservedObjectId;
+            if ( !( e.Data2 is ICmdNegativeResult ) && dObservedObjectsServices.ContainsKey( pId ) )
+                ServeGetObservers( null, dObservedObjectsServices[ pId ] );
             RemoveWaitingForGet( ( IServicesObserver )e.Data1.Chest );
         }
 

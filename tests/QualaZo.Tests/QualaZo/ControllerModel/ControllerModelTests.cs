@@ -388,6 +388,22 @@ namespace QualaZo.Tests.QualaZoControllerModel
             Assert.Equal(new ProtocolObjectId("200"), second.Received.Id);
         }
 
+        [Fact]
+        public void Services_AGetTheExchangeAnswers_GivesTheWaitingObserverItsLinesServices()
+        {
+            var protocol = new Fake<IProtocolCtip2>();
+            var controller = Controller(protocol.Object);
+            facade.Controller = controller;
+            var services = new ServicesController(commandFactory);
+            var observer = new ServicesObserver("100");
+            Assert.True(services.AddServicesObserver(observer));
+            Assert.True(services.GetServices(observer));
+            Assert.Null(observer.Received);
+
+            Private(controller, "protocolCtip2_OnServicesResult", null, Result(new CmdPositiveResult(((GetServiceParam)protocol.Args("GetServices")[0]).CId)));
+            Assert.Equal(new ProtocolObjectId("100"), observer.Received.Id);
+        }
+
         /// <summary>A speaker request the exchange refuses asks the user to move the handset himself.</summary>
         [Fact]
         public void RefusedSpeakerRequest_AsksTheUserToMoveTheHandset()
