@@ -25,6 +25,7 @@ using QualaZo.Controller.Model.PhoneCTI;
 using QualaZo.Controller.Model.Redirector;
 using QualaZo.Controller.ViewController.Common;
 using QualaZo.Controller.Model.SIP;
+using QualaZo.Controller.Model.VoIP;
 using QualaZo.Controller.Model.TerminalTypeController;
 using QualaZo.Controller.Model.PhoneStateController;
 using QualaZo.Controller.ViewController.Commands;
@@ -402,6 +403,19 @@ namespace QualaZo.Tests.QualaZoControllerModel
 
             Private(controller, "protocolCtip2_OnServicesResult", null, Result(new CmdPositiveResult(((GetServiceParam)protocol.Args("GetServices")[0]).CId)));
             Assert.Equal(new ProtocolObjectId("100"), observer.Received.Id);
+        }
+
+        [Fact]
+        public void SettingTheAudioDevices_SetsThemAndReportsSuccess()
+        {
+            var voip = new Fake<IVoIPController>();
+            var content = new Fake<IContentFacade>((name, args) =>
+            {
+                if (name == "ServeVoIPController") ((IVoIPCmd)args[0]).VisitVoIPController(voip.Object);
+                return null;
+            });
+            Assert.True(new SetMultimediaDeviceCmd(content.Object) { InputDevice = 2, OutputDevice = 3 }.Execute());
+            Assert.Equal(new object[] { 2, 3 }, voip.Args("SetAudioDevice"));
         }
 
         /// <summary>A speaker request the exchange refuses asks the user to move the handset himself.</summary>

@@ -68,9 +68,8 @@ namespace QualaZo.Controller.Model.VoIP
         /// <param name="controller">Kontroler VoIP.</param>
         public override void VisitVoIPController(IVoIPController controller)
         {
-            // done is never set here, unlike the observer command, so whether this command reports
-            // success depends on the base class.
             controller.SetAudioDevice(InputDevice, OutputDevice);
+            done = true;
         }
     }
 }
