@@ -418,6 +418,25 @@ namespace QualaZo.Tests.QualaZoControllerModel
             Assert.Equal(new object[] { 2, 3 }, voip.Args("SetAudioDevice"));
         }
 
+        [Fact]
+        public void SaltFeedback_ReachesASubscriberThatSubscribedBeforeTheParamWasSet()
+        {
+            EventHandler<DataEventArgs<object>> feedback = null;
+            var exchange = new Fake<ICtip2Controller>((name, args) =>
+            {
+                if (name == "add_OnGetSaltREQFeedback") feedback = (EventHandler<DataEventArgs<object>>)args[0];
+                return null;
+            });
+            facade.Controller = exchange.Object;
+            var salt = commands.GetGetSaltCmd();
+            object got = null;
+            salt.OnGetSaltFeedback += (s, e) => got = e.Data;
+            salt.Param = new GetSaltREQParam { Login = "204" };
+            Assert.True(salt.Execute());
+            feedback(exchange.Object, new DataEventArgs<object>("salt"));
+            Assert.Equal("salt", got);
+        }
+
         /// <summary>A speaker request the exchange refuses asks the user to move the handset himself.</summary>
         [Fact]
         public void RefusedSpeakerRequest_AsksTheUserToMoveTheHandset()

@@ -223,8 +223,7 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
         }
 
         /// <summary>
-        /// Same compare-and-swap subscription as the other events; the Param setter can still clear
-        /// this field outright.
+        /// Same compare-and-swap subscription as the other events.
         /// </summary>
         public event EventHandler<DataEventArgs<Object>> OnGetSaltFeedback
         {
@@ -267,9 +266,6 @@ namespace QualaZo.Controller.Model.Ctip2ControllerCommands
             set
             {
                 param = value;
-                // Assigning a new Param drops every OnGetSaltFeedback subscriber, so subscribe
-                // after setting Param, never before.
-                onGetSaltFeedback = null;
             }
         }
 
