@@ -258,6 +258,20 @@ namespace QualaZo.Tests.QualaZoModel
         }
 
         [Fact]
+        public void ReceivedSms_NotBuffered_IsStampedWithTheLocalTimeBeforeListenersSeeIt()
+        {
+            var parser = new QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSReceive.PResult();
+            var pipeline = new Pipeline(new PSMSRegisterReq(), parser);
+            DateTime seen = default(DateTime);
+            parser.ParsingResult += (s, e) => seen = ((SMSReceive)e.Data).RecvTime;
+
+            var sms = pipeline.Single<SMSReceive>("<XCTIP><SMS><Receive_EV><SMSId>5</SMSId><RecvTime>2020-01-02 03:04:05</RecvTime>" +
+                "<Buffered>0</Buffered></Receive_EV></SMS></XCTIP>\r\n");
+            Assert.Equal(sms.RecvTime, seen);
+            Assert.NotEqual(2020, seen.Year);
+        }
+
+        [Fact]
         public void VersionReply_GivesTheProtocolVersionThenTheServerInfo_KeepAliveGivesNothing()
         {
             var pipeline = new Pipeline(new PStream());

@@ -151,11 +151,15 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSReceive
 
             if (parsesNodeFound)
             {               
+                // A message that is not buffered is stamped with the local clock time, replacing
+                // the time read from the message. A buffered message keeps its parsed time.
+                if (!smsRec.Buffered)                
+                    smsRec.RecvTime = DateTime.Now;  
+
                 if (smsRec != null)
                 {
                     result = true;
-                    // Listeners get this same object. RecvTime is changed only after the event has
-                    // fired.
+                    // Listeners get this same object, already stamped.
                     this.FireParseResult(this, new DataEventArgs<object>(smsRec));
                 }
                 else
@@ -163,11 +167,6 @@ namespace QualaZo.Model.Communication.Protocols.Ctip2.Parsers.SMSReceive
                     result = true;
                     this.FireParseResult(this, new DataEventArgs<object>(null));
                 }
-
-                // A message that is not buffered is stamped with the local clock time, replacing
-                // the time read from the message. A buffered message keeps its parsed time.
-                if (!smsRec.Buffered)                
-                    smsRec.RecvTime = DateTime.Now;  
                               
             }
             else if (!parsesNodeFound)
