@@ -437,6 +437,17 @@ namespace QualaZo.Tests.QualaZoControllerModel
             Assert.Equal("salt", got);
         }
 
+        /// <summary>A forwarding report with on/off but no ring count, status or type still switches the button.</summary>
+        [Fact]
+        public void ForwardingReport_WithoutRingCountStatusOrType_SwitchesTheButton()
+        {
+            var report = new Fake<IServicesCollection>((name, args) => name == "get_Fwd" ? new FwdParam { OnOff = EOnOff.On, Number = "200" } : null).Object;
+            var button = new SeldaRix.Data.ContactFwd { RingCount = 3, Status = "Busy", Type = "All" };
+            typeof(PhoneCTIContactServiceSupervisor).GetMethod("ModifyServiceState", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { report, button });
+            Assert.True(button.IsOn);
+            Assert.Equal(new object[] { "200", 3, "Busy", "All" }, new object[] { button.Number, button.RingCount, button.Status, button.Type });
+        }
+
         /// <summary>A speaker request the exchange refuses asks the user to move the handset himself.</summary>
         [Fact]
         public void RefusedSpeakerRequest_AsksTheUserToMoveTheHandset()

@@ -189,11 +189,10 @@ namespace QualaZo.Controller.Model.PhoneCTI
                         if (t != null)
                         {
                             t.Number = sub.Fwd.Number;
-                            // RingCount, FwdStatus and FwdType are read through Value without a
-                            // null check, unlike RingTime for no-answer forwarding.
-                            t.RingCount = (int)sub.Fwd.RingCount.Value;
-                            t.Status = sub.Fwd.FwdStatus.Value.ToString();
-                            t.Type = sub.Fwd.FwdType.Value.ToString();
+                            // A missing RingCount, FwdStatus or FwdType keeps the button's value.
+                            if (sub.Fwd.RingCount != null) t.RingCount = (int)sub.Fwd.RingCount.Value;
+                            if (sub.Fwd.FwdStatus != null) t.Status = sub.Fwd.FwdStatus.Value.ToString();
+                            if (sub.Fwd.FwdType != null) t.Type = sub.Fwd.FwdType.Value.ToString();
                             cbService.IsOn = sub.Fwd.OnOff.Value.Equals(SetInerParams.EOnOff.On) ? true : false;
                         }
                     }
