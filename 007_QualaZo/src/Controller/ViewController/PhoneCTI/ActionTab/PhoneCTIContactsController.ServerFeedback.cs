@@ -281,9 +281,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                 ISyncReqResult re = e.Data as ISyncReqResult;
 
                 // This condition has no braces, so it gates the whole null and exception check
-                // below: rows are applied only when the result code is NO_ERROR or IN_PROGRESS and
-                // the sync type is Book or Default. Any other result is dropped without a message.
-                if ((re.ExecutionRes.Code == NACode.NO_ERROR || re.ExecutionRes.Code == NACode.IN_PROGRESS) && (re.SyncType == ETypeOfSync.Book || re.SyncType == ETypeOfSync.Default))
+                // below: rows are applied only when there is a result, its code is NO_ERROR or
+                // IN_PROGRESS and the sync type is Book or Default. Any other result is dropped
+                // without a message.
+                if (re != null && (re.ExecutionRes.Code == NACode.NO_ERROR || re.ExecutionRes.Code == NACode.IN_PROGRESS) && (re.SyncType == ETypeOfSync.Book || re.SyncType == ETypeOfSync.Default))
 
                 if (e.Data != null && e.ExceptionOccur == null)
                 {
