@@ -328,17 +328,14 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
                                     if (item.Contact.ExtNo != null)
                                     {
                                         contact.Number = item.Contact.ExtNo;
-                                        if (!String.IsNullOrEmpty(item.Contact.IM))
-                                            collection.Add(new Communicator() { Name = "PhoneCTI: " + item.Contact.ExtNo, Typ = CommunicatorType.Phone, CanSeeStatus = true });
 
                                         // A row that has an ExtNo but yields no communicator
                                         // (ExtNo and IM both empty) is skipped and never added to
                                         // AppUser.Contacts.
                                         if (!collection.Any<Communicator>())
                                             continue;
-
-                                        contact.Communicators = collection;
                                     }
+                                    contact.Communicators = collection;
 
                                     if (item.Contact.IdExtNo != null)
                                         contact.IdInPBX = item.Contact.IdExtNo.ToString();
