@@ -630,10 +630,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
         private void MarkerSyncReq_OnResult(object sender, DataEventMultiArgs<QualaZo.Controller.Model.Ctip2ControllerCommands.ISyncReqCmd, ICmdResult> e)
         {
             QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results.CmdNegativeResult r = e.Data2 as QualaZo.Model.Communication.Protocols.Telephone.CTIP.Results.CmdNegativeResult;
-            // On a negative result the marker is cleared and the Book sync is sent again with that
-            // null marker. This handler is attached to the retry too, so it retries again each
-            // time the server answers negatively.
-            if (r != null && r.Code != NACode.NO_ERROR)
+            // On a negative result to a request that carried a marker, the marker is cleared and
+            // the Book sync is sent again with that null marker. This handler is attached to the
+            // retry too, but a refused request without a marker is not sent again unchanged.
+            if (r != null && r.Code != NACode.NO_ERROR && e.Data1.Param.Marker != null)
             {
                 AppUser.Marker = null;
                 String marker = AppUser.Marker;
