@@ -43,10 +43,10 @@ namespace QualaZo.Controller.ViewController.PhoneCTI.ActionTab
 
             if (item.ContactOrGroup == EContactOrGroupRow.ItsAContact)
             {
-                // A contact matches on extension number, PBX id or IM address, so one row may
-                // update several contacts.
+                // A contact matches on extension number, PBX id or IM address that the row carries,
+                // so one row may update several contacts.
                 IEnumerable<Contact> result = from p in AppUser.Contacts
-                                              where p.Number == item.Contact.ExtNo || (item.Contact.IdExtNo.HasValue && p.IdInPBX == item.Contact.IdExtNo.Value.ToString()) || p.IM == item.Contact.IM
+                                              where (!String.IsNullOrEmpty(item.Contact.ExtNo) && p.Number == item.Contact.ExtNo) || (item.Contact.IdExtNo.HasValue && p.IdInPBX == item.Contact.IdExtNo.Value.ToString()) || (!String.IsNullOrEmpty(item.Contact.IM) && p.IM == item.Contact.IM)
                                               select p;
                 foreach (Contact contact in result)
                 {
