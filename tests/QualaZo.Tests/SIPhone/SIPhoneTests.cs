@@ -11,8 +11,10 @@ namespace QualaZo.Tests.SIPhone
 {
     /// <summary>
     /// SIPhone over the pjsua2 stand-in, whose registrar is in-process: phones registered here call
-    /// each other; the SIP messages sent are read from the log SIPhone raises.
+    /// each other; the SIP messages sent are read from the log SIPhone raises. The stand-in is one
+    /// per process, so the classes that use it share a collection and never run side by side.
     /// </summary>
+    [Collection("pjsua2 stand-in")]
     public class SIPhoneTests : IDisposable
     {
         readonly List<Phone> phones = new List<Phone>();

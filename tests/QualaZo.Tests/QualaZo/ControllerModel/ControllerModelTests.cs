@@ -490,6 +490,7 @@ namespace QualaZo.Tests.QualaZoControllerModel
     }
 
     /// <summary>SIPController over SIPhone and the pjsua2 stand-in, whose registrar is in-process.</summary>
+    [Collection("pjsua2 stand-in")]
     public class SIPControllerTests : IDisposable
     {
         readonly SIPController sip = new SIPController((CommandFactory)FormatterServices.GetUninitializedObject(typeof(CommandFactory)));
